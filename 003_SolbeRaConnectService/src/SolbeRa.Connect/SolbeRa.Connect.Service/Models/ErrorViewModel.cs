@@ -1,0 +1,7 @@
+namespace SolbeRa.Connect.Service.Models;
+public class ErrorViewModel
+{
+    public string? RequestId { get; set; }
+
+    public bool ShowRequestId => !string.IsNullOrEmpty(RequestId);
+}

@@ -1,0 +1,22 @@
+using NormeTra.UaBase;
+
+namespace NormeTra.UaClient.EventEntities
+{
+    /// <summary>
+    /// Provides typed access to Opc.Ua.NonExclusiveDeviationAlarmType instances.
+    /// </summary>
+    [UaTypeDefinition(NodeId = 10368u, NamespaceUri = Namespaces.OpcUa)]
+    public class NonExclusiveDeviationAlarmEntity : NonExclusiveLimitAlarmEntity
+    {
+        #region Public Properties
+        
+        /// <summary>The BaseSetpointNode instance declaration.</summary>
+        [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] 
+        public NodeId BaseSetpointNode { get; set; }
+        
+        /// <summary>The SetpointNode instance declaration.</summary>
+        [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] 
+        public NodeId SetpointNode { get; set; }                
+        #endregion
+    }
+}

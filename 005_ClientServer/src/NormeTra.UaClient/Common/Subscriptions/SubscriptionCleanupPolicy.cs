@@ -1,0 +1,12 @@
+#region Using Directives
+
+#endregion
+
+namespace NormeTra.UaClient
+{
+    public enum SubscriptionCleanupPolicy
+    {
+        Keep,
+        Delete
+    }
+}

@@ -1,0 +1,15 @@
+using System.CodeDom.Compiler;
+using NormeTra.UaBase;
+
+namespace NormeTra.UaClient.EventEntities
+{
+    [UaTypeDefinition(NodeId = 2829, NamespaceUri = "http://opcfoundation.org/UA/")]
+    public class AuditConditionCommentEventEntity : AuditConditionEventEntity
+    {
+        [UaInstanceDeclaration(NamespaceUri = "http://opcfoundation.org/UA/")]
+        public LocalizedText Comment { get; set; }
+
+        [UaInstanceDeclaration(NamespaceUri = "http://opcfoundation.org/UA/")]
+        public byte[] ConditionEventId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolbeRa.Connect.Contracts.Interface
+{
+    public interface IApplicationSettingsService
+    {
+        T Get<T>(string key);
+
+        string GetDatabasePath();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolbeRa.Connect.Contracts.Interface
+{
+    public interface IEventRetainService
+    {
+        void Start();
+
+        void Stop();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SolbeRa.Connect.Contracts.Model
+{
+    public class OnMessageEventArgs : EventArgs
+    {
+        public byte[] Data { get; set; }
+    }
+}

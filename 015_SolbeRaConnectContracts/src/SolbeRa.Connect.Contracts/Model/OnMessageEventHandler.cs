@@ -1,0 +1,4 @@
+namespace SolbeRa.Connect.Contracts.Model
+{
+    public delegate void OnMessageEventHandler(object sender, OnMessageEventArgs e);
+}
