@@ -3,11 +3,8 @@ using SolbeRa.Connect.Contracts.Interface;
 using SolbeRa.Connect.Contracts.Model;
 using SolbeRa.Connect.Data.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Model;
-using SolbeRa.Connect.Processor.MachineActivator;
-using SolbeRa.Connect.Processor.Model;
 using Microsoft.Extensions.Configuration;
 using MQTTnet;
-using MQTTnet.Client;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -408,7 +405,7 @@ namespace SolbeRa.Connect.Service
                 if (_client == null)
                 {
                    
-                    var factory = new MqttFactory();
+                    var factory = new MqttClientFactory();
                     _client = factory.CreateMqttClient();
 
                     var optionsBuilder = new MqttClientOptionsBuilder()

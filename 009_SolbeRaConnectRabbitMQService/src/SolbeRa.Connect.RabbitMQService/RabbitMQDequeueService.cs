@@ -128,7 +128,7 @@ namespace SolbeRa.Connect.RabbitMQService
         #endregion
         public virtual void ReadFromQueue()
         {
-            var consumer = new EventingBasicConsumer(channel: Channel);
+            var consumer = new EventingBasicConsumer(model: Channel);
             consumer.Received += (model, ea) =>
             {
                 try

@@ -1,6 +1,5 @@
 using SolbeRa.Connect.Connector;
 using SolbeRa.Connect.Contracts.Interface;
-using SolbeRa.Connect.Contracts.ViewModel;
 using SolbeRa.Connect.Data.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Model;
 using Microsoft.AspNetCore.Mvc;

@@ -1,4 +1,3 @@
-using SolbeRa.Connect.Contracts.Common;
 using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Serializers;

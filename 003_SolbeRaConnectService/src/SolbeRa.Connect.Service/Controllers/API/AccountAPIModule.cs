@@ -1,5 +1,4 @@
 using SolbeRa.Connect.Contracts.Interface;
-using SolbeRa.Connect.Contracts.ViewModel;
 using SolbeRa.Connect.Data.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Model;
 using Microsoft.AspNetCore.Mvc;
