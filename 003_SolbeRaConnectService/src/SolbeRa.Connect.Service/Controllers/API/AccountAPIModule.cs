@@ -60,7 +60,7 @@ namespace SolbeRa.Connect.Service.Controllers.API
                 }
 
                 string databasePath = _applicationSettingsService.GetDatabasePath();
-                string fullPath = System.IO.Path.Combine(databasePath, "lwc.db");
+                string fullPath = System.IO.Path.Combine(databasePath, "LWC.db");
 
                 var logins = _loginRepository.GetAll(fullPath, loginName);
                 if (logins == null || !logins.Any())

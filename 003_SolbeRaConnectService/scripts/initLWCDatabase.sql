@@ -1,0 +1,4 @@
+CREATE TABLE User (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, LoginName TEXT NOT NULL UNIQUE, Password TEXT NOT NULL);
+INSERT INTO User (Name, LoginName, Password) VALUES ('Administrator', 'admin', 'admin');
+CREATE TABLE Machine (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, LogFile TEXT, DeviceTypeId INTEGER NOT NULL, DeviceTypeName TEXT, DeviceSerialNumber TEXT, Settings TEXT, SendDataToServer TEXT NOT NULL DEFAULT 'False', LockMachineContolPanel TEXT NOT NULL DEFAULT 'False', DaysToRetainRawEvents INTEGER NOT NULL DEFAULT 0, DaysToRetainProcessedEvents INTEGER NOT NULL DEFAULT 0, IsProcessing TEXT NOT NULL DEFAULT 'False');
+CREATE TABLE Activate (Id INTEGER PRIMARY KEY AUTOINCREMENT, CustomerCode TEXT, PlantCode TEXT, AppId TEXT, AppSecret TEXT, IsActivated INTEGER NOT NULL DEFAULT 0, ConnectorId TEXT);
