@@ -1,20 +1,149 @@
+using System.Diagnostics;
 using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.Data.Sqlite;
 using SolbeRa.Connect.Tests.Support;
 
 namespace SolbeRa.Connect.Tests;
 
-public class ServiceStartTests
+public sealed class LocalServiceFixture : IDisposable
 {
+    public ServiceProcess Service { get; } = ServiceProcess.Start(5301);
+    public void Dispose() => Service.Dispose();
+}
+
+// The local jobs of the service, started as the README starts it, on an empty database.
+public class ServiceStartTests : IClassFixture<LocalServiceFixture>
+{
+    private readonly ServiceProcess _service;
+    private HttpClient Http => _service.Http;
+
+    public ServiceStartTests(LocalServiceFixture fixture) => _service = fixture.Service;
+
+    private static object Machine(string name, string serial, int deviceType, bool send = false, int id = 0, int retainDays = 7) => new
+    {
+        id, name, deviceSerialNumber = serial, deviceType = new { id = deviceType, name = "type" + deviceType }, settings = "{}",
+        sendDataToServer = send, daysToRetainRawEvents = retainDays, daysToRetainProcessedEvents = retainDays
+    };
+
+    private JsonElement Get(string url) => JsonDocument.Parse(Http.GetStringAsync(url).Result).RootElement;
+
+    private int SaveMachine(object machine)
+    {
+        Assert.Equal(HttpStatusCode.OK, Http.PostAsJsonAsync("api/machine/save", machine).Result.StatusCode);
+        return Get("api/machine").EnumerateArray().Max(m => m.GetProperty("id").GetInt32());
+    }
+
     [Fact]
     public void ServiceStartsItsPipelineAndRedirectsTheRootToLiteIndex()
     {
-        using var service = ServiceProcess.Start(5301);
-        var response = service.Http.GetAsync("/").Result;
+        var response = Http.GetAsync("/").Result;
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
         Assert.Equal("/Account/LiteIndex", response.Headers.Location!.OriginalString);
-        Thread.Sleep(1000);
-        var logs = service.Logs();
+        var logs = _service.Logs();
         Assert.Contains("All pipeline modules started successfully", logs);
         Assert.DoesNotContain("[Error]", logs);
+    }
+
+    [Fact]
+    public void MachinesAreSavedListedEditedAndDeleted()
+    {
+        var first = SaveMachine(Machine("Lathe", "SER-L", 5));
+        var second = SaveMachine(Machine("Mill", "SER-M", 12));
+        Assert.Equal("SER-M", Get("api/machine?name=Mill")[0].GetProperty("deviceSerialNumber").GetString());
+        Assert.Equal("Lathe", Get($"api/machine/getMachine?id={first}").GetProperty("name").GetString());
+
+        Assert.Equal(HttpStatusCode.OK, Http.PostAsJsonAsync("api/machine/edit", Machine("Lathe 2", "SER-L", 5, id: first)).Result.StatusCode);
+        Assert.Equal("Lathe 2", Get($"api/machine/getMachine?id={first}").GetProperty("name").GetString());
+
+        Assert.Equal(HttpStatusCode.OK, Http.DeleteAsync($"api/machine?machineId={second}").Result.StatusCode);
+        Assert.DoesNotContain(Get("api/machine").EnumerateArray(), m => m.GetProperty("id").GetInt32() == second);
+        Assert.True(Get("api/machine/checkAllowMultiple").GetBoolean());
+    }
+
+    [Fact]
+    public void SavingASendingMachineIsRefusedWhileNothingIsActivated()
+    {
+        var response = Http.PostAsJsonAsync("api/machine/save", Machine("Sender", "SER-S", 5, send: true)).Result;
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        Assert.DoesNotContain(Get("api/machine").EnumerateArray(), m => m.GetProperty("name").GetString() == "Sender");
+        Assert.Equal(HttpStatusCode.NoContent, Http.GetAsync("api/activate").Result.StatusCode);
+        Assert.False(Get("api/activate/check").GetBoolean());
+    }
+
+    [Fact]
+    public void DeviceTypesComeWithTheirParsedFields()
+    {
+        var types = Get("api/deviceType").EnumerateArray().ToList();
+        var fanuc = types.Single(t => t.GetProperty("id").GetInt32() == 5);
+        Assert.Equal("SolbeRa.Connect.FanucFocasAdapter", fanuc.GetProperty("connectorAssemblyName").GetString());
+        Assert.Contains(fanuc.GetProperty("fields").EnumerateArray(), f => f.GetProperty("name").GetString() == "IpAddress");
+    }
+
+    [Fact]
+    public void EventsArePagedAndFilteredByDate()
+    {
+        var machine = SaveMachine(Machine("Events", "SER-E", 5));
+        foreach (var day in new[] { "2026-11-01", "2026-11-05", "2026-11-09" })
+        {
+            Http.PostAsJsonAsync("api/rawEvent", new { machineId = machine, requestSent = "q", dataReceived = day, occuredAt = day + "T10:00:00" }).Result.EnsureSuccessStatusCode();
+            Http.PostAsJsonAsync("api/processedEvent", new { machineId = machine, eventId = 70, clientRefId = day, occuredAt = day + "T10:00:00" }).Result.EnsureSuccessStatusCode();
+        }
+        Assert.Equal(3, Get($"api/rawEvent?machineId={machine}").GetArrayLength());
+        var page = Get($"api/rawEvent?machineId={machine}&from=2026-11-04&to=2026-11-30&pageNumber=2&pageSize=1");
+        Assert.Equal("2026-11-05", page[0].GetProperty("dataReceived").GetString());
+        var processed = Get($"api/processedEvent?machineId={machine}&from=2026-11-04&to=2026-11-30&pageNumber=1&pageSize=10");
+        Assert.Equal(new[] { "2026-11-09", "2026-11-05" }, processed.EnumerateArray().Select(e => e.GetProperty("clientRefId").GetString()));
+    }
+
+    [Fact]
+    public void ChangePasswordChangesTheUserThatLoginReads()
+    {
+        Assert.Equal("400", Http.GetStringAsync("api/Login/changePassword?loginName=&loginPassword=x").Result);
+        Assert.Equal("200", Http.GetStringAsync("api/Login/changePassword?loginName=admin&loginPassword=n3w").Result);
+        using var db = new SqliteConnection($"Data Source={Path.Combine(_service.Dir, "data", "LWC.db")}");
+        db.Open();
+        Assert.Equal("n3w", new SqliteCommand("select Password from User where LoginName = 'admin'", db).ExecuteScalar());
+    }
+
+    [Fact]
+    public void AMachinesLogFilesAreListedAndDownloaded()
+    {
+        var machine = SaveMachine(Machine("Logged", "SER-G", 5));
+        var folder = Path.Combine(_service.Dir, "logs", "type5", "Logged");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Logged_20261201.log"), "line one");
+        var files = Get($"api/machine/getLogFiles?machineId={machine}");
+        Assert.Equal("Logged_20261201.log", files[0].GetProperty("fileName").GetString());
+        Assert.Equal("line one", Http.GetStringAsync($"api/machine/downloadLog?machineId={machine}&fileName=Logged_20261201.log").Result);
+        Assert.Equal(HttpStatusCode.BadRequest, Http.GetAsync($"api/machine/downloadLog?machineId={machine}&fileName=../appsettings.json").Result.StatusCode);
+    }
+}
+
+public class EventRetentionTests
+{
+    [Fact]
+    public void EventsOlderThanTheMachinesRetentionAreDeletedWhenTheServiceStops()
+    {
+        using var service = ServiceProcess.Start(5302);
+        var http = service.Http;
+        http.PostAsJsonAsync("api/machine/save", new { name = "Old", deviceSerialNumber = "SER-O", deviceType = new { id = 5, name = "t" }, settings = "{}", daysToRetainRawEvents = 2, daysToRetainProcessedEvents = 2 }).Result.EnsureSuccessStatusCode();
+        foreach (var at in new[] { DateTime.Now.AddDays(-5), DateTime.Now })
+        {
+            http.PostAsJsonAsync("api/rawEvent", new { machineId = 1, dataReceived = "d", occuredAt = at }).Result.EnsureSuccessStatusCode();
+            http.PostAsJsonAsync("api/processedEvent", new { machineId = 1, eventId = 70, clientRefId = at.Ticks.ToString(), occuredAt = at }).Result.EnsureSuccessStatusCode();
+        }
+        Assert.Equal(2, JsonDocument.Parse(http.GetStringAsync("api/rawEvent?machineId=1").Result).RootElement.GetArrayLength());
+
+        service.Stop();
+
+        var folder = Path.GetDirectoryName(Directory.GetFiles(service.Dir, "rawEvent.db", SearchOption.AllDirectories).Single());
+        foreach (var (file, table) in new[] { ("rawEvent.db", "RawEvent"), ("processedEvent.db", "ProcessedEvent") })
+        {
+            using var db = new SqliteConnection($"Data Source={Path.Combine(folder, file)}");
+            db.Open();
+            Assert.Equal(1L, new SqliteCommand($"select count(*) from {table}", db).ExecuteScalar());
+        }
     }
 }

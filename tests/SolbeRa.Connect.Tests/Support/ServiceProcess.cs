@@ -68,6 +68,13 @@ public sealed class ServiceProcess : IDisposable
           { using var s = new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite); return new StreamReader(s).ReadToEnd(); })
         : []);
 
+    // Stops the service as a service manager does (SIGTERM), so that its hosted services run their Stop.
+    public void Stop()
+    {
+        Process.Start("kill", $"-TERM {_process.Id}")!.WaitForExit();
+        Assert.True(_process.WaitForExit(30000), "The service did not stop.");
+    }
+
     public void Dispose()
     {
         try { _process.Kill(true); _process.WaitForExit(10000); } catch (InvalidOperationException) { }
