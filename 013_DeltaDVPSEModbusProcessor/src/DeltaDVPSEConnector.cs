@@ -60,6 +60,7 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                 logger.Information("log created for machine : " + machine.Name);
                 time_logger.Information("log created for machine : " + machine.Name);
                 LoadDeviceSettings(machine);
+                DeltaDVPSEMapperService.Register(machine.DeviceSerialNumber, this);
 
 
                 if (settings.ReadParameters != null && settings.ReadParameters.Count > 0 && settings.ReadParameters[0].Datatype == "Boolean")

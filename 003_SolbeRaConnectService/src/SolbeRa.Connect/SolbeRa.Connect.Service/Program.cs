@@ -9,6 +9,7 @@ using SolbeRa.Connect.Service;
 using SolbeRa.Connect.Service.Services;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.Extensions.Configuration;
+using Nancy.Hosting;
 using Serilog;
 using Serilog.AspNetCore;
 using Serilog.Core;
@@ -120,6 +121,7 @@ internal class Program
         app.UseAuthorization();
 
         app.MapControllers();
+        app.MapNancyModules();
         app.MapControllerRoute(
         name: "default",
         pattern: "{controller=Home}/{action=Index}/{id?}");
