@@ -174,8 +174,8 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                             logger.Information("Initializing cache for register block starting at address {StartAddress}", item.StartAddress);
                             for (int i = 0; i < NoofRegisters; i++)
                             {
-                                if (!modbusEvent.ContainsKey(i.ToString()))
-                                    modbusEvent.Add(i.ToString(), "");
+                                if (!modbusEvent.ContainsKey(item.ReadingMethod + ":" + item.StartAddress + ":" + i))
+                                    modbusEvent.Add(item.ReadingMethod + ":" + item.StartAddress + ":" + i, "");
                             }
                         }
                         logger.Information("Event dictionary initialized with {Count} keys", modbusEvent.Count);
@@ -205,11 +205,11 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
 
                                             for (int i = 0; i < NoofRegisters; i++)
                                             {
-                                                if (modbusEvent[i.ToString()] != output[i].ToString())
+                                                if (modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] != output[i].ToString())
                                                 {
                                                     logger.Information("Holding register changed. Index: {Index}, OldValue: {OldValue}, NewValue: {NewValue}",
-                                                        i, modbusEvent[i.ToString()], output[i]);
-                                                    modbusEvent[i.ToString()] = output[i].ToString();
+                                                        i, modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i], output[i]);
+                                                    modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] = output[i].ToString();
 
                                                     DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
                                                     de.deltarawevent.DeviceSerialNumber = machine.DeviceSerialNumber;
@@ -240,11 +240,11 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
 
                                             for (int i = 0; i < NoofRegisters; i++)
                                             {
-                                                if (modbusEvent[i.ToString()] != booloutput[i].ToString())
+                                                if (modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] != booloutput[i].ToString())
                                                 {
                                                     logger.Information("Input/coil changed. Index: {Index}, OldValue: {OldValue}, NewValue: {NewValue}",
-                                                        i, modbusEvent[i.ToString()], booloutput[i]);
-                                                    modbusEvent[i.ToString()] = booloutput[i].ToString();
+                                                        i, modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i], booloutput[i]);
+                                                    modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] = booloutput[i].ToString();
                                                     DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
                                                     de.deltarawevent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                                     de.deltarawevent.LineNumber = i + 1;
