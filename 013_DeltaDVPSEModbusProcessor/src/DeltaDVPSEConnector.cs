@@ -60,6 +60,7 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                 logger.Information("log created for machine : " + machine.Name);
                 time_logger.Information("log created for machine : " + machine.Name);
                 LoadDeviceSettings(machine);
+                DeltaDVPSEMapperService.Register(machine.DeviceSerialNumber, this);
 
 
                 if (settings.ReadParameters != null && settings.ReadParameters.Count > 0 && settings.ReadParameters[0].Datatype == "Boolean")
@@ -173,8 +174,8 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                             logger.Information("Initializing cache for register block starting at address {StartAddress}", item.StartAddress);
                             for (int i = 0; i < NoofRegisters; i++)
                             {
-                                if (!modbusEvent.ContainsKey(i.ToString()))
-                                    modbusEvent.Add(i.ToString(), "");
+                                if (!modbusEvent.ContainsKey(item.ReadingMethod + ":" + item.StartAddress + ":" + i))
+                                    modbusEvent.Add(item.ReadingMethod + ":" + item.StartAddress + ":" + i, "");
                             }
                         }
                         logger.Information("Event dictionary initialized with {Count} keys", modbusEvent.Count);
@@ -204,11 +205,11 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
 
                                             for (int i = 0; i < NoofRegisters; i++)
                                             {
-                                                if (modbusEvent[i.ToString()] != output[i].ToString())
+                                                if (modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] != output[i].ToString())
                                                 {
                                                     logger.Information("Holding register changed. Index: {Index}, OldValue: {OldValue}, NewValue: {NewValue}",
-                                                        i, modbusEvent[i.ToString()], output[i]);
-                                                    modbusEvent[i.ToString()] = output[i].ToString();
+                                                        i, modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i], output[i]);
+                                                    modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] = output[i].ToString();
 
                                                     DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
                                                     de.deltarawevent.DeviceSerialNumber = machine.DeviceSerialNumber;
@@ -239,11 +240,11 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
 
                                             for (int i = 0; i < NoofRegisters; i++)
                                             {
-                                                if (modbusEvent[i.ToString()] != booloutput[i].ToString())
+                                                if (modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] != booloutput[i].ToString())
                                                 {
                                                     logger.Information("Input/coil changed. Index: {Index}, OldValue: {OldValue}, NewValue: {NewValue}",
-                                                        i, modbusEvent[i.ToString()], booloutput[i]);
-                                                    modbusEvent[i.ToString()] = booloutput[i].ToString();
+                                                        i, modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i], booloutput[i]);
+                                                    modbusEvent[item.ReadingMethod + ":" + item.StartAddress + ":" + i] = booloutput[i].ToString();
                                                     DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
                                                     de.deltarawevent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                                     de.deltarawevent.LineNumber = i + 1;
