@@ -256,7 +256,7 @@ namespace SolbeRa.Connect.Service
 
                 var machine = _machineRepository.Get(dbPath, machineId);
 
-                var databasePath = Path.Combine(dbPath, "machine", machine.Id.ToString());
+                var databasePath = dbPath + string.Format(@"\machine\{0}", machine.Id);
 
                 int interval = 3000; //3 seconds
 
@@ -637,7 +637,7 @@ namespace SolbeRa.Connect.Service
                 var allMachines = _machineRepository.GetAll(dbPath, null);
                                 
                 allMachines.RemoveAll(m => !m.SendDataToServer);
-                if (!coludlogger.ContainsKey(machineId))
+                if (!coludlogger.ContainsKey(machineId) && allMachines.Any(m => m.Id == machineId))
                 {
                     var task = Task.Run(async () => await DeviceDataLoggerAsync(machineId));
                     coludlogger.Add(machineId, task);
