@@ -89,23 +89,24 @@ public class PortalTests
     }
 
     [Fact]
-    public void SavingASendingMachineIsRefusedUnactivatedAndByDeviceVerification()
+    public void SavingOrEditingASendingMachineIsRefusedUnactivatedAndByDeviceVerification()
     {
         using var portal = StandInServer.Start("portal", 5248);
         using var service = Start(5148, 5248);
-        HttpResponseMessage Save() => service.Http.PostAsJsonAsync("api/machine/save",
+        HttpResponseMessage Post(string action) => service.Http.PostAsJsonAsync($"api/machine/{action}",
             new { name = "Press-1", deviceSerialNumber = "SN-1", sendDataToServer = true, deviceType = new { id = 5 } }).Result;
 
-        var unactivated = Save();
+        var unactivated = Post("save");
         Assert.Equal(HttpStatusCode.BadRequest, unactivated.StatusCode);
         Assert.Equal("Customer is not activated", unactivated.Content.ReadAsStringAsync().Result);
         Assert.Empty(portal.Records());
 
         StoreActivation(service);
-        var unverified = Save();
+        var unverified = Post("save");
         Assert.Equal(HttpStatusCode.BadRequest, unverified.StatusCode);
         Assert.Equal("Device is not verified", unverified.Content.ReadAsStringAsync().Result);
-        Assert.Equal("SN-1", (string)portal.Records().Single()["query"]!["deviceSerialNumber"]);
+        Assert.Equal(HttpStatusCode.InternalServerError, Post("edit").StatusCode);
+        Assert.Equal(["SN-1", "SN-1"], portal.Records().Select(r => (string)r["query"]!["deviceSerialNumber"]));
         Assert.Empty(service.Http.GetFromJsonAsync<JsonArray>("api/machine").Result!);
     }
 }

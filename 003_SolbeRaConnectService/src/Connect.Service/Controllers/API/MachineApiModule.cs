@@ -194,6 +194,9 @@ namespace SolbeRa.Connect.Service.Controllers.API
                     _log.Information("Edit: Device verification result={IsVerified}.", deviceVerified);
                 }
 
+                if (machine.SendDataToServer && !deviceVerified)
+                    throw new Exception("Device is not verified");
+
                 if (machine.Id == 0)
                 {
                     _log.Information("Edit: Inserting new machine Name={MachineName}.", machine.Name);
