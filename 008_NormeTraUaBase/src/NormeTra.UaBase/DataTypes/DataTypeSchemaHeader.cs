@@ -10,7 +10,7 @@ namespace NormeTra.UaBase
     /// <summary>
     /// A set of DataTypes in a schema
     /// </summary>
-    [DataContract(Namespace = Namespaces.OpcUaXsd)]
+    [DataContract(Namespace = NormeTra.UaBase.Namespaces.OpcUaXsd)]
     public class DataTypeSchemaHeader : IEncodeable, ICloneable
     {
         #region Constructors

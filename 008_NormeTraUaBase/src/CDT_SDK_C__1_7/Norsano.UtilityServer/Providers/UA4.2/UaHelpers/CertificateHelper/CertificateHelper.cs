@@ -215,7 +215,7 @@ namespace NormeTra.UaBase
                 }
             }
 
-            return StatusCode.Good;
+            return StatusCodes.Good;
         }
 
         private static void CheckCertificateLifetime(ICertificate certificate)
