@@ -7,6 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using NormeTra.UaBase;
 using NormeTra.UaSchema;
 using NormeTra.UaGds;
+using CertificateStoreSettings = NormeTra.UaBase.CertificateStoreSettings;
 
 namespace NormeTra.UaClient
 {

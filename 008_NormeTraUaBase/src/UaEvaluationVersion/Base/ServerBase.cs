@@ -7,7 +7,6 @@ using System.Threading;
 using System.Security;
 using System.Net;
 using NormeTra.UaBase;
-using NormeTra.UaBinary;
 using NormeTra.UaSchema;
 
 namespace NormeTra.UaBase
