@@ -414,7 +414,7 @@ namespace NormeTra.UaBase
         /// The text form of the Uuid.
         /// </summary>
         [DataMember(Name = "String", Order = 1)]
-        public string GuidString
+        public string GuidText
         {
             get { return m_guid.ToString(); }
             set { m_guid = new Guid(value); }
@@ -461,7 +461,7 @@ namespace NormeTra.UaBase
     /// <summary>
     /// A sequence of bytes of OPC UA.
     /// </summary>
-    public sealed class ByteString : IFormattable
+    public sealed class ByteString : IFormattable, ICloneable
     {
         /// <summary>
         /// Wraps a byte array.
@@ -525,6 +525,11 @@ namespace NormeTra.UaBase
 
             return ((ReadOnlySpan<byte>)value1).SequenceEqual(value2);
         }
+
+        /// <summary>
+        /// Returns a copy of the bytes.
+        /// </summary>
+        public object Clone() => m_value?.Clone();
 
         public override bool Equals(object obj)
         {
@@ -836,7 +841,7 @@ namespace NormeTra.UaBase
         public object Value
         {
             get { return m_value.Value; }
-            set { m_value = new Variant(value); }
+            set { m_value = new Variant(value, (TypeInfo)null); }
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ namespace NormeTra.UaBase
         public static readonly NodeId BaseConfigurationRecordDataType = new NodeId(15435u);
         public static readonly NodeId BrokerConnectionTransportDataType = new NodeId(15007u);
         public static readonly NodeId CertificateGroupDataType = new NodeId(15436u);
+        public static readonly NodeId CloseSecureChannelRequest = new NodeId(450u);
         public static readonly NodeId CloseSessionRequest = new NodeId(471u);
         public static readonly NodeId CloseSessionResponse = new NodeId(474u);
         public static readonly NodeId ComplexNumberType = new NodeId(12171u);
@@ -48,6 +49,7 @@ namespace NormeTra.UaBase
         public static readonly NodeId MdnsDiscoveryConfiguration = new NodeId(12891u);
         public static readonly NodeId NameValuePair = new NodeId(19748u);
         public static readonly NodeId Number = new NodeId(26u);
+        public static readonly NodeId OptionSet = new NodeId(12755u);
         public static readonly NodeId ProgramDiagnosticDataType = new NodeId(894u);
         public static readonly NodeId PublishedActionDataType = new NodeId(18594u);
         public static readonly NodeId PublishedActionMethodDataType = new NodeId(18793u);
@@ -99,6 +101,8 @@ namespace NormeTra.UaBase
         public static readonly NodeId BrokerConnectionTransportDataType_Encoding_DefaultXml = new NodeId(15579u);
         public static readonly NodeId CertificateGroupDataType_Encoding_DefaultBinary = new NodeId(16540u);
         public static readonly NodeId CertificateGroupDataType_Encoding_DefaultXml = new NodeId(16589u);
+        public static readonly NodeId CloseSecureChannelRequest_Encoding_DefaultBinary = new NodeId(452u);
+        public static readonly NodeId CloseSecureChannelRequest_Encoding_DefaultXml = new NodeId(451u);
         public static readonly NodeId CloseSessionRequest_Encoding_DefaultBinary = new NodeId(473u);
         public static readonly NodeId CloseSessionRequest_Encoding_DefaultXml = new NodeId(472u);
         public static readonly NodeId CloseSessionResponse_Encoding_DefaultBinary = new NodeId(476u);
@@ -153,6 +157,8 @@ namespace NormeTra.UaBase
         public static readonly NodeId NameValuePair_Encoding_DefaultXml = new NodeId(19776u);
         public static readonly NodeId OpenSecureChannelRequest_Encoding_DefaultBinary = new NodeId(446u);
         public static readonly NodeId OpenSecureChannelResponse_Encoding_DefaultBinary = new NodeId(449u);
+        public static readonly NodeId OptionSet_Encoding_DefaultBinary = new NodeId(12765u);
+        public static readonly NodeId OptionSet_Encoding_DefaultXml = new NodeId(12757u);
         public static readonly NodeId ProgramDiagnosticDataType_Encoding_DefaultBinary = new NodeId(896u);
         public static readonly NodeId ProgramDiagnosticDataType_Encoding_DefaultXml = new NodeId(895u);
         public static readonly NodeId PublishedActionDataType_Encoding_DefaultBinary = new NodeId(18599u);
@@ -300,6 +306,24 @@ namespace NormeTra.UaBase
         public const uint UserRolePermissions = 25;
         public const uint AccessRestrictions = 26;
         public const uint AccessLevelEx = 27;
+    }
+    #endregion
+
+    #region AccessLevels Class
+    /// <summary>
+    /// The bits of the AccessLevel attribute (Part 3).
+    /// </summary>
+    public static class AccessLevels
+    {
+        public const byte None = 0;
+        public const byte CurrentRead = 1;
+        public const byte CurrentWrite = 2;
+        public const byte CurrentReadOrWrite = 3;
+        public const byte HistoryRead = 4;
+        public const byte HistoryWrite = 8;
+        public const byte SemanticChange = 16;
+        public const byte StatusWrite = 32;
+        public const byte TimestampWrite = 64;
     }
     #endregion
 

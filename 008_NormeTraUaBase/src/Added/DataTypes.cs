@@ -2657,6 +2657,117 @@ namespace NormeTra.UaBase
     }
     #endregion
 
+    #region OptionSet Class
+    /// <summary>
+    /// A set of bits with the mask of the bits that are valid.
+    /// </summary>
+    [DataContract(Namespace = Namespaces.OpcUaXsd)]
+    public class OptionSet : IEncodeable, ICloneable
+    {
+        #region Constructors
+        /// <summary>
+        /// The default constructor.
+        /// </summary>
+        public OptionSet()
+        {
+            Initialize();
+        }
+
+        [OnDeserializing()]
+        private void Initialize(StreamingContext context)
+        {
+            Initialize();
+        }
+
+        private void Initialize()
+        {
+            m_value = null;
+            m_validBits = null;
+        }
+        #endregion
+
+        #region Public Properties
+        [DataMember(Name = "Value", IsRequired = false, Order = 1)]
+        public byte[] Value
+        {
+            get { return m_value;  }
+            set { m_value = value; }
+        }
+
+        [DataMember(Name = "ValidBits", IsRequired = false, Order = 2)]
+        public byte[] ValidBits
+        {
+            get { return m_validBits;  }
+            set { m_validBits = value; }
+        }
+
+        #endregion
+
+        #region IEncodeable Members
+        public virtual ExpandedNodeId TypeId => DataTypeIds.OptionSet;
+
+        public virtual ExpandedNodeId BinaryEncodingId => ObjectIds.OptionSet_Encoding_DefaultBinary;
+
+        public virtual ExpandedNodeId XmlEncodingId => ObjectIds.OptionSet_Encoding_DefaultXml;
+
+        public virtual void Encode(IEncoder encoder)
+        {
+            encoder.PushNamespace(Namespaces.OpcUaXsd);
+
+            encoder.WriteByteString("Value", Value);
+            encoder.WriteByteString("ValidBits", ValidBits);
+
+            encoder.PopNamespace();
+        }
+
+        public virtual void Decode(IDecoder decoder)
+        {
+            decoder.PushNamespace(Namespaces.OpcUaXsd);
+
+            Value = decoder.ReadByteString("Value");
+            ValidBits = decoder.ReadByteString("ValidBits");
+
+            decoder.PopNamespace();
+        }
+
+        public virtual bool IsEqual(IEncodeable encodeable)
+        {
+            if (Object.ReferenceEquals(this, encodeable))
+            {
+                return true;
+            }
+
+            OptionSet value = encodeable as OptionSet;
+
+            if (value == null)
+            {
+                return false;
+            }
+
+            if (!TypeUtils.IsEqual(m_value, value.m_value)) return false;
+            if (!TypeUtils.IsEqual(m_validBits, value.m_validBits)) return false;
+
+            return true;
+        }
+
+        public virtual object Clone()
+        {
+            OptionSet clone = (OptionSet)this.MemberwiseClone();
+
+            clone.m_value = (byte[])TypeUtils.Clone(this.m_value);
+            clone.m_validBits = (byte[])TypeUtils.Clone(this.m_validBits);
+
+            return clone;
+        }
+        #endregion
+
+        #region Private Fields
+        private byte[] m_value;
+        private byte[] m_validBits;
+        #endregion
+    }
+    #endregion
+
     #region StatusResult Class
     /// <summary>
     /// A status code with its diagnostics.

@@ -14,7 +14,7 @@ namespace NormeTra.UaBase
     /// <summary>
     /// A structure that encodes and decodes itself.
     /// </summary>
-    public interface IEncodeable
+    public interface IEncodeable : ICloneable
     {
         ExpandedNodeId TypeId { get; }
 
@@ -209,15 +209,16 @@ namespace NormeTra.UaBase
         /// <summary>
         /// Creates a context for an endpoint.
         /// </summary>
-        public MessageContext(NormeTra.UaSchema.EndpointConfiguration configuration) : this()
+        public MessageContext(EndpointConfiguration configuration) : this()
         {
-            Configuration = configuration;
+            if (configuration != null)
+            {
+                MaxStringLength = configuration.MaxStringLength;
+                MaxByteStringLength = configuration.MaxByteStringLength;
+                MaxArrayLength = configuration.MaxArrayLength;
+                MaxMessageSize = configuration.MaxMessageSize;
+            }
         }
-
-        /// <summary>
-        /// The endpoint configuration the context was made for.
-        /// </summary>
-        public NormeTra.UaSchema.EndpointConfiguration Configuration { get; }
 
         /// <summary>
         /// The namespace URIs NodeIds refer to.
@@ -526,9 +527,15 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
-        /// Returns the default value of a built-in type.
+        /// Returns the default value of a built-in type as a Variant (Null for types without a default).
         /// </summary>
-        public static object GetDefaultValue(BuiltInType type)
+        public static Variant GetDefaultValue(BuiltInType type)
+        {
+            object value = GetDefaultScalar(type);
+            return value == null ? Variant.Null : new Variant(value, new TypeInfo(type, ValueRanks.Scalar));
+        }
+
+        private static object GetDefaultScalar(BuiltInType type)
         {
             switch (type)
             {
@@ -551,7 +558,6 @@ namespace NormeTra.UaBase
                 case BuiltInType.StatusCode: return new StatusCode(StatusCodes.Good);
                 case BuiltInType.QualifiedName: return QualifiedName.Null;
                 case BuiltInType.LocalizedText: return LocalizedText.Null;
-                case BuiltInType.Variant: return Variant.Null;
                 default: return null;
             }
         }
@@ -657,7 +663,7 @@ namespace NormeTra.UaBase
         {
             if (value == null)
             {
-                return GetDefaultValue(targetType);
+                return GetDefaultScalar(targetType);
             }
 
             if (value is Variant variant)
@@ -738,9 +744,9 @@ namespace NormeTra.UaBase
                         break;
                     case BuiltInType.DataValue:
                         if (value is DataValue) return value;
-                        return new DataValue(new Variant(value));
+                        return new DataValue(new Variant(value, (TypeInfo)null));
                     case BuiltInType.Variant:
-                        return new Variant(value);
+                        return new Variant(value, (TypeInfo)null);
                     case BuiltInType.DiagnosticInfo:
                         if (value is DiagnosticInfo) return value;
                         break;

@@ -919,6 +919,11 @@ namespace NormeTra.UaBase
             set { m_securityLevel = value; }
         }
 
+        /// <summary>
+        /// Data the application keeps with the endpoint (the endpoint configuration it was made from); not encoded.
+        /// </summary>
+        public object UserData { get; set; }
+
         #endregion
 
         #region IEncodeable Members
@@ -1320,6 +1325,116 @@ namespace NormeTra.UaBase
         #region Private Fields
         private ResponseHeader m_responseHeader;
         private EndpointDescriptionCollection m_endpoints;
+        #endregion
+    }
+    #endregion
+
+    #region CloseSecureChannelRequest Class
+    /// <summary>
+    /// Closes a secure channel.
+    /// </summary>
+    [DataContract(Namespace = Namespaces.OpcUaXsd)]
+    public class CloseSecureChannelRequest : IEncodeable, ICloneable, IServiceRequest
+    {
+        #region Constructors
+        /// <summary>
+        /// The default constructor.
+        /// </summary>
+        public CloseSecureChannelRequest()
+        {
+            Initialize();
+        }
+
+        [OnDeserializing()]
+        private void Initialize(StreamingContext context)
+        {
+            Initialize();
+        }
+
+        private void Initialize()
+        {
+            m_requestHeader = new RequestHeader();
+        }
+        #endregion
+
+        #region Public Properties
+        [DataMember(Name = "RequestHeader", IsRequired = false, Order = 1)]
+        public RequestHeader RequestHeader
+        {
+            get
+            {
+                return m_requestHeader;
+            }
+
+            set
+            {
+                m_requestHeader = value;
+
+                if (value == null)
+                {
+                    m_requestHeader = new RequestHeader();
+                }
+            }
+        }
+
+        #endregion
+
+        #region IEncodeable Members
+        public virtual ExpandedNodeId TypeId => DataTypeIds.CloseSecureChannelRequest;
+
+        public virtual ExpandedNodeId BinaryEncodingId => ObjectIds.CloseSecureChannelRequest_Encoding_DefaultBinary;
+
+        public virtual ExpandedNodeId XmlEncodingId => ObjectIds.CloseSecureChannelRequest_Encoding_DefaultXml;
+
+        public virtual void Encode(IEncoder encoder)
+        {
+            encoder.PushNamespace(Namespaces.OpcUaXsd);
+
+            encoder.WriteEncodeable("RequestHeader", RequestHeader, typeof(RequestHeader));
+
+            encoder.PopNamespace();
+        }
+
+        public virtual void Decode(IDecoder decoder)
+        {
+            decoder.PushNamespace(Namespaces.OpcUaXsd);
+
+            RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
+
+            decoder.PopNamespace();
+        }
+
+        public virtual bool IsEqual(IEncodeable encodeable)
+        {
+            if (Object.ReferenceEquals(this, encodeable))
+            {
+                return true;
+            }
+
+            CloseSecureChannelRequest value = encodeable as CloseSecureChannelRequest;
+
+            if (value == null)
+            {
+                return false;
+            }
+
+            if (!TypeUtils.IsEqual(m_requestHeader, value.m_requestHeader)) return false;
+
+            return true;
+        }
+
+        public virtual object Clone()
+        {
+            CloseSecureChannelRequest clone = (CloseSecureChannelRequest)this.MemberwiseClone();
+
+            clone.m_requestHeader = (RequestHeader)TypeUtils.Clone(this.m_requestHeader);
+
+            return clone;
+        }
+        #endregion
+
+        #region Private Fields
+        private RequestHeader m_requestHeader;
         #endregion
     }
     #endregion
