@@ -488,4 +488,97 @@ namespace NormeTra.UaBase
 		public static readonly NodeId DeleteSubscriptionsRequest_Encoding_DefaultXml = new NodeId(846u);
 		public static readonly NodeId DeleteSubscriptionsRequest_Encoding_DefaultBinary = new NodeId(847u);
 	}
+
+	public static partial class DataTypeIds
+	{
+		public static readonly NodeId Boolean = new NodeId(1u);
+		public static readonly NodeId SByte = new NodeId(2u);
+		public static readonly NodeId Byte = new NodeId(3u);
+		public static readonly NodeId Int16 = new NodeId(4u);
+		public static readonly NodeId UInt16 = new NodeId(5u);
+		public static readonly NodeId Int32 = new NodeId(6u);
+		public static readonly NodeId UInt32 = new NodeId(7u);
+		public static readonly NodeId Int64 = new NodeId(8u);
+		public static readonly NodeId UInt64 = new NodeId(9u);
+		public static readonly NodeId Float = new NodeId(10u);
+		public static readonly NodeId Double = new NodeId(11u);
+		public static readonly NodeId String = new NodeId(12u);
+		public static readonly NodeId DateTime = new NodeId(13u);
+		public static readonly NodeId Guid = new NodeId(14u);
+		public static readonly NodeId ByteString = new NodeId(15u);
+		public static readonly NodeId XmlElement = new NodeId(16u);
+		public static readonly NodeId NodeId = new NodeId(17u);
+		public static readonly NodeId ExpandedNodeId = new NodeId(18u);
+		public static readonly NodeId StatusCode = new NodeId(19u);
+		public static readonly NodeId QualifiedName = new NodeId(20u);
+		public static readonly NodeId LocalizedText = new NodeId(21u);
+		public static readonly NodeId DataValue = new NodeId(23u);
+		public static readonly NodeId BaseDataType = new NodeId(24u);
+		public static readonly NodeId DiagnosticInfo = new NodeId(25u);
+		public static readonly NodeId Enumeration = new NodeId(29u);
+	}
+
+	public static partial class ReferenceTypeIds
+	{
+		public static readonly NodeId References = new NodeId(31u);
+		public static readonly NodeId HierarchicalReferences = new NodeId(33u);
+		public static readonly NodeId HasModellingRule = new NodeId(37u);
+		public static readonly NodeId HasEncoding = new NodeId(38u);
+		public static readonly NodeId HasDescription = new NodeId(39u);
+		public static readonly NodeId HasTypeDefinition = new NodeId(40u);
+		public static readonly NodeId HasSubtype = new NodeId(45u);
+		public static readonly NodeId HasProperty = new NodeId(46u);
+		public static readonly NodeId HasComponent = new NodeId(47u);
+	}
+
+	public static partial class ObjectIds
+	{
+		public static readonly NodeId ModellingRule_Mandatory = new NodeId(78u);
+		public static readonly NodeId ModellingRule_Optional = new NodeId(80u);
+		public static readonly NodeId RootFolder = new NodeId(84u);
+		public static readonly NodeId XmlSchema_TypeSystem = new NodeId(92u);
+		public static readonly NodeId OPCBinarySchema_TypeSystem = new NodeId(93u);
+		public static readonly NodeId Server = new NodeId(2253u);
+		public static readonly NodeId ServerConfiguration = new NodeId(12637u);
+		public static readonly NodeId ServerConfiguration_CertificateGroups_DefaultApplicationGroup_TrustList = new NodeId(12642u);
+		public static readonly NodeId UserManagement = new NodeId(24290u);
+	}
+
+	public static partial class VariableTypeIds
+	{
+		public static readonly NodeId PropertyType = new NodeId(68u);
+		public static readonly NodeId DataTypeDictionaryType = new NodeId(72u);
+	}
+
+	public static partial class ObjectTypeIds
+	{
+		public static readonly NodeId DataTypeSystemType = new NodeId(75u);
+		public static readonly NodeId BaseEventType = new NodeId(2041u);
+	}
+
+	public static partial class VariableIds
+	{
+		public static readonly NodeId Server_ServerArray = new NodeId(2254u);
+		public static readonly NodeId Server_NamespaceArray = new NodeId(2255u);
+		public static readonly NodeId Server_ServerStatus_CurrentTime = new NodeId(2258u);
+		public static readonly NodeId Server_ServerStatus_State = new NodeId(2259u);
+		public static readonly NodeId Server_ServerStatus_SecondsTillShutdown = new NodeId(2992u);
+		public static readonly NodeId Server_ServerStatus_ShutdownReason = new NodeId(2993u);
+		public static readonly NodeId Server_ServerCapabilities_MaxArrayLength = new NodeId(11702u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerRead = new NodeId(11705u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerWrite = new NodeId(11707u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerMethodCall = new NodeId(11709u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerBrowse = new NodeId(11710u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerRegisterNodes = new NodeId(11711u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerTranslateBrowsePathsToNodeIds = new NodeId(11712u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerNodeManagement = new NodeId(11713u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxMonitoredItemsPerCall = new NodeId(11714u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerHistoryReadData = new NodeId(12165u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerHistoryReadEvents = new NodeId(12166u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerHistoryUpdateData = new NodeId(12167u);
+		public static readonly NodeId Server_ServerCapabilities_OperationLimits_MaxNodesPerHistoryUpdateEvents = new NodeId(12168u);
+		public static readonly NodeId ServerConfiguration_SupportedPrivateKeyFormats = new NodeId(12639u);
+		public static readonly NodeId ServerConfiguration_ServerCapabilities = new NodeId(12710u);
+	}
+
 }
