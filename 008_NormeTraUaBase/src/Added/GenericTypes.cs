@@ -372,6 +372,16 @@ namespace NormeTra.UaBase
         public GenericEnumeratedDataType() : base(GenericDataTypeClass.Enumerated)
         {
         }
+
+        /// <summary>
+        /// The names of the values.
+        /// </summary>
+        public Dictionary<int, string> Values { get; } = new Dictionary<int, string>();
+
+        public bool TryGetValue(int value, out string name)
+        {
+            return Values.TryGetValue(value, out name);
+        }
     }
 
     /// <summary>
@@ -531,9 +541,52 @@ namespace NormeTra.UaBase
     /// </summary>
     public class GenericEnumerationDataTypeDefinition : GenericDataTypeDefinition
     {
-        public Dictionary<int, string> Values { get; set; } = new Dictionary<int, string>();
+        public List<GenericEnumerationField> Fields { get; } = new List<GenericEnumerationField>();
+
+        public void AddField(EnumField field)
+        {
+            Fields.Add(new GenericEnumerationField
+            {
+                Name = field.Name,
+                Value = field.Value,
+                DisplayName = field.DisplayName,
+                Description = field.Description
+            });
+        }
+
+        /// <summary>
+        /// The value of the field with the name.
+        /// </summary>
+        public bool TryGetValue(string name, out long value)
+        {
+            foreach (var field in Fields)
+            {
+                if (field.Name == name)
+                {
+                    value = field.Value;
+                    return true;
+                }
+            }
+
+            value = 0;
+            return false;
+        }
 
         public override BuiltInType BuiltInType => BuiltInType.Enumeration;
+    }
+
+    /// <summary>
+    /// A named value of an enumeration.
+    /// </summary>
+    public class GenericEnumerationField
+    {
+        public string Name { get; set; }
+
+        public long Value { get; set; }
+
+        public LocalizedText DisplayName { get; set; }
+
+        public LocalizedText Description { get; set; }
     }
 
     /// <summary>
@@ -611,5 +664,191 @@ namespace NormeTra.UaBase
         public List<GenericStructureField> Fields { get; set; } = new List<GenericStructureField>();
 
         public override BuiltInType BuiltInType => BuiltInType.ExtensionObject;
+
+        /// <summary>
+        /// Creates an empty value of this structure.
+        /// </summary>
+        public IEncodeable CreateInstance()
+        {
+            return new GenericStructure(this);
+        }
+    }
+
+    /// <summary>
+    /// A value of a structure known at run time: one Variant per field of its definition.
+    /// Structures with optional fields start with the encoding mask (bit n for the n-th optional field);
+    /// unions start with the switch field (1-based index of the encoded field, 0 for none).
+    /// </summary>
+    public class GenericStructure : BaseGenericEncodeableObject
+    {
+        private Variant[] m_values;
+
+        public GenericStructure(GenericStructuredDataTypeDefinition definition)
+        {
+            DataType = definition ?? throw new ArgumentNullException(nameof(definition));
+            m_values = new Variant[definition.Fields.Count];
+        }
+
+        /// <summary>
+        /// The value of the field at the index (the order of the definition's fields).
+        /// </summary>
+        public Variant this[int index]
+        {
+            get { return m_values[index]; }
+            set { m_values[index] = value; }
+        }
+
+        /// <summary>
+        /// The index of the union field that is set (1-based, 0 for none).
+        /// </summary>
+        public uint SwitchField { get; set; }
+
+        private bool IsUnion => StructureType == StructureType.Union || StructureType == StructureType.UnionWithSubtypedValues;
+
+        private uint GetEncodingMask()
+        {
+            uint mask = 0;
+            int bit = 0;
+
+            for (int ii = 0; ii < DataType.Fields.Count; ii++)
+            {
+                if (DataType.Fields[ii].IsOptional)
+                {
+                    if (m_values[ii].Value != null)
+                    {
+                        mask |= 1u << bit;
+                    }
+
+                    bit++;
+                }
+            }
+
+            return mask;
+        }
+
+        public override void Encode(IEncoder encoder)
+        {
+            var fields = DataType.Fields;
+
+            if (IsUnion)
+            {
+                encoder.WriteUInt32("SwitchField", SwitchField);
+
+                if (SwitchField > 0 && SwitchField <= fields.Count)
+                {
+                    EncodeField(encoder, fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
+                }
+
+                return;
+            }
+
+            bool hasOptionalFields = StructureType == StructureType.StructureWithOptionalFields;
+
+            if (hasOptionalFields)
+            {
+                encoder.WriteUInt32("EncodingMask", GetEncodingMask());
+            }
+
+            for (int ii = 0; ii < fields.Count; ii++)
+            {
+                if (hasOptionalFields && fields[ii].IsOptional && m_values[ii].Value == null)
+                {
+                    continue;
+                }
+
+                CheckField(fields[ii], ref m_values[ii]);
+                EncodeField(encoder, fields[ii], ref m_values[ii]);
+            }
+        }
+
+        public override void Decode(IDecoder decoder)
+        {
+            var fields = DataType.Fields;
+            m_values = new Variant[fields.Count];
+
+            if (IsUnion)
+            {
+                SwitchField = decoder.ReadUInt32("SwitchField");
+
+                if (SwitchField > 0 && SwitchField <= fields.Count)
+                {
+                    DecodeField(decoder, fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
+                }
+
+                return;
+            }
+
+            bool hasOptionalFields = StructureType == StructureType.StructureWithOptionalFields;
+            uint mask = hasOptionalFields ? decoder.ReadUInt32("EncodingMask") : 0;
+            int bit = 0;
+
+            for (int ii = 0; ii < fields.Count; ii++)
+            {
+                if (hasOptionalFields && fields[ii].IsOptional)
+                {
+                    bool present = (mask & (1u << bit)) != 0;
+                    bit++;
+
+                    if (!present)
+                    {
+                        continue;
+                    }
+                }
+
+                DecodeField(decoder, fields[ii], ref m_values[ii]);
+            }
+        }
+
+        public override bool IsEqual(IEncodeable encodeable)
+        {
+            var value = encodeable as GenericStructure;
+
+            if (value == null || value.DataType != DataType || value.SwitchField != SwitchField || value.m_values.Length != m_values.Length)
+            {
+                return false;
+            }
+
+            for (int ii = 0; ii < m_values.Length; ii++)
+            {
+                if (!TypeUtils.IsEqual(m_values[ii], value.m_values[ii]))
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        public override object Clone()
+        {
+            var clone = (GenericStructure)MemberwiseClone();
+            clone.m_values = new Variant[m_values.Length];
+
+            for (int ii = 0; ii < m_values.Length; ii++)
+            {
+                clone.m_values[ii] = (Variant)TypeUtils.Clone(m_values[ii]);
+            }
+
+            return clone;
+        }
+    }
+
+    public abstract partial class BaseGenericEncodeableObject
+    {
+        /// <summary>
+        /// Writes a field with more than one dimension as a Variant holding the matrix.
+        /// </summary>
+        private void EncodeMatrixField(IEncoder encoder, GenericStructureField field, ref Variant value)
+        {
+            encoder.WriteVariant(field.Name, value);
+        }
+
+        /// <summary>
+        /// Reads a field with more than one dimension written by EncodeMatrixField.
+        /// </summary>
+        private void DecodeMatrixField(IDecoder decoder, GenericStructureField field, ref Variant value)
+        {
+            value = decoder.ReadVariant(field.Name);
+        }
     }
 }

@@ -161,6 +161,14 @@ namespace NormeTra.UaBase
     }
 
     /// <summary>
+    /// The security policy URIs under the name DefaultSecureChannel uses.
+    /// </summary>
+    public static class SecurityPolicyUri
+    {
+        public const string None = SecurityPolicies.None;
+    }
+
+    /// <summary>
     /// Identifies a certificate by store, subject and thumbprint.
     /// </summary>
     public class CertificateIdentifier
@@ -232,13 +240,13 @@ namespace NormeTra.UaBase
             if (StatusCode.IsBad(error))
             {
                 var args = new CertificateValidationEventArgs(this, endpointUrl, Settings.TrustedStore, Settings.IssuersStore, error, certificate, issuers, connectionData);
-                args.Accept = m_autoAcceptUntrusted && error == StatusCodes.BadCertificateUntrusted;
+                args.Accept = m_autoAcceptUntrusted && error.Code == StatusCodes.BadCertificateUntrusted;
                 CertificateValidation?.Invoke(this, args);
 
                 if (!args.Accept && !args.AcceptAll)
                 {
                     Settings.RejectedStore?.Add(certificate, true, false);
-                    throw new StatusException(error, "Certificate " + certificate.SubjectName + " is not valid.");
+                    throw new StatusException(error.Code, "Certificate " + certificate.SubjectName + " is not valid.");
                 }
             }
 

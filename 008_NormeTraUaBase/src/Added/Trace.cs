@@ -126,7 +126,7 @@ namespace NormeTra.UaBase
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
-        private static void Write(TraceLevel level, Exception exception, string format, object[] args)
+        private static void Write(TraceLevel level, Exception exception, string format, params object[] args)
         {
             if (Level < level)
             {
@@ -150,6 +150,13 @@ namespace NormeTra.UaBase
     /// The trace of the stack.
     /// </summary>
     public class Trace : TraceBase<TraceStackModuleInfo>
+    {
+    }
+
+    /// <summary>
+    /// The trace of the stack (the name ServerBase uses).
+    /// </summary>
+    public class TraceBase : TraceBase<TraceStackModuleInfo>
     {
     }
 }

@@ -377,14 +377,8 @@ namespace NormeTra.UaBase
     /// <summary>
     /// What a server learnt from an OpenSecureChannel request.
     /// </summary>
-    public class OpenSecureChannelData : EventArgs
+    public class OpenSecureChannelData : SecureChannelData
     {
-        public DateTime ActionTimeStamp { get; set; }
-
-        public bool Status { get; set; }
-
-        public string SecureChannelId { get; set; }
-
         public byte[] ClientCertificate { get; set; }
 
         public string ClientThumbprint { get; set; }
@@ -403,7 +397,14 @@ namespace NormeTra.UaBase
     /// <summary>
     /// What a server learnt from a CloseSecureChannel request.
     /// </summary>
-    public class CloseSecureChannelData : EventArgs
+    public class CloseSecureChannelData : SecureChannelData
+    {
+    }
+
+    /// <summary>
+    /// What a server records of a secure channel event.
+    /// </summary>
+    public class SecureChannelData : EventArgs
     {
         public DateTime ActionTimeStamp { get; set; }
 

@@ -425,7 +425,7 @@ namespace NormeTra.UaBase
 
             if (Settings.LocalCertificates != null)
             {
-                for (int ii = 0; ii < Settings.LocalCertificates.Length; ii++)
+                for (int ii = 0; ii < Settings.LocalCertificates.Count; ii++)
                 {
                     if (CryptoProvider.IsCertificateAllowed(Settings.LocalCertificates[ii]))
                     {
@@ -1372,7 +1372,7 @@ namespace NormeTra.UaBase
                         if (Settings.LocalCertificates != null)
                         {
                             var serverThumbprintString = new ByteString(serverThumbprint).ToString();
-                            for (int ii = 0; ii < Settings.LocalCertificates.Length; ii++)
+                            for (int ii = 0; ii < Settings.LocalCertificates.Count; ii++)
                             {
                                 if (serverThumbprintString == Settings.LocalCertificates[ii].Thumbprint)
                                 {

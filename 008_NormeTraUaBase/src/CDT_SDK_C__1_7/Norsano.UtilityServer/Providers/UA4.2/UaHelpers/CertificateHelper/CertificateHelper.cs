@@ -231,7 +231,7 @@ namespace NormeTra.UaBase
             }
         }
 
-        public static ICertificate? CreateCertificate(CertificateIdentifier cid, List<string> domains, EndpointConfiguration? endpoint, IConfiguration applicationSettings, ISecurityProvider securityProvider)
+        public static ICertificate? CreateCertificate(CertificateIdentifier cid, List<string> domains, UaSchema.EndpointConfiguration? endpoint, IConfiguration applicationSettings, ISecurityProvider securityProvider)
         {
             if (TraceBase.IncludeInterfaceCall)
             {
@@ -402,7 +402,7 @@ namespace NormeTra.UaBase
         // For example, certificates created (Date Time) at a GMT+2 system (2020-08-18T12:31:54+02:00) will not be valid at GMT+0 systems because they are valid from 2020-08-18T10:31:54+00:00.
         private static DateTime Yesterday => DateTime.Today.AddDays(-1);
 
-        public static bool AreEqual(ICertificate certificate, EndpointConfiguration endpoint)
+        public static bool AreEqual(ICertificate certificate, UaSchema.EndpointConfiguration endpoint)
         {
             if (!string.IsNullOrEmpty(endpoint.ApplicationCertificateStore) && endpoint.ApplicationCertificateStore != certificate.StorePath)
             {

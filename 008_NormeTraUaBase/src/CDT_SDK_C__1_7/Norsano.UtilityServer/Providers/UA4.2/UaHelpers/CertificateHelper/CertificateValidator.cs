@@ -6,7 +6,7 @@ namespace NormeTra.UaBase
 {
     public class CertificateValidator : DefaultCertificateValidator
     {
-        public CertificateValidator(ISecurityProvider securityProvider, ApplicationInstanceBase application, EndpointConfiguration? endpoint, CertificateCheckSettings? settings)
+        public CertificateValidator(ISecurityProvider securityProvider, ApplicationInstanceBase application, UaSchema.EndpointConfiguration? endpoint, CertificateCheckSettings? settings)
             : base(securityProvider, new CertificateValidatorSettings
             {
                     TrustedStore = endpoint != null ? endpoint.TrustedStore : application.TrustedStore,
