@@ -788,7 +788,14 @@ namespace NormeTra.UaBase
                 throw new StatusException(StatusCodes.BadEncodingError, "Cannot decode message with type id: {0}; it is no {1}.", absoluteId, expectedType.Name);
             }
 
-            return ReadEncodeable(null, actualType);
+            try
+            {
+                return ReadEncodeable(null, actualType);
+            }
+            catch (EndOfStreamException e)
+            {
+                throw new StatusException(e, StatusCodes.BadDecodingError, "Message of type {0} ends before its last field.", actualType.Name);
+            }
         }
 
         /// <summary>

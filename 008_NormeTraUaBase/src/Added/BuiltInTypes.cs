@@ -679,6 +679,7 @@ namespace NormeTra.UaBase
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(this, obj)) return true;
+            if (obj == null) return IsNullOrEmpty(this);
             if (obj is string text) return m_text == text;
             if (obj is LocalizedText other) return m_locale == other.m_locale && m_text == other.m_text;
             return false;
@@ -785,6 +786,7 @@ namespace NormeTra.UaBase
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(this, obj)) return true;
+            if (obj == null) return IsNull(this);
             if (obj is QualifiedName other) return m_namespaceIndex == other.m_namespaceIndex && m_name == other.m_name;
             return false;
         }

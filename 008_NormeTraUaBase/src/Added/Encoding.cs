@@ -486,9 +486,16 @@ namespace NormeTra.UaBase
                 return true;
             }
 
+            // a value decides itself whether it equals null (a null NodeId, an empty LocalizedText or ExtensionObject).
             if (value1 == null || value2 == null)
             {
-                return false;
+                object value = value1 ?? value2;
+                return value.Equals(null) || (value is ExtensionObject extension && ExtensionObject.IsNull(extension));
+            }
+
+            if (value1 is ExtensionObject extension1 && value2 is ExtensionObject extension2)
+            {
+                return NodeId.Equals(extension1.TypeId, extension2.TypeId) && IsEqual(extension1.Body, extension2.Body);
             }
 
             if (value1 is IEncodeable encodeable1)
