@@ -337,7 +337,10 @@ namespace NormeTra.UaBase
 
         public GenericDataTypeClass TypeClass { get; private set; }
 
-        public string Name { get; set; }
+        /// <summary>
+        /// The name of the type in the XML encoding.
+        /// </summary>
+        public System.Xml.XmlQualifiedName Name { get; set; }
 
         public ExpandedNodeId DataTypeId { get; set; }
 
