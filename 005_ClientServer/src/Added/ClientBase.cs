@@ -161,12 +161,14 @@ namespace NormeTra.UaClient
         }
 
         /// <summary>
-        /// Creates a transport channel to the endpoint with the application's security provider and protocol factory.
+        /// Creates a transport channel to the endpoint with the application's security provider and protocol factory
+        /// (over a connection the server opened, when a reverse connect group is given).
         /// </summary>
         protected static ITransportChannel CreateChannel(
             ApplicationInstanceBase application,
             EndpointDescription endpoint,
             EndpointConfiguration configuration,
+            IncomingReverseConnectionGroup connectionGroup,
             int timeout)
         {
             if (application == null) throw new ArgumentNullException(nameof(application));
@@ -179,20 +181,21 @@ namespace NormeTra.UaClient
                 configuration.OperationTimeout = timeout;
             }
 
+            var factory = application.ProtocolFactory ?? new DefaultProtocolFactory();
             var settings = new TransportChannelSettings
             {
                 Description = endpoint,
                 Configuration = configuration,
                 SecurityProvider = application.SecurityProvider ?? new DefaultSecurityProvider(),
-                ProtocolFactory = application.ProtocolFactory ?? new DefaultProtocolFactory(),
-                ProtocolSettings = new ProtocolListenerSettings(),
+                ProtocolFactory = factory,
+                ProtocolSettings = factory.CreateChannelSettings(application, endpoint),
                 ClientCertificates = application.ApplicationCertificate != null ? new[] { application.ApplicationCertificate } : null,
                 NamespaceUris = new NamespaceTable(),
                 Factory = application.KnownTypeFactory ?? EncodeableFactory.GlobalFactory
             };
 
             var channel = new DefaultTransportChannel();
-            channel.Initialize(new Uri(endpoint.EndpointUrl), settings, null);
+            channel.Initialize(new Uri(endpoint.EndpointUrl), settings, connectionGroup?.Take());
             return channel;
         }
     }
@@ -231,7 +234,7 @@ namespace NormeTra.UaClient
                 TransportProfileUri = transportProfileUri ?? Profiles.UaTcpTransport
             };
 
-            return new DiscoveryClient(CreateChannel(application, endpoint, configuration, timeout));
+            return new DiscoveryClient(CreateChannel(application, endpoint, configuration, connectionGroup, timeout));
         }
     }
 
@@ -258,7 +261,7 @@ namespace NormeTra.UaClient
             IncomingReverseConnectionGroup connectionGroup,
             int timeout)
         {
-            return new SessionClient(CreateChannel(application, endpoint, configuration, timeout));
+            return new SessionClient(CreateChannel(application, endpoint, configuration, connectionGroup, timeout));
         }
     }
 }

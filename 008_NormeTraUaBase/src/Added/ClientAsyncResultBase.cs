@@ -1,10 +1,10 @@
-// Added by sdkC: the base of the client's asynchronous operation states, written from its callers in NormeTra.UaClient.
+// Added by sdkC: the base of the client's asynchronous operation states, written from its callers in NormeTra.UaClient (which names it NormeTra.UaBase.AsyncResultBase).
 using System;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using NormeTra.UaBase;
 
-namespace NormeTra.UaClient
+namespace NormeTra.UaBase
 {
     /// <summary>
     /// The state of an asynchronous operation: completes once, signals its waiters and calls its callback.
@@ -82,6 +82,14 @@ namespace NormeTra.UaClient
         {
             Exception = e;
             OperationCompleted();
+        }
+
+        /// <summary>
+        /// Completes the operation with a bad status.
+        /// </summary>
+        public void Fault(StatusCode error)
+        {
+            Fault(new StatusException(error));
         }
 
         /// <summary>

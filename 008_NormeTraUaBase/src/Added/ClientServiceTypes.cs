@@ -225,6 +225,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public class BrowseDescription : IEncodeable, ICloneable
 	{
+		/// <summary>
+		/// Data the caller keeps with the operation (not encoded).
+		/// </summary>
+		public object UserData { get; set; }
 		#region Private Fields
 		private NodeId m_nodeId;
 		private BrowseDirection m_browseDirection;
@@ -4440,6 +4444,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public class ReadValueId : IEncodeable, ICloneable
 	{
+		/// <summary>
+		/// Data the caller keeps with the operation (not encoded).
+		/// </summary>
+		public object UserData { get; set; }
 		#region Private Fields
 		private NodeId m_nodeId;
 		private uint m_attributeId;
@@ -6364,6 +6372,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public class WriteValue : IEncodeable, ICloneable
 	{
+		/// <summary>
+		/// Data the caller keeps with the operation (not encoded).
+		/// </summary>
+		public object UserData { get; set; }
 		#region Private Fields
 		private NodeId m_nodeId;
 		private uint m_attributeId;
@@ -17964,6 +17976,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public class UserNameIdentityToken : UserIdentityToken
 	{
+		/// <summary>
+		/// The password in clear text, before it is encoded into Password (not encoded).
+		/// </summary>
+		public string DecryptedPassword { get; set; }
 		#region Private Fields
 		private string m_userName;
 		private byte[] m_password;
@@ -18579,6 +18595,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public class CallMethodRequest : IEncodeable, ICloneable
 	{
+		/// <summary>
+		/// Data the caller keeps with the operation (not encoded).
+		/// </summary>
+		public object UserData { get; set; }
 		#region Private Fields
 		private NodeId m_objectId;
 		private NodeId m_methodId;

@@ -1,0 +1,75 @@
+// Added by sdkC: small result types and helpers of the client, written from their callers in NormeTra.UaClient.
+using System;
+using System.Collections.Generic;
+using NormeTra.UaBase;
+
+namespace NormeTra.UaClient
+{
+    /// <summary>
+    /// The servers found by FindServersOnNetwork and the time the server last reset its record counter.
+    /// </summary>
+    public class FindServersOnNetworkResult
+    {
+        public List<ServerOnNetwork> Servers { get; set; }
+
+        public DateTime LastCounterResetTime { get; set; }
+    }
+
+    /// <summary>
+    /// The outcome of moving one subscription from another session to this one.
+    /// </summary>
+    public class TransferFromSessionResult
+    {
+        public Subscription Subscription { get; set; }
+
+        public StatusCode StatusCode { get; set; }
+
+        public UInt32Collection AvailableSequenceNumbers { get; set; }
+    }
+
+    /// <summary>
+    /// What the server said about the node types and the filter of a query.
+    /// </summary>
+    public class QueryValidationResult
+    {
+        public ParsingResultCollection Results { get; set; }
+
+        public ContentFilterResult FilterResult { get; set; }
+    }
+
+    /// <summary>
+    /// The transport profiles of OPC UA (Part 7) and the canonical form of their URIs.
+    /// </summary>
+    public static class TransportProfiles
+    {
+        public const string UaTcp = "http://opcfoundation.org/UA-Profile/Transport/uatcp-uasc-uabinary";
+        public const string HttpsBinary = "http://opcfoundation.org/UA-Profile/Transport/https-uabinary";
+        public const string WssBinary = "http://opcfoundation.org/UA-Profile/Transport/wss-uasc-uabinary";
+        public const string WssJson = "http://opcfoundation.org/UA-Profile/Transport/wss-uajson";
+
+        private static readonly string[] s_known = { UaTcp, HttpsBinary, WssBinary, WssJson };
+
+        /// <summary>
+        /// Returns the canonical URI of a known profile written with other case, spaces or a trailing slash; other URIs unchanged.
+        /// </summary>
+        public static string NormalizeUri(string profileUri)
+        {
+            if (string.IsNullOrWhiteSpace(profileUri))
+            {
+                return profileUri;
+            }
+
+            var trimmed = profileUri.Trim().TrimEnd('/');
+
+            foreach (var known in s_known)
+            {
+                if (string.Equals(known, trimmed, StringComparison.OrdinalIgnoreCase))
+                {
+                    return known;
+                }
+            }
+
+            return profileUri;
+        }
+    }
+}
