@@ -403,17 +403,17 @@ namespace NormeTra.UaBase
                 WriteNodeId(null, ExpandedNodeId.ToNodeId(encodeable.BinaryEncodingId, m_context.NamespaceUris));
                 m_writer.Write((byte)1);
 
-                // the body is preceded by its length: write it, then go back and fill the length in.
-                int lengthPosition = Position;
-                m_writer.Write(-1);
-                int start = Position;
-                EnterNesting();
-                encodeable.Encode(this);
-                m_nestingLevel--;
-                int end = Position;
-                Position = lengthPosition;
-                m_writer.Write(end - start);
-                Position = end;
+                // the body is written as a ByteString: encode it apart first (the stream need not seek).
+                using (BinaryEncoder body = new BinaryEncoder(m_context))
+                {
+                    body.m_nestingLevel = m_nestingLevel;
+                    body.m_namespaceMappings = m_namespaceMappings;
+                    body.m_serverMappings = m_serverMappings;
+                    body.WriteEncodeable(null, encodeable, null);
+                    body.m_writer.Flush();
+                    WriteByteString(null, ((MemoryStream)body.m_ostrm).ToArray());
+                }
+
                 return;
             }
 
@@ -720,8 +720,8 @@ namespace NormeTra.UaBase
         private readonly Stream m_ostrm;
         private BinaryWriter m_writer;
         private readonly MessageContext m_context;
-        private readonly Stack<ushort[]> m_namespaceMappings = new Stack<ushort[]>();
-        private readonly Stack<ushort[]> m_serverMappings = new Stack<ushort[]>();
+        private Stack<ushort[]> m_namespaceMappings = new Stack<ushort[]>();
+        private Stack<ushort[]> m_serverMappings = new Stack<ushort[]>();
         private int m_nestingLevel;
         #endregion
     }
@@ -1084,7 +1084,8 @@ namespace NormeTra.UaBase
 
             if (encoding == 2)
             {
-                return new ExtensionObject(absoluteId, ReadXmlElement(null));
+                XmlString xml = ReadXmlElement(null);
+                return xml == null ? new ExtensionObject(absoluteId) : new ExtensionObject(absoluteId, xml);
             }
 
             if (encoding != 1)
@@ -1095,20 +1096,24 @@ namespace NormeTra.UaBase
             int length = m_reader.ReadInt32();
             Type systemType = m_context.Factory.GetSystemType(absoluteId);
 
-            if (systemType == null || length < 0)
+            if (length < 0)
             {
-                return new ExtensionObject(absoluteId, length < 0 ? null : ReadRaw(length));
+                return new ExtensionObject(absoluteId);
             }
 
-            int end = Position + length;
-            IEncodeable body = ReadEncodeable(null, systemType);
-
-            if (Position != end)
+            if (systemType == null)
             {
-                Position = end;
+                return new ExtensionObject(absoluteId, ReadRaw(length));
             }
 
-            return new ExtensionObject(body);
+            using (BinaryDecoder inner = new BinaryDecoder(ReadRaw(length), m_context))
+            {
+                inner.m_nestingLevel = m_nestingLevel;
+                inner.m_namespaceMappings = m_namespaceMappings;
+                inner.m_serverMappings = m_serverMappings;
+                IEncodeable body = inner.ReadEncodeable(null, systemType);
+                return new ExtensionObject(body);
+            }
         }
 
         public IEncodeable ReadEncodeable(string fieldName, Type systemType)
@@ -1242,7 +1247,7 @@ namespace NormeTra.UaBase
 
                 if (length > 0)
                 {
-                    Position += length;
+                    ReadRaw(length);
                 }
             }
         }
@@ -1426,8 +1431,8 @@ namespace NormeTra.UaBase
         private readonly Stream m_istrm;
         private BinaryReader m_reader;
         private readonly MessageContext m_context;
-        private readonly Stack<ushort[]> m_namespaceMappings = new Stack<ushort[]>();
-        private readonly Stack<ushort[]> m_serverMappings = new Stack<ushort[]>();
+        private Stack<ushort[]> m_namespaceMappings = new Stack<ushort[]>();
+        private Stack<ushort[]> m_serverMappings = new Stack<ushort[]>();
         private int m_nestingLevel;
         #endregion
     }
