@@ -255,6 +255,13 @@ namespace NormeTra.UaBase
         public EncodeableFactory KnownTypeFactory { get; set; }
 
         /// <summary>
+        /// The manager of the reverse connections of the application (created on first use).
+        /// </summary>
+        public ReverseConnectManager ReverseConnectManager => m_reverseConnectManager ??= new ReverseConnectManager(this);
+
+        private ReverseConnectManager m_reverseConnectManager;
+
+        /// <summary>
         /// The assembly whose embedded resources belong to the application.
         /// </summary>
         public Assembly ResourceAssembly { get; set; } = Assembly.GetEntryAssembly();
@@ -272,6 +279,7 @@ namespace NormeTra.UaBase
             SecurityProvider = SecurityProvider ?? new DefaultSecurityProvider();
             ProtocolFactory = ProtocolFactory ?? new DefaultProtocolFactory();
             DefaultEndpointConfiguration = DefaultEndpointConfiguration ?? EndpointConfiguration.Create();
+            KnownTypeFactory = KnownTypeFactory ?? EncodeableFactory.GlobalFactory;
 
             if (ApplicationSettings != null)
             {

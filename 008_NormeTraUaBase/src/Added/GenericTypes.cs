@@ -322,7 +322,9 @@ namespace NormeTra.UaBase
         OptionSet,
         Structured,
         Union,
-        OptionalField
+        OptionalField,
+        Structure,
+        Opaque
     }
 
     /// <summary>

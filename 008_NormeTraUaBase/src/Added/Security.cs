@@ -776,6 +776,50 @@ namespace NormeTra.UaBase
             return names;
         }
 
+        /// <summary>
+        /// Signs the data with the private key of the certificate by the asymmetric signature algorithm of the policy.
+        /// </summary>
+        public static SignatureData Sign(ISecurityProvider securityProvider, string securityPolicyUri, ICertificate certificate, byte[] dataToSign)
+        {
+            if (securityPolicyUri == SecurityPolicies.None || certificate == null)
+            {
+                return new SignatureData();
+            }
+
+            using (var cryptoProvider = securityProvider.CreateCryptoProvider(new CryptoProviderSettings { SecurityProfileUri = securityPolicyUri }))
+            {
+                var signature = new byte[cryptoProvider.GetAsymmetricSignatureSize(certificate)];
+                cryptoProvider.AsymmetricSign(certificate, new ArraySegment<byte>(dataToSign), new ArraySegment<byte>(signature));
+
+                return new SignatureData
+                {
+                    Algorithm = cryptoProvider.AsymmetricSignatureAlgorithmUri,
+                    Signature = signature
+                };
+            }
+        }
+
+        /// <summary>
+        /// Verifies a signature made by Sign with the public key of the certificate; policy None needs no signature.
+        /// </summary>
+        public static bool Verify(ISecurityProvider securityProvider, string securityPolicyUri, ICertificate certificate, byte[] dataToVerify, SignatureData signature)
+        {
+            if (securityPolicyUri == SecurityPolicies.None)
+            {
+                return true;
+            }
+
+            if (certificate == null || signature?.Signature == null)
+            {
+                return false;
+            }
+
+            using (var cryptoProvider = securityProvider.CreateCryptoProvider(new CryptoProviderSettings { SecurityProfileUri = securityPolicyUri }))
+            {
+                return cryptoProvider.AsymmetricVerify(certificate, new ArraySegment<byte>(dataToVerify), new ArraySegment<byte>(signature.Signature));
+            }
+        }
+
         public static byte[] PSHA1(byte[] secret, string label, byte[] data, int offset, int length)
         {
             using (var hmac = new HMACSHA1(secret))

@@ -22,7 +22,7 @@ namespace NormeTra.UaBase
     /// <summary>
     /// The module info of the stack (used as generic argument of TraceBase).
     /// </summary>
-    public class TraceStackModuleInfo
+    public class TraceStackModuleInfo : TraceBase<TraceStackModuleInfo>
     {
     }
 
