@@ -943,4 +943,51 @@ namespace NormeTra.UaBase
         }
     }
     #endregion
+
+    #region WhereClauseCollection Class
+    /// <summary>
+    /// A collection of ContentFilterElement values.
+    /// </summary>
+    [CollectionDataContract(Name = "ListOfContentFilterElement", Namespace = Namespaces.OpcUaXsd, ItemName = "ContentFilterElement")]
+    public class WhereClauseCollection : List<ContentFilterElement>, ICloneable
+    {
+        public WhereClauseCollection() {}
+
+        public WhereClauseCollection(int capacity) : base(capacity) {}
+
+        public WhereClauseCollection(IEnumerable<ContentFilterElement> collection) : base(collection) {}
+
+        public static implicit operator WhereClauseCollection(ContentFilterElement[] values)
+        {
+            if (values != null)
+            {
+                return new WhereClauseCollection(values);
+            }
+
+            return new WhereClauseCollection();
+        }
+
+        public static explicit operator ContentFilterElement[](WhereClauseCollection values)
+        {
+            if (values != null)
+            {
+                return values.ToArray();
+            }
+
+            return null;
+        }
+
+        public object Clone()
+        {
+            WhereClauseCollection clone = new WhereClauseCollection(this.Count);
+
+            for (int ii = 0; ii < this.Count; ii++)
+            {
+                clone.Add((ContentFilterElement)TypeUtils.Clone(this[ii]));
+            }
+
+            return clone;
+        }
+    }
+    #endregion
 }
