@@ -1661,7 +1661,7 @@ namespace NormeTra.UaBase
     /// A collection of EndpointDescription values.
     /// </summary>
     [CollectionDataContract(Name = "ListOfEndpointDescription", Namespace = Namespaces.OpcUaXsd, ItemName = "EndpointDescription")]
-    public class EndpointDescriptionCollection : List<EndpointDescription>, ICloneable
+    public partial class EndpointDescriptionCollection : List<EndpointDescription>, ICloneable
     {
         public EndpointDescriptionCollection() {}
 
@@ -1702,6 +1702,39 @@ namespace NormeTra.UaBase
         }
     }
     #endregion
+    #region EndpointDescriptionCollection Class
+    public partial class EndpointDescriptionCollection
+    {
+        /// <summary>
+        /// Checks if another collection holds the same endpoints (as EndpointDescriptionComparer compares them), in any order.
+        /// </summary>
+        public bool IsEquivalentTo(EndpointDescriptionCollection other)
+        {
+            if (other == null || other.Count != Count)
+            {
+                return false;
+            }
+
+            var comparer = new EndpointDescriptionComparer();
+            var unmatched = new List<EndpointDescription>(other);
+
+            foreach (EndpointDescription endpoint in this)
+            {
+                int index = unmatched.FindIndex(candidate => comparer.Equals(endpoint, candidate));
+
+                if (index < 0)
+                {
+                    return false;
+                }
+
+                unmatched.RemoveAt(index);
+            }
+
+            return true;
+        }
+    }
+    #endregion
+
     #region IServiceRequest Interface
     /// <summary>
     /// A request to a service.
