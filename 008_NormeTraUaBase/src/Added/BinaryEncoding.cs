@@ -776,7 +776,7 @@ namespace NormeTra.UaBase
         {
             NodeId typeId = ReadNodeId(null);
             ExpandedNodeId absoluteId = NodeId.ToAbsoluteNodeId(typeId, m_context.NamespaceUris);
-            Type actualType = m_context.Factory.GetSystemType(absoluteId);
+            Type actualType = (m_context.Factory ?? EncodeableFactory.GlobalFactory).GetSystemType(absoluteId);
 
             if (actualType == null)
             {
@@ -1094,7 +1094,7 @@ namespace NormeTra.UaBase
             }
 
             int length = m_reader.ReadInt32();
-            Type systemType = m_context.Factory.GetSystemType(absoluteId);
+            Type systemType = (m_context.Factory ?? EncodeableFactory.GlobalFactory).GetSystemType(absoluteId);
 
             if (length < 0)
             {
