@@ -415,7 +415,7 @@ namespace NormeTra.UaBase
         public const uint BadRequestTooLarge = 0x80B80000;
 
         /// <summary>
-        /// The response message size exceeds limits set by the client.
+        /// The response message size exceeds limits set by the client or server.
         /// </summary>
         public const uint BadResponseTooLarge = 0x80B90000;
 
@@ -535,7 +535,7 @@ namespace NormeTra.UaBase
             { BadInvalidState, new StatusCodeDescription(BadInvalidState, "BadInvalidState", "The operation cannot be completed because the object is closed, uninitialized or in some other invalid state.") },
             { BadOperationAbandoned, new StatusCodeDescription(BadOperationAbandoned, "BadOperationAbandoned", "The asynchronous operation was abandoned by the caller.") },
             { BadRequestTooLarge, new StatusCodeDescription(BadRequestTooLarge, "BadRequestTooLarge", "The request message size exceeds limits set by the server.") },
-            { BadResponseTooLarge, new StatusCodeDescription(BadResponseTooLarge, "BadResponseTooLarge", "The response message size exceeds limits set by the client.") },
+            { BadResponseTooLarge, new StatusCodeDescription(BadResponseTooLarge, "BadResponseTooLarge", "The response message size exceeds limits set by the client or server.") },
             { BadProtocolVersionUnsupported, new StatusCodeDescription(BadProtocolVersionUnsupported, "BadProtocolVersionUnsupported", "The applications do not have compatible protocol versions.") },
             { BadIdentityChangeNotSupported, new StatusCodeDescription(BadIdentityChangeNotSupported, "BadIdentityChangeNotSupported", "The server does not support changing the user identity assigned to the session.") },
             { BadSecurityModeInsufficient, new StatusCodeDescription(BadSecurityModeInsufficient, "BadSecurityModeInsufficient", "The operation is not permitted over the current secure channel.") },
