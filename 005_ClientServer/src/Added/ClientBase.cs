@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Threading;
+using System.Threading.Tasks;
 using NormeTra.UaBase;
 
 namespace NormeTra.UaClient
@@ -58,6 +59,11 @@ namespace NormeTra.UaClient
         public long LastResponseTicks { get; private set; }
 
         /// <summary>
+        /// True once the proxy was disposed.
+        /// </summary>
+        public bool Disposed { get; private set; }
+
+        /// <summary>
         /// Closes the channel.
         /// </summary>
         public virtual void Close()
@@ -84,13 +90,29 @@ namespace NormeTra.UaClient
             {
                 var channel = Interlocked.Exchange(ref m_channel, null);
                 channel?.Dispose();
+                Disposed = true;
             }
+        }
+
+        /// <summary>
+        /// Sends a request and returns its response; a ServiceFault or a bad service result becomes a StatusException.
+        /// </summary>
+        public async Task<IServiceResponse> RequestAsync(IServiceRequest request, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            var channel = PrepareRequest(request);
+            var response = await channel.SendRequestAsync(request).WaitAsync(cancellationToken).ConfigureAwait(false);
+            return CheckResponse<IServiceResponse>(response);
         }
 
         /// <summary>
         /// Completes the request's header (handle, time stamp, timeout) and sends it over the channel.
         /// </summary>
         protected IAsyncResult BeginSendRequest(IServiceRequest request, AsyncCallback callback, object asyncState)
+        {
+            return PrepareRequest(request).BeginSendRequest(request, callback, asyncState);
+        }
+
+        private ITransportChannel PrepareRequest(IServiceRequest request)
         {
             var channel = m_channel ?? throw new ObjectDisposedException(GetType().Name);
             var header = request.RequestHeader ?? new RequestHeader();
@@ -108,7 +130,7 @@ namespace NormeTra.UaClient
             }
 
             request.RequestHeader = header;
-            return channel.BeginSendRequest(request, callback, asyncState);
+            return channel;
         }
 
         /// <summary>
@@ -117,7 +139,11 @@ namespace NormeTra.UaClient
         protected T EndSendRequest<T>(IAsyncResult result) where T : class, IServiceResponse
         {
             var channel = m_channel ?? throw new ObjectDisposedException(GetType().Name);
-            var response = channel.EndSendRequest(result);
+            return CheckResponse<T>(channel.EndSendRequest(result));
+        }
+
+        private T CheckResponse<T>(IServiceResponse response) where T : class, IServiceResponse
+        {
             LastResponseTicks = Environment.TickCount64;
 
             if (response is ServiceFault fault)
@@ -190,7 +216,7 @@ namespace NormeTra.UaClient
                 ProtocolFactory = factory,
                 ProtocolSettings = factory.CreateChannelSettings(application, endpoint),
                 ClientCertificates = application.ApplicationCertificate != null ? new[] { application.ApplicationCertificate } : null,
-                NamespaceUris = new NamespaceTable(),
+                NamespaceUris = application.NamespaceUris ?? new NamespaceTable(),
                 Factory = application.KnownTypeFactory ?? EncodeableFactory.GlobalFactory
             };
 
@@ -262,6 +288,14 @@ namespace NormeTra.UaClient
             int timeout)
         {
             return new SessionClient(CreateChannel(application, endpoint, configuration, connectionGroup, timeout));
+        }
+
+        /// <summary>
+        /// Closes the session on the server and waits for the answer.
+        /// </summary>
+        public ResponseHeader CloseSession(RequestHeader requestHeader, bool deleteSubscriptions)
+        {
+            return EndCloseSession(BeginCloseSession(requestHeader, deleteSubscriptions, null, null));
         }
     }
 }

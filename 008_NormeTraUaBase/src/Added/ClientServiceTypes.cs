@@ -10,7 +10,7 @@ namespace NormeTra.UaBase
 	/// The view to browse.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ViewDescription : IEncodeable, ICloneable
+	public partial class ViewDescription : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_viewId;
@@ -223,7 +223,7 @@ namespace NormeTra.UaBase
 	/// A request to browse the references from a node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseDescription : IEncodeable, ICloneable
+	public partial class BrowseDescription : IEncodeable, ICloneable
 	{
 		/// <summary>
 		/// Data the caller keeps with the operation (not encoded).
@@ -479,7 +479,7 @@ namespace NormeTra.UaBase
 	/// The description of a reference.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReferenceDescription : IEncodeable, ICloneable
+	public partial class ReferenceDescription : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_referenceTypeId;
@@ -744,7 +744,7 @@ namespace NormeTra.UaBase
 	/// The result of a browse operation.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseResult : IEncodeable, ICloneable
+	public partial class BrowseResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -957,7 +957,7 @@ namespace NormeTra.UaBase
 	/// An element in a relative path.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RelativePathElement : IEncodeable, ICloneable
+	public partial class RelativePathElement : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_referenceTypeId;
@@ -1183,7 +1183,7 @@ namespace NormeTra.UaBase
 	/// A relative path constructed from reference types and browse names.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RelativePath : IEncodeable, ICloneable
+	public partial class RelativePath : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private RelativePathElementCollection m_elements;
@@ -1370,7 +1370,7 @@ namespace NormeTra.UaBase
 	/// A request to translate a path into a node id.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowsePath : IEncodeable, ICloneable
+	public partial class BrowsePath : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_startingNode;
@@ -1570,7 +1570,7 @@ namespace NormeTra.UaBase
 	/// The target of the translated path.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowsePathTarget : IEncodeable, ICloneable
+	public partial class BrowsePathTarget : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ExpandedNodeId m_targetId;
@@ -1770,7 +1770,7 @@ namespace NormeTra.UaBase
 	/// The result of a translate operation.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowsePathResult : IEncodeable, ICloneable
+	public partial class BrowsePathResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -1970,7 +1970,7 @@ namespace NormeTra.UaBase
 	/// A description of the data to return for a query.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryDataDescription : IEncodeable, ICloneable
+	public partial class QueryDataDescription : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private RelativePath m_relativePath;
@@ -2183,7 +2183,7 @@ namespace NormeTra.UaBase
 	/// A type definition node to query.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class NodeTypeDescription : IEncodeable, ICloneable
+	public partial class NodeTypeDescription : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ExpandedNodeId m_typeDefinitionNode;
@@ -2396,7 +2396,7 @@ namespace NormeTra.UaBase
 	/// A node returned by a query.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryDataSet : IEncodeable, ICloneable
+	public partial class QueryDataSet : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ExpandedNodeId m_nodeId;
@@ -2609,7 +2609,7 @@ namespace NormeTra.UaBase
 	/// An element of a content filter.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ContentFilterElement : IEncodeable, ICloneable
+	public partial class ContentFilterElement : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private FilterOperator m_filterOperator;
@@ -2809,7 +2809,7 @@ namespace NormeTra.UaBase
 	/// A filter built from content filter elements.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ContentFilter : IEncodeable, ICloneable
+	public partial class ContentFilter : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ContentFilterElementCollection m_elements;
@@ -2996,7 +2996,7 @@ namespace NormeTra.UaBase
 	/// The base of the content filter operands.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class FilterOperand : IEncodeable, ICloneable
+	public partial class FilterOperand : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -3170,7 +3170,7 @@ namespace NormeTra.UaBase
 	/// An operand that refers to another element of the filter.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ElementOperand : FilterOperand
+	public partial class ElementOperand : FilterOperand
 	{
 		#region Private Fields
 		private uint m_index;
@@ -3362,7 +3362,7 @@ namespace NormeTra.UaBase
 	/// An operand that holds a literal value.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class LiteralOperand : FilterOperand
+	public partial class LiteralOperand : FilterOperand
 	{
 		#region Private Fields
 		private Variant m_value;
@@ -3554,7 +3554,7 @@ namespace NormeTra.UaBase
 	/// An operand that refers to an attribute of a node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AttributeOperand : FilterOperand
+	public partial class AttributeOperand : FilterOperand
 	{
 		#region Private Fields
 		private NodeId m_nodeId;
@@ -3798,7 +3798,7 @@ namespace NormeTra.UaBase
 	/// An operand that refers to an attribute of an instance declaration.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SimpleAttributeOperand : FilterOperand
+	public partial class SimpleAttributeOperand : FilterOperand
 	{
 		#region Private Fields
 		private NodeId m_typeDefinitionId;
@@ -4029,7 +4029,7 @@ namespace NormeTra.UaBase
 	/// The result of checking a content filter element.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ContentFilterElementResult : IEncodeable, ICloneable
+	public partial class ContentFilterElementResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -4242,7 +4242,7 @@ namespace NormeTra.UaBase
 	/// The result of checking a content filter.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ContentFilterResult : IEncodeable, ICloneable
+	public partial class ContentFilterResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ContentFilterElementResultCollection m_elementResults;
@@ -4442,7 +4442,7 @@ namespace NormeTra.UaBase
 	/// A value to read.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadValueId : IEncodeable, ICloneable
+	public partial class ReadValueId : IEncodeable, ICloneable
 	{
 		/// <summary>
 		/// Data the caller keeps with the operation (not encoded).
@@ -4672,7 +4672,7 @@ namespace NormeTra.UaBase
 	/// A node whose history is read.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryReadValueId : IEncodeable, ICloneable
+	public partial class HistoryReadValueId : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_nodeId;
@@ -4898,7 +4898,7 @@ namespace NormeTra.UaBase
 	/// The base of the history read details.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryReadDetails : IEncodeable, ICloneable
+	public partial class HistoryReadDetails : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -5072,7 +5072,7 @@ namespace NormeTra.UaBase
 	/// The details of a history read of events.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadEventDetails : HistoryReadDetails
+	public partial class ReadEventDetails : HistoryReadDetails
 	{
 		#region Private Fields
 		private uint m_numValuesPerNode;
@@ -5303,7 +5303,7 @@ namespace NormeTra.UaBase
 	/// The details of a history read of raw or modified values.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadRawModifiedDetails : HistoryReadDetails
+	public partial class ReadRawModifiedDetails : HistoryReadDetails
 	{
 		#region Private Fields
 		private bool m_isReadModified;
@@ -5547,7 +5547,7 @@ namespace NormeTra.UaBase
 	/// The details of a history read at given times.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadAtTimeDetails : HistoryReadDetails
+	public partial class ReadAtTimeDetails : HistoryReadDetails
 	{
 		#region Private Fields
 		private DateTimeCollection m_reqTimes;
@@ -5752,7 +5752,7 @@ namespace NormeTra.UaBase
 	/// The details of a history read of processed values.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadProcessedDetails : HistoryReadDetails
+	public partial class ReadProcessedDetails : HistoryReadDetails
 	{
 		#region Private Fields
 		private DateTime m_startTime;
@@ -5996,7 +5996,7 @@ namespace NormeTra.UaBase
 	/// The values returned by a history read.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryData : IEncodeable, ICloneable
+	public partial class HistoryData : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private DataValueCollection m_dataValues;
@@ -6183,7 +6183,7 @@ namespace NormeTra.UaBase
 	/// The events returned by a history read.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryEvent : IEncodeable, ICloneable
+	public partial class HistoryEvent : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private HistoryEventFieldListCollection m_events;
@@ -6370,7 +6370,7 @@ namespace NormeTra.UaBase
 	/// A value to write.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class WriteValue : IEncodeable, ICloneable
+	public partial class WriteValue : IEncodeable, ICloneable
 	{
 		/// <summary>
 		/// Data the caller keeps with the operation (not encoded).
@@ -6600,7 +6600,7 @@ namespace NormeTra.UaBase
 	/// The base of the history update details.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryUpdateDetails : IEncodeable, ICloneable
+	public partial class HistoryUpdateDetails : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_nodeId;
@@ -6787,7 +6787,7 @@ namespace NormeTra.UaBase
 	/// The details of a history update of values.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UpdateDataDetails : HistoryUpdateDetails
+	public partial class UpdateDataDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private PerformUpdateType m_performInsertReplace;
@@ -6992,7 +6992,7 @@ namespace NormeTra.UaBase
 	/// The details of a history update of events.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UpdateEventDetails : HistoryUpdateDetails
+	public partial class UpdateEventDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private PerformUpdateType m_performInsertReplace;
@@ -7210,7 +7210,7 @@ namespace NormeTra.UaBase
 	/// The details of a history delete of raw or modified values.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteRawModifiedDetails : HistoryUpdateDetails
+	public partial class DeleteRawModifiedDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private bool m_isDeleteModified;
@@ -7428,7 +7428,7 @@ namespace NormeTra.UaBase
 	/// The details of a history delete at given times.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteAtTimeDetails : HistoryUpdateDetails
+	public partial class DeleteAtTimeDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private DateTimeCollection m_reqTimes;
@@ -7620,7 +7620,7 @@ namespace NormeTra.UaBase
 	/// The details of a history delete of events.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteEventDetails : HistoryUpdateDetails
+	public partial class DeleteEventDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private ByteStringCollection m_eventIds;
@@ -7812,7 +7812,7 @@ namespace NormeTra.UaBase
 	/// The result of a method call.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CallMethodResult : IEncodeable, ICloneable
+	public partial class CallMethodResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -8038,7 +8038,7 @@ namespace NormeTra.UaBase
 	/// The base of the monitoring filters.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoringFilter : IEncodeable, ICloneable
+	public partial class MonitoringFilter : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -8212,7 +8212,7 @@ namespace NormeTra.UaBase
 	/// A filter of data changes.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DataChangeFilter : MonitoringFilter
+	public partial class DataChangeFilter : MonitoringFilter
 	{
 		#region Private Fields
 		private DataChangeTrigger m_trigger;
@@ -8430,7 +8430,7 @@ namespace NormeTra.UaBase
 	/// A filter of events.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EventFilter : MonitoringFilter
+	public partial class EventFilter : MonitoringFilter
 	{
 		#region Private Fields
 		private SimpleAttributeOperandCollection m_selectClauses;
@@ -8635,7 +8635,7 @@ namespace NormeTra.UaBase
 	/// The configuration of an aggregate.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AggregateConfiguration : IEncodeable, ICloneable
+	public partial class AggregateConfiguration : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private bool m_useServerCapabilitiesDefaults;
@@ -8874,7 +8874,7 @@ namespace NormeTra.UaBase
 	/// The base of the monitoring filter results.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoringFilterResult : IEncodeable, ICloneable
+	public partial class MonitoringFilterResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -9048,7 +9048,7 @@ namespace NormeTra.UaBase
 	/// The result of checking an event filter.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EventFilterResult : MonitoringFilterResult
+	public partial class EventFilterResult : MonitoringFilterResult
 	{
 		#region Private Fields
 		private StatusCodeCollection m_selectClauseResults;
@@ -9266,7 +9266,7 @@ namespace NormeTra.UaBase
 	/// The parameters of a monitored item.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoringParameters : IEncodeable, ICloneable
+	public partial class MonitoringParameters : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_clientHandle;
@@ -9505,7 +9505,7 @@ namespace NormeTra.UaBase
 	/// The result of creating a monitored item.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoredItemCreateResult : IEncodeable, ICloneable
+	public partial class MonitoredItemCreateResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -9744,7 +9744,7 @@ namespace NormeTra.UaBase
 	/// The result of modifying a monitored item.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoredItemModifyResult : IEncodeable, ICloneable
+	public partial class MonitoredItemModifyResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -9970,7 +9970,7 @@ namespace NormeTra.UaBase
 	/// A message with the notifications of a subscription.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class NotificationMessage : IEncodeable, ICloneable
+	public partial class NotificationMessage : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_sequenceNumber;
@@ -10183,7 +10183,7 @@ namespace NormeTra.UaBase
 	/// The acknowledgement of a notification message.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SubscriptionAcknowledgement : IEncodeable, ICloneable
+	public partial class SubscriptionAcknowledgement : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_subscriptionId;
@@ -10383,7 +10383,7 @@ namespace NormeTra.UaBase
 	/// The result of transferring a subscription.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TransferResult : IEncodeable, ICloneable
+	public partial class TransferResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -10583,7 +10583,7 @@ namespace NormeTra.UaBase
 	/// The fields of an event.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EventFieldList : IEncodeable, ICloneable
+	public partial class EventFieldList : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_clientHandle;
@@ -10783,7 +10783,7 @@ namespace NormeTra.UaBase
 	/// The fields of an event read from the history.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryEventFieldList : IEncodeable, ICloneable
+	public partial class HistoryEventFieldList : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private VariantCollection m_eventFields;
@@ -10970,7 +10970,7 @@ namespace NormeTra.UaBase
 	/// A software certificate with a digital signature.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SignedSoftwareCertificate : IEncodeable, ICloneable
+	public partial class SignedSoftwareCertificate : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private byte[] m_certificateData;
@@ -11170,7 +11170,7 @@ namespace NormeTra.UaBase
 	/// A digital signature.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SignatureData : IEncodeable, ICloneable
+	public partial class SignatureData : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private string m_algorithm;
@@ -11370,7 +11370,7 @@ namespace NormeTra.UaBase
 	/// The base of the user identity tokens.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UserIdentityToken : IEncodeable, ICloneable
+	public partial class UserIdentityToken : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private string m_policyId;
@@ -11557,7 +11557,7 @@ namespace NormeTra.UaBase
 	/// A node to add.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddNodesItem : IEncodeable, ICloneable
+	public partial class AddNodesItem : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ExpandedNodeId m_parentNodeId;
@@ -11822,7 +11822,7 @@ namespace NormeTra.UaBase
 	/// A reference to add.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddReferencesItem : IEncodeable, ICloneable
+	public partial class AddReferencesItem : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_sourceNodeId;
@@ -12074,7 +12074,7 @@ namespace NormeTra.UaBase
 	/// A node to delete.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteNodesItem : IEncodeable, ICloneable
+	public partial class DeleteNodesItem : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_nodeId;
@@ -12274,7 +12274,7 @@ namespace NormeTra.UaBase
 	/// A reference to delete.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteReferencesItem : IEncodeable, ICloneable
+	public partial class DeleteReferencesItem : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_sourceNodeId;
@@ -12513,7 +12513,7 @@ namespace NormeTra.UaBase
 	/// The result of adding a node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddNodesResult : IEncodeable, ICloneable
+	public partial class AddNodesResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -12713,7 +12713,7 @@ namespace NormeTra.UaBase
 	/// An argument of a method.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class Argument : IEncodeable, ICloneable
+	public partial class Argument : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private string m_name;
@@ -12952,7 +12952,7 @@ namespace NormeTra.UaBase
 	/// A value of an enumeration.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EnumValueType : IEncodeable, ICloneable
+	public partial class EnumValueType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private long m_value;
@@ -13165,7 +13165,7 @@ namespace NormeTra.UaBase
 	/// The engineering units of a value.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EUInformation : IEncodeable, ICloneable
+	public partial class EUInformation : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private string m_namespaceUri;
@@ -13391,7 +13391,7 @@ namespace NormeTra.UaBase
 	/// A change of the address space.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModelChangeStructureDataType : IEncodeable, ICloneable
+	public partial class ModelChangeStructureDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_affected;
@@ -13604,7 +13604,7 @@ namespace NormeTra.UaBase
 	/// A semantic change of a node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SemanticChangeStructureDataType : IEncodeable, ICloneable
+	public partial class SemanticChangeStructureDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private NodeId m_affected;
@@ -13804,7 +13804,7 @@ namespace NormeTra.UaBase
 	/// An annotation of a historical value.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class Annotation : IEncodeable, ICloneable
+	public partial class Annotation : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private string m_message;
@@ -14017,7 +14017,7 @@ namespace NormeTra.UaBase
 	/// The offset of a time zone.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TimeZoneDataType : IEncodeable, ICloneable
+	public partial class TimeZoneDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private short m_offset;
@@ -14217,7 +14217,7 @@ namespace NormeTra.UaBase
 	/// The information about a modification of a historical value.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModificationInfo : IEncodeable, ICloneable
+	public partial class ModificationInfo : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private DateTime m_modificationTime;
@@ -14430,7 +14430,7 @@ namespace NormeTra.UaBase
 	/// The details of a history update of structured values.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UpdateStructureDataDetails : HistoryUpdateDetails
+	public partial class UpdateStructureDataDetails : HistoryUpdateDetails
 	{
 		#region Private Fields
 		private PerformUpdateType m_performInsertReplace;
@@ -14635,7 +14635,7 @@ namespace NormeTra.UaBase
 	/// A server found on the network.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ServerOnNetwork : IEncodeable, ICloneable
+	public partial class ServerOnNetwork : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_recordId;
@@ -14861,7 +14861,7 @@ namespace NormeTra.UaBase
 	/// The contents of a trust list.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TrustListDataType : IEncodeable, ICloneable
+	public partial class TrustListDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_specifiedLists;
@@ -15100,7 +15100,7 @@ namespace NormeTra.UaBase
 	/// A reference to a part of a PubSub configuration.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class PubSubConfigurationRefDataType : IEncodeable, ICloneable
+	public partial class PubSubConfigurationRefDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_configurationMask;
@@ -15326,7 +15326,7 @@ namespace NormeTra.UaBase
 	/// The value of a part of a PubSub configuration.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class PubSubConfigurationValueDataType : IEncodeable, ICloneable
+	public partial class PubSubConfigurationValueDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private PubSubConfigurationRefDataType m_configurationElement;
@@ -15539,7 +15539,7 @@ namespace NormeTra.UaBase
 	/// The result of parsing a query node type.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ParsingResult : IEncodeable, ICloneable
+	public partial class ParsingResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -15752,7 +15752,7 @@ namespace NormeTra.UaBase
 	/// The result of a history read of one node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryReadResult : IEncodeable, ICloneable
+	public partial class HistoryReadResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -15965,7 +15965,7 @@ namespace NormeTra.UaBase
 	/// The result of a history update of one node.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryUpdateResult : IEncodeable, ICloneable
+	public partial class HistoryUpdateResult : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private StatusCode m_statusCode;
@@ -16178,7 +16178,7 @@ namespace NormeTra.UaBase
 	/// The modified values returned by a history read.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryModifiedData : HistoryData
+	public partial class HistoryModifiedData : HistoryData
 	{
 		#region Private Fields
 		private ModificationInfoCollection m_modificationInfos;
@@ -16370,7 +16370,7 @@ namespace NormeTra.UaBase
 	/// The base of the notifications in a notification message.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class NotificationData : IEncodeable, ICloneable
+	public partial class NotificationData : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -16544,7 +16544,7 @@ namespace NormeTra.UaBase
 	/// A data change of a monitored item.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoredItemNotification : IEncodeable, ICloneable
+	public partial class MonitoredItemNotification : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_clientHandle;
@@ -16744,7 +16744,7 @@ namespace NormeTra.UaBase
 	/// The data changes of a subscription.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DataChangeNotification : NotificationData
+	public partial class DataChangeNotification : NotificationData
 	{
 		#region Private Fields
 		private MonitoredItemNotificationCollection m_monitoredItems;
@@ -16949,7 +16949,7 @@ namespace NormeTra.UaBase
 	/// The events of a subscription.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EventNotificationList : NotificationData
+	public partial class EventNotificationList : NotificationData
 	{
 		#region Private Fields
 		private EventFieldListCollection m_events;
@@ -17141,7 +17141,7 @@ namespace NormeTra.UaBase
 	/// A change of the status of a subscription.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class StatusChangeNotification : NotificationData
+	public partial class StatusChangeNotification : NotificationData
 	{
 		#region Private Fields
 		private StatusCode m_status;
@@ -17346,7 +17346,7 @@ namespace NormeTra.UaBase
 	/// A filter that computes an aggregate.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AggregateFilter : MonitoringFilter
+	public partial class AggregateFilter : MonitoringFilter
 	{
 		#region Private Fields
 		private DateTime m_startTime;
@@ -17577,7 +17577,7 @@ namespace NormeTra.UaBase
 	/// The revised values of an aggregate filter.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AggregateFilterResult : MonitoringFilterResult
+	public partial class AggregateFilterResult : MonitoringFilterResult
 	{
 		#region Private Fields
 		private DateTime m_revisedStartTime;
@@ -17795,7 +17795,7 @@ namespace NormeTra.UaBase
 	/// A token of an anonymous user.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AnonymousIdentityToken : UserIdentityToken
+	public partial class AnonymousIdentityToken : UserIdentityToken
 	{
 		#region Private Fields
 		#endregion
@@ -17974,7 +17974,7 @@ namespace NormeTra.UaBase
 	/// A token of a user name and password.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UserNameIdentityToken : UserIdentityToken
+	public partial class UserNameIdentityToken : UserIdentityToken
 	{
 		/// <summary>
 		/// The password in clear text, before it is encoded into Password (not encoded).
@@ -18196,7 +18196,7 @@ namespace NormeTra.UaBase
 	/// A token of an X509 certificate.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class X509IdentityToken : UserIdentityToken
+	public partial class X509IdentityToken : UserIdentityToken
 	{
 		#region Private Fields
 		private byte[] m_certificateData;
@@ -18388,7 +18388,7 @@ namespace NormeTra.UaBase
 	/// A token issued by an external authorization service.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class IssuedIdentityToken : UserIdentityToken
+	public partial class IssuedIdentityToken : UserIdentityToken
 	{
 		#region Private Fields
 		private byte[] m_tokenData;
@@ -18593,7 +18593,7 @@ namespace NormeTra.UaBase
 	/// A method to call.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CallMethodRequest : IEncodeable, ICloneable
+	public partial class CallMethodRequest : IEncodeable, ICloneable
 	{
 		/// <summary>
 		/// Data the caller keeps with the operation (not encoded).
@@ -18810,7 +18810,7 @@ namespace NormeTra.UaBase
 	/// A monitored item to create.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoredItemCreateRequest : IEncodeable, ICloneable
+	public partial class MonitoredItemCreateRequest : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private ReadValueId m_itemToMonitor;
@@ -19023,7 +19023,7 @@ namespace NormeTra.UaBase
 	/// A monitored item to modify.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class MonitoredItemModifyRequest : IEncodeable, ICloneable
+	public partial class MonitoredItemModifyRequest : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		private uint m_monitoredItemId;
@@ -19223,7 +19223,7 @@ namespace NormeTra.UaBase
 	/// The base of the definitions of a DataType.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DataTypeDefinitionDataType : IEncodeable, ICloneable
+	public partial class DataTypeDefinitionDataType : IEncodeable, ICloneable
 	{
 		#region Private Fields
 		#endregion
@@ -19397,7 +19397,7 @@ namespace NormeTra.UaBase
 	/// The definition of a structured DataType.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class StructureDefinitionDataType : DataTypeDefinitionDataType
+	public partial class StructureDefinitionDataType : DataTypeDefinitionDataType
 	{
 		#region Private Fields
 		private NodeId m_defaultEncodingId;
@@ -19628,7 +19628,7 @@ namespace NormeTra.UaBase
 	/// A field of an enumeration DataType.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EnumField : EnumValueType
+	public partial class EnumField : EnumValueType
 	{
 		#region Private Fields
 		private string m_name;
@@ -19820,7 +19820,7 @@ namespace NormeTra.UaBase
 	/// The definition of an enumeration DataType.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class EnumDefinitionDataType : DataTypeDefinitionDataType
+	public partial class EnumDefinitionDataType : DataTypeDefinitionDataType
 	{
 		#region Private Fields
 		private EnumFieldCollection m_fields;
@@ -20012,7 +20012,7 @@ namespace NormeTra.UaBase
 	/// The FindServers service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class FindServersRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class FindServersRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -20238,7 +20238,7 @@ namespace NormeTra.UaBase
 	/// The FindServers service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class FindServersResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class FindServersResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -20438,7 +20438,7 @@ namespace NormeTra.UaBase
 	/// The FindServersOnNetwork service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class FindServersOnNetworkRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class FindServersOnNetworkRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -20664,7 +20664,7 @@ namespace NormeTra.UaBase
 	/// The FindServersOnNetwork service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class FindServersOnNetworkResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class FindServersOnNetworkResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -20877,7 +20877,7 @@ namespace NormeTra.UaBase
 	/// The CreateSession service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateSessionRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class CreateSessionRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -21168,7 +21168,7 @@ namespace NormeTra.UaBase
 	/// The CreateSession service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateSessionResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class CreateSessionResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -21472,7 +21472,7 @@ namespace NormeTra.UaBase
 	/// The ActivateSession service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ActivateSessionRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class ActivateSessionRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -21724,7 +21724,7 @@ namespace NormeTra.UaBase
 	/// The ActivateSession service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ActivateSessionResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class ActivateSessionResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -21950,7 +21950,7 @@ namespace NormeTra.UaBase
 	/// The Cancel service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CancelRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class CancelRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -22150,7 +22150,7 @@ namespace NormeTra.UaBase
 	/// The Cancel service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CancelResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class CancelResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -22350,7 +22350,7 @@ namespace NormeTra.UaBase
 	/// The AddNodes service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddNodesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class AddNodesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -22550,7 +22550,7 @@ namespace NormeTra.UaBase
 	/// The AddNodes service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddNodesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class AddNodesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -22763,7 +22763,7 @@ namespace NormeTra.UaBase
 	/// The AddReferences service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddReferencesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class AddReferencesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -22963,7 +22963,7 @@ namespace NormeTra.UaBase
 	/// The AddReferences service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class AddReferencesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class AddReferencesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -23176,7 +23176,7 @@ namespace NormeTra.UaBase
 	/// The DeleteNodes service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteNodesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class DeleteNodesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -23376,7 +23376,7 @@ namespace NormeTra.UaBase
 	/// The DeleteNodes service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteNodesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class DeleteNodesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -23589,7 +23589,7 @@ namespace NormeTra.UaBase
 	/// The DeleteReferences service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteReferencesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class DeleteReferencesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -23789,7 +23789,7 @@ namespace NormeTra.UaBase
 	/// The DeleteReferences service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteReferencesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class DeleteReferencesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -24002,7 +24002,7 @@ namespace NormeTra.UaBase
 	/// The Browse service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class BrowseRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -24228,7 +24228,7 @@ namespace NormeTra.UaBase
 	/// The Browse service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class BrowseResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -24441,7 +24441,7 @@ namespace NormeTra.UaBase
 	/// The BrowseNext service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseNextRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class BrowseNextRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -24654,7 +24654,7 @@ namespace NormeTra.UaBase
 	/// The BrowseNext service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class BrowseNextResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class BrowseNextResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -24867,7 +24867,7 @@ namespace NormeTra.UaBase
 	/// The TranslateBrowsePathsToNodeIds service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TranslateBrowsePathsToNodeIdsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class TranslateBrowsePathsToNodeIdsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -25067,7 +25067,7 @@ namespace NormeTra.UaBase
 	/// The TranslateBrowsePathsToNodeIds service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TranslateBrowsePathsToNodeIdsResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class TranslateBrowsePathsToNodeIdsResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -25280,7 +25280,7 @@ namespace NormeTra.UaBase
 	/// The RegisterNodes service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RegisterNodesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class RegisterNodesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -25480,7 +25480,7 @@ namespace NormeTra.UaBase
 	/// The RegisterNodes service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RegisterNodesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class RegisterNodesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -25680,7 +25680,7 @@ namespace NormeTra.UaBase
 	/// The UnregisterNodes service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UnregisterNodesRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class UnregisterNodesRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -25880,7 +25880,7 @@ namespace NormeTra.UaBase
 	/// The UnregisterNodes service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class UnregisterNodesResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class UnregisterNodesResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -26067,7 +26067,7 @@ namespace NormeTra.UaBase
 	/// The QueryFirst service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryFirstRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class QueryFirstRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -26319,7 +26319,7 @@ namespace NormeTra.UaBase
 	/// The QueryFirst service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryFirstResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class QueryFirstResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -26571,7 +26571,7 @@ namespace NormeTra.UaBase
 	/// The QueryNext service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryNextRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class QueryNextRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -26784,7 +26784,7 @@ namespace NormeTra.UaBase
 	/// The QueryNext service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class QueryNextResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class QueryNextResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -26997,7 +26997,7 @@ namespace NormeTra.UaBase
 	/// The Read service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class ReadRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -27223,7 +27223,7 @@ namespace NormeTra.UaBase
 	/// The Read service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ReadResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class ReadResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -27436,7 +27436,7 @@ namespace NormeTra.UaBase
 	/// The HistoryRead service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryReadRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class HistoryReadRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -27675,7 +27675,7 @@ namespace NormeTra.UaBase
 	/// The HistoryRead service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryReadResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class HistoryReadResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -27888,7 +27888,7 @@ namespace NormeTra.UaBase
 	/// The Write service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class WriteRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class WriteRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -28088,7 +28088,7 @@ namespace NormeTra.UaBase
 	/// The Write service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class WriteResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class WriteResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -28301,7 +28301,7 @@ namespace NormeTra.UaBase
 	/// The HistoryUpdate service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryUpdateRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class HistoryUpdateRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -28501,7 +28501,7 @@ namespace NormeTra.UaBase
 	/// The HistoryUpdate service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class HistoryUpdateResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class HistoryUpdateResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -28714,7 +28714,7 @@ namespace NormeTra.UaBase
 	/// The Call service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CallRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class CallRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -28914,7 +28914,7 @@ namespace NormeTra.UaBase
 	/// The Call service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CallResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class CallResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -29127,7 +29127,7 @@ namespace NormeTra.UaBase
 	/// The CreateMonitoredItems service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class CreateMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -29353,7 +29353,7 @@ namespace NormeTra.UaBase
 	/// The CreateMonitoredItems service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class CreateMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -29566,7 +29566,7 @@ namespace NormeTra.UaBase
 	/// The ModifyMonitoredItems service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModifyMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class ModifyMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -29792,7 +29792,7 @@ namespace NormeTra.UaBase
 	/// The ModifyMonitoredItems service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModifyMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class ModifyMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -30005,7 +30005,7 @@ namespace NormeTra.UaBase
 	/// The SetMonitoringMode service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetMonitoringModeRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class SetMonitoringModeRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -30231,7 +30231,7 @@ namespace NormeTra.UaBase
 	/// The SetMonitoringMode service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetMonitoringModeResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class SetMonitoringModeResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -30444,7 +30444,7 @@ namespace NormeTra.UaBase
 	/// The SetTriggering service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetTriggeringRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class SetTriggeringRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -30683,7 +30683,7 @@ namespace NormeTra.UaBase
 	/// The SetTriggering service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetTriggeringResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class SetTriggeringResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -30922,7 +30922,7 @@ namespace NormeTra.UaBase
 	/// The DeleteMonitoredItems service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class DeleteMonitoredItemsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -31135,7 +31135,7 @@ namespace NormeTra.UaBase
 	/// The DeleteMonitoredItems service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class DeleteMonitoredItemsResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -31348,7 +31348,7 @@ namespace NormeTra.UaBase
 	/// The CreateSubscription service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateSubscriptionRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class CreateSubscriptionRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -31613,7 +31613,7 @@ namespace NormeTra.UaBase
 	/// The CreateSubscription service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class CreateSubscriptionResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class CreateSubscriptionResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -31852,7 +31852,7 @@ namespace NormeTra.UaBase
 	/// The ModifySubscription service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModifySubscriptionRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class ModifySubscriptionRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -32117,7 +32117,7 @@ namespace NormeTra.UaBase
 	/// The ModifySubscription service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class ModifySubscriptionResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class ModifySubscriptionResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -32343,7 +32343,7 @@ namespace NormeTra.UaBase
 	/// The SetPublishingMode service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetPublishingModeRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class SetPublishingModeRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -32556,7 +32556,7 @@ namespace NormeTra.UaBase
 	/// The SetPublishingMode service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class SetPublishingModeResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class SetPublishingModeResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -32769,7 +32769,7 @@ namespace NormeTra.UaBase
 	/// The Publish service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class PublishRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class PublishRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -32969,7 +32969,7 @@ namespace NormeTra.UaBase
 	/// The Publish service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class PublishResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class PublishResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -33234,7 +33234,7 @@ namespace NormeTra.UaBase
 	/// The Republish service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RepublishRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class RepublishRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -33447,7 +33447,7 @@ namespace NormeTra.UaBase
 	/// The Republish service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class RepublishResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class RepublishResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -33647,7 +33647,7 @@ namespace NormeTra.UaBase
 	/// The TransferSubscriptions service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TransferSubscriptionsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class TransferSubscriptionsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
@@ -33860,7 +33860,7 @@ namespace NormeTra.UaBase
 	/// The TransferSubscriptions service response.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class TransferSubscriptionsResponse : IEncodeable, ICloneable, IServiceResponse
+	public partial class TransferSubscriptionsResponse : IEncodeable, ICloneable, IServiceResponse
 	{
 		#region Private Fields
 		private ResponseHeader m_responseHeader;
@@ -34073,7 +34073,7 @@ namespace NormeTra.UaBase
 	/// The DeleteSubscriptions service request.
 	/// </summary>
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
-	public class DeleteSubscriptionsRequest : IEncodeable, ICloneable, IServiceRequest
+	public partial class DeleteSubscriptionsRequest : IEncodeable, ICloneable, IServiceRequest
 	{
 		#region Private Fields
 		private RequestHeader m_requestHeader;
