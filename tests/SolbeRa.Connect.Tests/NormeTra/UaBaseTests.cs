@@ -1,0 +1,111 @@
+using NormeTra.UaBase;
+
+namespace SolbeRa.Connect.Tests.NormeTra;
+
+// The rules of NormeTra.UaBase that endpoint discovery rests on.
+public class UaBaseTests
+{
+    [Fact]
+    public void NodeIds_parse_and_format_in_the_text_form()
+    {
+        var numeric = NodeId.Parse("i=2253");
+        Assert.Equal((ushort)0, numeric.NamespaceIndex);
+        Assert.Equal(IdType.Numeric, numeric.IdType);
+        Assert.Equal(2253u, numeric.Identifier);
+        Assert.Equal(ObjectIds.Server, numeric);
+
+        var text = NodeId.Parse("ns=2;s=Line1.Speed");
+        Assert.Equal(IdType.String, text.IdType);
+        Assert.Equal("ns=2;s=Line1.Speed", text.ToString());
+
+        var expanded = ExpandedNodeId.Parse("nsu=http://solbera.test/UA/;i=5");
+        Assert.Equal("http://solbera.test/UA/", expanded.NamespaceUri);
+        Assert.Equal(5u, expanded.Identifier);
+
+        var table = new NamespaceTable(new[] { "http://solbera.test/UA/" });
+        Assert.Equal(Namespaces.OpcUa, table[0]);
+        Assert.Equal((ushort)1, ExpandedNodeId.ToNodeId(expanded, table).NamespaceIndex);
+
+        Assert.Throws<FormatException>(() => NodeId.Parse("ns=x;i=1"));
+    }
+
+    [Fact]
+    public void StatusCodes_carry_severity_symbol_and_info_bits()
+    {
+        StatusCode timeout = StatusCodes.BadTimeout;
+        Assert.True(timeout.IsBad());
+        Assert.Equal("BadTimeout", timeout.Format());
+        Assert.Equal("The operation timed out.", timeout.Message);
+        Assert.True(StatusCode.IsUncertain(StatusCodes.Uncertain));
+        Assert.True(StatusCode.IsGood(StatusCodes.GoodCallAgain));
+
+        StatusCode limited = new StatusCode(StatusCodes.Good).SetLimitBits(LimitBits.High);
+        Assert.Equal(LimitBits.High, limited.LimitBits);
+        Assert.Equal(StatusCodes.Good, limited.CodeBits);
+        Assert.Equal("0x1234", new StatusCode(0x12340000).Format());
+    }
+
+    [Fact]
+    public void Variants_know_the_type_and_rank_of_their_value()
+    {
+        Assert.Equal(new TypeInfo(BuiltInType.Int32, ValueRanks.Scalar), new Variant(5).TypeInfo);
+        Assert.Equal(TypeInfo.Arrays.String, new Variant(new[] { "a", "b" }).TypeInfo);
+        Assert.Equal(TypeInfo.Scalars.ByteString, new Variant(new byte[] { 1, 2 }).TypeInfo);
+        Assert.Equal(TypeInfo.Scalars.ExtensionObject, new Variant(new ExtensionObject(new UserTokenPolicy())).TypeInfo);
+
+        var matrix = new Variant(new int[2, 3], (TypeInfo)null);
+        Assert.True(matrix.IsMatrix);
+        Assert.Equal(new[] { 2, 3 }, matrix.Dimensions);
+
+        Assert.Equal("42", new Variant(42).ConvertTo(BuiltInType.String).Value);
+        Assert.Equal(7u, new Variant("7").ConvertTo(BuiltInType.UInt32).Value);
+        Assert.Throws<StatusException>(() => new Variant("seven").ConvertTo(BuiltInType.UInt32));
+    }
+
+    [Fact]
+    public void GetEndpoints_messages_survive_the_binary_encoding()
+    {
+        var request = new GetEndpointsRequest
+        {
+            RequestHeader = new RequestHeader { RequestHandle = 7, Timestamp = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc), TimeoutHint = 15000 },
+            EndpointUrl = "opc.tcp://127.0.0.1:4840",
+            ProfileUris = new StringCollection(new[] { "http://opcfoundation.org/UA-Profile/Transport/uatcp-uasc-uabinary" })
+        };
+
+        byte[] bytes = Encode(request);
+        // the message starts with the four-byte NodeId of GetEndpointsRequest_Encoding_DefaultBinary (i=428).
+        Assert.Equal(new byte[] { 0x01, 0x00, 0xAC, 0x01 }, bytes[..4]);
+        Assert.True(request.IsEqual(BinaryDecoder.DecodeMessage(bytes, typeof(GetEndpointsRequest), MessageContext.GlobalContext)));
+
+        var response = new GetEndpointsResponse { ResponseHeader = new ResponseHeader { RequestHandle = 7, AdditionalHeader = new ExtensionObject(new UserTokenPolicy { PolicyId = "x" }) } };
+        foreach (var (policy, mode) in new[] { ("http://opcfoundation.org/UA/SecurityPolicy#None", MessageSecurityMode.None), ("http://opcfoundation.org/UA/SecurityPolicy#Basic256Sha256", MessageSecurityMode.SignAndEncrypt) })
+        {
+            response.Endpoints.Add(new EndpointDescription
+            {
+                EndpointUrl = "opc.tcp://127.0.0.1:4840",
+                SecurityPolicyUri = policy,
+                SecurityMode = mode,
+                ServerCertificate = new byte[] { 0x30, 0x82 },
+                Server = new ApplicationDescription { ApplicationUri = "urn:test", ApplicationName = new LocalizedText("en", "Test"), ApplicationType = ApplicationType.Server },
+                UserIdentityTokens = new UserTokenPolicyCollection { new UserTokenPolicy { PolicyId = "anonymous", TokenType = UserTokenType.Anonymous } }
+            });
+        }
+
+        var decoded = (GetEndpointsResponse)BinaryDecoder.DecodeMessage(Encode(response), null, MessageContext.GlobalContext);
+        Assert.True(response.IsEqual(decoded));
+        Assert.Equal(MessageSecurityMode.SignAndEncrypt, decoded.Endpoints[1].SecurityMode);
+        Assert.Equal("Test", decoded.Endpoints[0].Server.ApplicationName.Text);
+        Assert.Equal("x", ((UserTokenPolicy)decoded.ResponseHeader.AdditionalHeader.Body).PolicyId);
+
+        // a message cut short is a decoding error, not a half-filled response.
+        var cut = Assert.Throws<StatusException>(() => BinaryDecoder.DecodeMessage(Encode(response)[..40], null, MessageContext.GlobalContext));
+        Assert.Equal(StatusCodes.BadDecodingError, cut.StatusCode.CodeBits);
+    }
+
+    private static byte[] Encode(IEncodeable message)
+    {
+        using var stream = new MemoryStream();
+        BinaryEncoder.EncodeMessage(message, stream, MessageContext.GlobalContext);
+        return stream.ToArray();
+    }
+}
