@@ -126,6 +126,20 @@ namespace NormeTra.UaBase
         /// </summary>
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Releases the wait handle.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+            {
+                return;
+            }
+
             lock (m_lock)
             {
                 m_waitHandle?.Dispose();
