@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Security.Authentication;
 using Microsoft.Extensions.Configuration;
-using MQTTnet.Client;
 using Timer = System.Timers.Timer;
 using SolbeRa.Connect.Connector;
 using Serilog.Core;
@@ -19,7 +18,6 @@ using SolbeRa.Connect.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Interface;
 using SolbeRa.Connect.InMemoryQueueService.Interface;
 using SolbeRa.Connect.Common.Model;
-using SolbeRa.Connect.Processor.Interface;
 using SolbeRa.Connect.Common;
 using Microsoft.Extensions.Configuration.Json;
 using MQTTnet.Protocol;
@@ -229,7 +227,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                 var client = Guid.NewGuid();
 
 
-                var mqttFactory = new MqttFactory();
+                var mqttFactory = new MqttClientFactory();
                 mqttClient = mqttFactory.CreateMqttClient();
 
                 var options = new MqttClientOptionsBuilder().WithClientId(machine.DeviceSerialNumber).WithTcpServer(mqttBrokerAddress, mqttBrokerPort, AddressFamily.Unspecified).WithClientId(client.ToString()).WithCredentials(userName, password).WithCleanSession(false);
@@ -247,7 +245,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                 mqttClient.ApplicationMessageReceivedAsync += async e =>
                 {
                     var receivedTopic = e.ApplicationMessage.Topic;
-                    var message = System.Text.Encoding.UTF8.GetString(e.ApplicationMessage.PayloadSegment);
+                    var message = e.ApplicationMessage.ConvertPayloadToString();
 
                     if (receivedTopic == topic)
                     {
@@ -328,7 +326,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
             logger.Debug("Received message from mqtt");
             try
             {
-                MachineLockData responseModel = Newtonsoft.Json.JsonConvert.DeserializeObject<MachineLockData>(System.Text.Encoding.UTF8.GetString(message.Payload));
+                MachineLockData responseModel = Newtonsoft.Json.JsonConvert.DeserializeObject<MachineLockData>(message.ConvertPayloadToString());
                 logger.Information("\n received downtime reason id from mqtt broker : " + responseModel.ReasonId.ToString() + "  " + DateTime.Now.ToString() + "\n");
                 DowntimeReasonEnteredAt = responseModel.DowntimeEnteredAt; // time at which dowtime is entered
                 if (responseModel.ReasonId > 0 && timerStart)
@@ -352,7 +350,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
             logger.Debug("Received message from HandleSkipCycleMessage");
             try
             {
-                SkipCycleLockInfo responseModel = Newtonsoft.Json.JsonConvert.DeserializeObject<SkipCycleLockInfo>(System.Text.Encoding.UTF8.GetString(message.Payload));
+                SkipCycleLockInfo responseModel = Newtonsoft.Json.JsonConvert.DeserializeObject<SkipCycleLockInfo>(message.ConvertPayloadToString());
                 logger.Information("\n received CycleTypeId from mqtt broker : " + responseModel.CycleTypeId.ToString() + "  " + DateTime.Now.ToString() + "\n");
                 DowntimeReasonEnteredAt = responseModel.SkipCycleChangedAt;
                 skipCycle = responseModel.IsIgnoreStarted;

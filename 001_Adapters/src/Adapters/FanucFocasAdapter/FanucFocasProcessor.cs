@@ -8,7 +8,6 @@ using SolbeRa.Connect.FanucFocasAdapter.Model;
 using SolbeRa.Connect.InMemoryQueueService.Interface;
 using SolbeRa.Connect.Processor;
 using MQTTnet;
-using MQTTnet.Client;
 using Newtonsoft.Json;
 using Serilog;
 using Serilog.Events;
@@ -75,8 +74,8 @@ namespace SolbeRa.Connect.FanucFocasAdapter
 
                 #region Initialize Values                
                
-                programsToIgnoreAtCycleStart = settings.IgnoreCycleStartForProgramNumbers.Split(',');
-                programsToIgnoreAtCycleEnd = settings.IgnoreCycleEndForProgramNumbers.Split(',');
+                programsToIgnoreAtCycleStart = settings.IgnoreCycleStartForProgramNumbers.Split(',', StringSplitOptions.TrimEntries);
+                programsToIgnoreAtCycleEnd = settings.IgnoreCycleEndForProgramNumbers.Split(',', StringSplitOptions.TrimEntries);
                 
                 #endregion
             }
@@ -148,7 +147,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                     case (int)FREventType.MachieLock:
                         processedEvent.EventId = (int)ProcessingEventType.MACHINE_LOCK;
                         processedEvent.SetExtraInfo("e1", "Machine Lock");
-                        processedEvent.SetExtraInfo("e5","axes:" +eventData.FREvent.AdditionalData["e1"]);
+                        processedEvent.SetExtraInfo("e5","axes:" +eventData.FREvent.AdditionalData["e5"]);
 
                         processedEvent.EventOccuredAt = rawEvent.EventOccuredAt;
                         SaveProcessedEvent(processedEvent);
