@@ -858,7 +858,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
 
                             //****************** Hear beat logic Starts *******************//
 
-                            while (!m_bCloseConnection)
+                            while (!m_bCloseConnection && !token.IsCancellationRequested)
                             {
 
                                 timeElapsed = DateTime.Now - LastThreadUpdate;

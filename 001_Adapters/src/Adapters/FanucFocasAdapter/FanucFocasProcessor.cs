@@ -400,7 +400,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                             pos = 0;
                         else pos = 256 + ro;
                         int temp1 = int.Parse(eventData.FREvent.AdditionalData["CurrentProgrammedFeedrate"].ToString());
-                        double actualfeedoverride = double.Parse(pos.ToString());
+                        double actualfeedoverride = double.Parse(ro.ToString());
                         actualfeedoverride = (actualfeedoverride / 100) * temp1;
 
                     processedEvent.SetExtraInfo("e1", actualfeedoverride.ToString());
