@@ -33,7 +33,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
         public IInMemoryQueueManager _memoryQueueManager;
         Serilog.Core.Logger _machineLogger =null;              
         Serilog.ILogger logger = null;
-        DateTime lastEventProcessedTime = DateTime.MinValue;
+        DateTime lastEventProcessedTime = DateTime.Now;
 
         public FanucFocasProcessor(IApplicationSettingsService applicationSettingsService, IActivateRepository activateRepository, IInMemoryQueueManager _inMemoryQueueManager) : base(applicationSettingsService, activateRepository, _inMemoryQueueManager)
         {

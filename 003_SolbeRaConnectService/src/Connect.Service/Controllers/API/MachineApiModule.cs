@@ -336,8 +336,8 @@ namespace SolbeRa.Connect.Service.Controllers.API
             {
                 _log.Information("StartMachine: Starting machine MachineId={MachineId}.", machineId);
 
-                _deviceConnector.StartMachine(machineId);
                 _dataProcessor.StartMachine(machineId);
+                _deviceConnector.StartMachine(machineId);
                 _cloudDataLogger.StartMachine(machineId);
 
                 _log.Information("StartMachine: Machine started successfully. MachineId={MachineId}.", machineId);

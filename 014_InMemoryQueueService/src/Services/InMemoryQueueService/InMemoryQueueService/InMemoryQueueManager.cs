@@ -78,6 +78,7 @@ namespace SolbeRa.Connect.InMemoryQueueService
         {
             lock (syncObject)
             {
+                Start();
                 if (handlers != null)
                 {
                     if (!handlers.ContainsKey(queueName))
