@@ -73,3 +73,53 @@ namespace NormeTra.UaClient
         }
     }
 }
+
+namespace NormeTra.UaClient
+{
+    /// <summary>
+    /// Answers questions about the type hierarchy of a server (implemented by CacheManager).
+    /// </summary>
+    public interface ITypeTable
+    {
+        bool IsKnown(ExpandedNodeId typeId);
+        bool IsKnown(NodeId typeId);
+        NodeId FindSuperType(ExpandedNodeId typeId);
+        NodeId FindSuperType(NodeId typeId);
+        bool IsTypeOf(ExpandedNodeId subTypeId, ExpandedNodeId superTypeId);
+        bool IsTypeOf(NodeId subTypeId, NodeId superTypeId);
+        QualifiedName FindReferenceTypeName(NodeId referenceTypeId);
+        NodeId FindReferenceType(QualifiedName referenceTypeName);
+        NodeId FindDataTypeId(ExpandedNodeId encodingId);
+        NodeId FindDataTypeId(NodeId encodingId);
+    }
+
+    /// <summary>
+    /// Marks a model property as a collection of the children reached over a reference type.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class UaCollectionAttribute : System.Attribute
+    {
+        public UaCollectionAttribute(string referenceTypeId)
+        {
+            ExpandedNodeId = ExpandedNodeId.Parse(referenceTypeId);
+        }
+
+        /// <summary>
+        /// The reference type that leads to the children.
+        /// </summary>
+        public ExpandedNodeId ExpandedNodeId { get; }
+    }
+
+    /// <summary>
+    /// A queue of jobs of type T worked off on the application thread pool.
+    /// </summary>
+    public class JobQueue<T>
+    {
+        public JobQueue(ApplicationThreadPool threadPool)
+        {
+            ThreadPool = threadPool;
+        }
+
+        public ApplicationThreadPool ThreadPool { get; }
+    }
+}

@@ -13,7 +13,7 @@ namespace NormeTra.UaBase
     {
         private readonly object m_lock = new object();
         private readonly AsyncCallback m_callback;
-        private readonly object m_callbackData;
+        private object m_callbackData;
         private readonly int m_timeout;
         private ManualResetEvent m_waitHandle = new ManualResetEvent(false);
         private bool m_isCompleted;
@@ -31,7 +31,11 @@ namespace NormeTra.UaBase
         /// <summary>
         /// The object passed by the caller of the Begin method.
         /// </summary>
-        public object AsyncState => m_callbackData;
+        public object AsyncState
+        {
+            get { return m_callbackData; }
+            set { m_callbackData = value; }
+        }
 
         /// <summary>
         /// Signalled when the operation completes.

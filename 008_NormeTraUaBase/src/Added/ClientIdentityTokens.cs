@@ -73,4 +73,30 @@ namespace NormeTra.UaBase
             EncryptionAlgorithm = algorithm;
         }
     }
+
+    public partial class X509IdentityToken
+    {
+        /// <summary>
+        /// The user's certificate with its private key (not encoded; CertificateData carries its public part).
+        /// </summary>
+        public ICertificate Certificate { get; set; }
+
+        /// <summary>
+        /// Signs the data with the user's private key as the policy says (an empty signature under policy None).
+        /// </summary>
+        public SignatureData Sign(ISecurityProvider securityProvider, byte[] dataToSign, string securityPolicyUri)
+        {
+            if (string.IsNullOrEmpty(securityPolicyUri) || securityPolicyUri == SecurityPolicies.None || Certificate == null)
+            {
+                return new SignatureData();
+            }
+
+            using (var cryptoProvider = securityProvider.CreateCryptoProvider(new CryptoProviderSettings { SecurityProfileUri = securityPolicyUri }))
+            {
+                byte[] signature = new byte[cryptoProvider.GetAsymmetricSignatureSize(Certificate)];
+                cryptoProvider.AsymmetricSign(Certificate, new ArraySegment<byte>(dataToSign), new ArraySegment<byte>(signature));
+                return new SignatureData { Algorithm = cryptoProvider.AsymmetricSignatureAlgorithmUri, Signature = signature };
+            }
+        }
+    }
 }

@@ -1372,6 +1372,10 @@ namespace NormeTra.UaBase
 	[DataContract(Namespace=Namespaces.OpcUaXsd)]
 	public partial class BrowsePath : IEncodeable, ICloneable
 	{
+		/// <summary>
+		/// Data the caller keeps with the operation (not encoded).
+		/// </summary>
+		public object UserData { get; set; }
 		#region Private Fields
 		private NodeId m_startingNode;
 		private RelativePath m_relativePath;
