@@ -892,6 +892,19 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
+        /// Returns the value as a T, or the default when the status is bad or the value is no T.
+        /// </summary>
+        public T GetValue<T>(T defaultValue)
+        {
+            if (StatusCode.IsBad(m_statusCode))
+            {
+                return defaultValue;
+            }
+
+            return m_value.GetValue(defaultValue);
+        }
+
+        /// <summary>
         /// Checks if the status of a value is good.
         /// </summary>
         public static bool IsGood(DataValue value) => value != null && StatusCode.IsGood(value.m_statusCode);

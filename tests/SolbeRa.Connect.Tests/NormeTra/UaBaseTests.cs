@@ -60,6 +60,8 @@ public class UaBaseTests
         Assert.Equal("42", new Variant(42).ConvertTo(BuiltInType.String).Value);
         Assert.Equal(7u, new Variant("7").ConvertTo(BuiltInType.UInt32).Value);
         Assert.Throws<StatusException>(() => new Variant("seven").ConvertTo(BuiltInType.UInt32));
+        Assert.Equal(5, new DataValue(new Variant(5)).GetValue(-1));
+        Assert.Equal(-1, new DataValue(new Variant(5), StatusCodes.BadTimeout).GetValue(-1));
     }
 
     [Fact]
