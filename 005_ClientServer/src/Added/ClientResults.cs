@@ -111,15 +111,92 @@ namespace NormeTra.UaClient
     }
 
     /// <summary>
-    /// A queue of jobs of type T worked off on the application thread pool.
+    /// A queue of jobs of type T worked off one at a time, in order, on the application thread pool.
     /// </summary>
     public class JobQueue<T>
     {
+        private readonly object m_lock = new object();
+        private readonly Queue<(T Job, Action<T> Handler)> m_jobs = new Queue<(T, Action<T>)>();
+        private bool m_working;
+
         public JobQueue(ApplicationThreadPool threadPool)
         {
             ThreadPool = threadPool;
         }
 
         public ApplicationThreadPool ThreadPool { get; }
+
+        /// <summary>
+        /// Queues the job for the handler and starts a worker if none runs.
+        /// </summary>
+        public StatusCode TryEnqueue(T job, Action<T> handler)
+        {
+            if (handler == null)
+            {
+                return StatusCodes.BadInvalidArgument;
+            }
+
+            lock (m_lock)
+            {
+                m_jobs.Enqueue((job, handler));
+
+                if (m_working)
+                {
+                    return StatusCodes.Good;
+                }
+
+                m_working = true;
+            }
+
+            if (ThreadPool != null)
+            {
+                ThreadPool.Queue(null, (state, error) => Work());
+            }
+            else
+            {
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => Work());
+            }
+
+            return StatusCodes.Good;
+        }
+
+        /// <summary>
+        /// Drops the jobs not started yet.
+        /// </summary>
+        public void Clear()
+        {
+            lock (m_lock)
+            {
+                m_jobs.Clear();
+            }
+        }
+
+        private void Work()
+        {
+            while (true)
+            {
+                (T Job, Action<T> Handler) next;
+
+                lock (m_lock)
+                {
+                    if (m_jobs.Count == 0)
+                    {
+                        m_working = false;
+                        return;
+                    }
+
+                    next = m_jobs.Dequeue();
+                }
+
+                try
+                {
+                    next.Handler(next.Job);
+                }
+                catch (Exception e)
+                {
+                    TraceClientModuleInfo.Error(e, "Unexpected error in a queued job.");
+                }
+            }
+        }
     }
 }
