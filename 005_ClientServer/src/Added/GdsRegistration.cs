@@ -1,0 +1,43 @@
+// Added by sdkC: the settings and the service interface of the GDS registration (read off GdsRegisterManagement).
+using System;
+using System.Collections.Generic;
+
+namespace NormeTra.UaClient
+{
+    /// <summary>
+    /// Where and how often the application registers with a Global Discovery Server.
+    /// </summary>
+    public class GdsSettings
+    {
+        /// <summary>
+        /// The discovery URL of the GDS.
+        /// </summary>
+        public string GdsDiscoveryUrl { get; set; }
+
+        /// <summary>
+        /// The time between two attempts after a failure, in milliseconds.
+        /// </summary>
+        public int RetryFrequency { get; set; }
+
+        /// <summary>
+        /// The discovery URLs to register (the application's base addresses when null).
+        /// </summary>
+        public IList<string> ServerDiscoveryUrls { get; set; }
+    }
+
+    /// <summary>
+    /// Registers the application with a Global Discovery Server (implemented by GdsRegisterManagement).
+    /// </summary>
+    public interface IGlobalDiscoveryService
+    {
+        event EventHandler<BeforeConnectEventArgs> BeforeConnect;
+        event EventHandler<ActionFailedEventArgs> ConnectFailed;
+        event EventHandler<ApplicationRegisteredEventArgs> ApplicationRegistered;
+        event EventHandler<ActionFailedEventArgs> RegisterApplicationFailed;
+        event EventHandler<EventArgs> ApplicationUnregistered;
+
+        void Start(GdsSettings settings);
+
+        void Stop();
+    }
+}
