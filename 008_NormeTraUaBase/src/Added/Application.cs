@@ -305,6 +305,41 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
+        /// Makes newCertificate the application certificate in place of oldCertificate, in the instance and its settings.
+        /// </summary>
+        public void ChangeCertificate(ICertificate oldCertificate, ICertificate newCertificate)
+        {
+            if (newCertificate == null) throw new ArgumentNullException(nameof(newCertificate));
+
+            if (ApplicationCertificate == null || oldCertificate == null || ApplicationCertificate.Thumbprint == oldCertificate.Thumbprint)
+            {
+                ApplicationCertificate = newCertificate;
+            }
+
+            var identifier = ApplicationSettings?.ApplicationCertificate;
+
+            if (identifier != null)
+            {
+                identifier.Thumbprint = newCertificate.Thumbprint;
+                identifier.SubjectName = newCertificate.SubjectName;
+                identifier.StorePath = newCertificate.StorePath ?? identifier.StorePath;
+            }
+        }
+
+        /// <summary>
+        /// Writes the settings back to their configuration file.
+        /// </summary>
+        public void SaveConfiguration(bool saveCertificateThumbprint)
+        {
+            if (ApplicationSettings == null)
+            {
+                throw new StatusException(StatusCodes.BadConfigurationError, "The application has no configuration to save.");
+            }
+
+            ApplicationSettings.Save(saveCertificateThumbprint);
+        }
+
+        /// <summary>
         /// The settings extension of type T of the configuration; null when there is none.
         /// </summary>
         public T GetConfigurationExtension<T>() where T : class
@@ -400,6 +435,9 @@ namespace NormeTra.UaSchema
         public ServerSettings ServerSettings => GetExtension<ServerSettings>();
 
         [IgnoreDataMember]
+        public ClientSettings ClientSettings => GetExtension<ClientSettings>();
+
+        [IgnoreDataMember]
         public EndpointSettings EndpointSettings => GetExtension<EndpointSettings>();
 
         [IgnoreDataMember]
@@ -481,6 +519,19 @@ namespace NormeTra.UaSchema
         public string ProductUri { get; set; }
 
         public bool OverrideCertificateKeySizeCheck { get; set; }
+
+        /// <summary>
+        /// The server capability identifiers announced to discovery servers.
+        /// </summary>
+        public string[] Capabilities { get; set; }
+    }
+
+    /// <summary>
+    /// The settings of a client application.
+    /// </summary>
+    public class ClientSettings
+    {
+        public string ProductUri { get; set; }
     }
 
     /// <summary>

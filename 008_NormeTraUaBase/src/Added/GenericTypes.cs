@@ -514,9 +514,11 @@ namespace NormeTra.UaBase
 
         public NodeId DataTypeId { get; set; }
 
-        public ExpandedNodeId BinaryEncodingId { get; set; }
+        public NodeId BinaryEncodingId { get; set; }
 
-        public ExpandedNodeId XmlEncodingId { get; set; }
+        public NodeId XmlEncodingId { get; set; }
+
+        public NodeId JsonEncodingId { get; set; }
 
         /// <summary>
         /// The built-in type values of this data type are encoded as.
@@ -550,13 +552,7 @@ namespace NormeTra.UaBase
 
         public void AddField(EnumField field)
         {
-            Fields.Add(new GenericEnumerationField
-            {
-                Name = field.Name,
-                Value = field.Value,
-                DisplayName = field.DisplayName,
-                Description = field.Description
-            });
+            Fields.Add(GenericEnumerationField.From(field));
         }
 
         /// <summary>
@@ -592,6 +588,17 @@ namespace NormeTra.UaBase
         public LocalizedText DisplayName { get; set; }
 
         public LocalizedText Description { get; set; }
+
+        public static GenericEnumerationField From(EnumField field)
+        {
+            return new GenericEnumerationField
+            {
+                Name = field.Name,
+                Value = field.Value,
+                DisplayName = field.DisplayName,
+                Description = field.Description
+            };
+        }
     }
 
     /// <summary>
@@ -614,6 +621,16 @@ namespace NormeTra.UaBase
         }
 
         public Length EncodingLength { get; private set; }
+
+        /// <summary>
+        /// The named bits of the option set.
+        /// </summary>
+        public List<GenericEnumerationField> Fields { get; } = new List<GenericEnumerationField>();
+
+        public void AddField(EnumField field)
+        {
+            Fields.Add(GenericEnumerationField.From(field));
+        }
 
         public override BuiltInType BuiltInType
         {
@@ -669,6 +686,28 @@ namespace NormeTra.UaBase
         public List<GenericStructureField> Fields { get; set; } = new List<GenericStructureField>();
 
         public override BuiltInType BuiltInType => BuiltInType.ExtensionObject;
+
+        /// <summary>
+        /// Adds a field of a StructureDefinition; its IsOptional means "optional" for structures with optional fields
+        /// and "allows subtypes" for structures and unions with subtyped values (OPC UA Part 3, StructureField).
+        /// </summary>
+        public void AddField(StructureFieldDataType field, GenericDataTypeDefinition dataType)
+        {
+            bool subtyped = StructureType == StructureType.StructureWithSubtypedValues || StructureType == StructureType.UnionWithSubtypedValues;
+
+            Fields.Add(new GenericStructureField
+            {
+                Name = field.Name,
+                Description = field.Description,
+                DataType = dataType,
+                DataTypeId = field.DataType,
+                ValueRank = field.ValueRank,
+                ArrayDimensions = field.ArrayDimensions,
+                MaxStringLength = field.MaxStringLength,
+                IsOptional = field.IsOptional && StructureType == StructureType.StructureWithOptionalFields,
+                AllowSubTypes = field.IsOptional && subtyped
+            });
+        }
 
         /// <summary>
         /// Creates an empty value of this structure.

@@ -97,9 +97,49 @@ namespace NormeTra.UaBase
     /// <summary>
     /// Creates certificates (called by CertificateHelper).
     /// </summary>
-    public interface ICertificateFactory
+    public interface ICertificateFactory : IDisposable
     {
         ICertificate CreateCertificate(string storePath, CreateCertificateSettings settings);
+        byte[] CreateCertificateRequest(CertificateKeyPair certificate, CreateRequestSettings settings);
+        ICertificate UpdateCertificate(ICertificate signedCertificate, ICertificate privateKeyCertificate);
+    }
+
+    /// <summary>
+    /// A certificate revocation list (X.509 CRL).
+    /// </summary>
+    public interface ICertificateRevocationList
+    {
+        byte[] RawData { get; }
+        string IssuerName { get; }
+        DateTime ThisUpdate { get; }
+    }
+
+    /// <summary>
+    /// A DER encoded X.509 CRL (RFC 5280, 5.1): its issuer and time of issue are read from the TBSCertList.
+    /// </summary>
+    public class CertificateRevocationList : ICertificateRevocationList
+    {
+        public CertificateRevocationList(byte[] rawData)
+        {
+            RawData = rawData ?? throw new ArgumentNullException(nameof(rawData));
+
+            var tbs = new AsnReader(rawData, AsnEncodingRules.DER).ReadSequence().ReadSequence();
+
+            if (tbs.PeekTag().HasSameClassAndValue(Asn1Tag.Integer))
+            {
+                tbs.ReadInteger();
+            }
+
+            tbs.ReadSequence();
+            IssuerName = new X500DistinguishedName(tbs.ReadEncodedValue().ToArray()).Name;
+            ThisUpdate = tbs.PeekTag().HasSameClassAndValue(Asn1Tag.UtcTime) ? tbs.ReadUtcTime().UtcDateTime : tbs.ReadGeneralizedTime().UtcDateTime;
+        }
+
+        public byte[] RawData { get; private set; }
+
+        public string IssuerName { get; private set; }
+
+        public DateTime ThisUpdate { get; private set; }
     }
 
     /// <summary>
@@ -112,6 +152,8 @@ namespace NormeTra.UaBase
         ICertificate Find(string thumbprint, bool needPrivateKey);
         void Add(ICertificate certificate, bool replaceExisting, bool includePrivateKey);
         bool Remove(string thumbprint);
+        void AddCRLs(IList<ICertificateRevocationList> crls, bool replaceExisting);
+        ICertificateRevocationList ParseCRL(byte[] rawData);
     }
 
     /// <summary>
@@ -404,6 +446,32 @@ namespace NormeTra.UaBase
             }
         }
 
+        protected readonly List<ICertificateRevocationList> m_crls = new List<ICertificateRevocationList>();
+
+        /// <summary>
+        /// Adds CRLs; with replaceExisting the CRLs of the same issuers are dropped first.
+        /// </summary>
+        public virtual void AddCRLs(IList<ICertificateRevocationList> crls, bool replaceExisting)
+        {
+            lock (m_certificates)
+            {
+                foreach (var crl in crls)
+                {
+                    if (replaceExisting)
+                    {
+                        m_crls.RemoveAll(c => SecurityUtils.CompareDistinguishedName(c.IssuerName, crl.IssuerName));
+                    }
+
+                    m_crls.Add(crl);
+                }
+            }
+        }
+
+        public ICertificateRevocationList ParseCRL(byte[] rawData)
+        {
+            return new CertificateRevocationList(rawData);
+        }
+
         public IEnumerator<ICertificate> GetEnumerator()
         {
             lock (m_certificates)
@@ -436,6 +504,8 @@ namespace NormeTra.UaBase
 
         private string PrivatePath => Path.Combine(StorePath, "private");
 
+        private string CrlPath => Path.Combine(StorePath, "crl");
+
         private void Load()
         {
             if (Directory.Exists(CertsPath))
@@ -452,6 +522,37 @@ namespace NormeTra.UaBase
                     }
 
                     m_certificates.Add(certificate);
+                }
+            }
+
+            if (Directory.Exists(CrlPath))
+            {
+                foreach (var file in Directory.GetFiles(CrlPath, "*.crl"))
+                {
+                    m_crls.Add(new CertificateRevocationList(File.ReadAllBytes(file)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the CRLs and writes the CRLs of the store to crl/ (one file per CRL, named after its SHA-1 hash).
+        /// </summary>
+        public override void AddCRLs(IList<ICertificateRevocationList> crls, bool replaceExisting)
+        {
+            base.AddCRLs(crls, replaceExisting);
+
+            Directory.CreateDirectory(CrlPath);
+
+            foreach (var file in Directory.GetFiles(CrlPath, "*.crl"))
+            {
+                File.Delete(file);
+            }
+
+            lock (m_certificates)
+            {
+                foreach (var crl in m_crls)
+                {
+                    File.WriteAllBytes(Path.Combine(CrlPath, Convert.ToHexString(SHA1.HashData(crl.RawData)) + ".crl"), crl.RawData);
                 }
             }
         }
