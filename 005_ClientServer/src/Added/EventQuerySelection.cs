@@ -7,6 +7,7 @@ using System.Reflection;
 using NormeTra.UaBase;
 using LinqExpression = System.Linq.Expressions.Expression;
 using System.Linq.Expressions;
+using System.Threading.Tasks;
 
 namespace NormeTra.UaClient
 {
@@ -197,6 +198,45 @@ namespace NormeTra.UaClient
                 name = attribute.IsAttribute ? null : new AbsoluteName(attribute.BrowseName ?? member.Name, attribute.NamespaceUri ?? Namespaces.OpcUa);
                 return true;
             }
+        }
+    }
+}
+
+namespace NormeTra.UaClient
+{
+    /// <summary>
+    /// Helpers the client's files call on types of the base libraries.
+    /// </summary>
+    public static class ClientExtensions
+    {
+        /// <summary>
+        /// Runs the function on the synchronization context (Post) and completes with its result.
+        /// </summary>
+        public static Task<T> RunAsync<T>(this System.Threading.SynchronizationContext context, Func<Task<T>> func)
+        {
+            var completion = new TaskCompletionSource<T>();
+
+            context.Post(async _ =>
+            {
+                try
+                {
+                    completion.SetResult(await func().ConfigureAwait(false));
+                }
+                catch (Exception e)
+                {
+                    completion.SetException(e);
+                }
+            }, null);
+
+            return completion.Task;
+        }
+
+        /// <summary>
+        /// The value as T, or T's default when the variant holds no value of that type.
+        /// </summary>
+        public static T GetValue<T>(this Variant value)
+        {
+            return value.GetValue(default(T));
         }
     }
 }

@@ -32,6 +32,30 @@ namespace NormeTra.UaClient
         }
 
         /// <summary>
+        /// Reads the nodes' current values (maxAge 0) with the client's default timestamps.
+        /// </summary>
+        public static Task<List<DataValue>> ReadAsync(
+            this IServiceClient client,
+            IList<ReadValueId> nodesToRead,
+            CancellationToken cancellationToken = default(CancellationToken))
+        {
+            return client.ReadAsync(nodesToRead, 0, client.DefaultTimestampToReturn, null, cancellationToken);
+        }
+
+        /// <summary>
+        /// Reads the nodes' current values (maxAge 0) with the given timestamps and settings.
+        /// </summary>
+        public static Task<List<DataValue>> ReadAsync(
+            this IServiceClient client,
+            IList<ReadValueId> nodesToRead,
+            TimestampsToReturn timestampsToReturn,
+            RequestSettings settings,
+            CancellationToken cancellationToken = default(CancellationToken))
+        {
+            return client.ReadAsync(nodesToRead, 0, timestampsToReturn, settings, cancellationToken);
+        }
+
+        /// <summary>
         /// Begins an asynchronous operation to read the nodes.
         /// </summary>
         public static IAsyncResult BeginRead(
