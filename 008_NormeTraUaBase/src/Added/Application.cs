@@ -299,6 +299,16 @@ namespace NormeTra.UaBase
             IsStarted = true;
         }
 
+        /// <summary>
+        /// Starts the application with the given settings and certificate (each used where not null).
+        /// </summary>
+        public void Start(NormeTra.UaSchema.SecuredApplicationEx applicationSettings, ICertificate applicationCertificate)
+        {
+            ApplicationSettings = applicationSettings ?? ApplicationSettings;
+            ApplicationCertificate = applicationCertificate ?? ApplicationCertificate;
+            Start();
+        }
+
         private ICertificateStore CreateStore(CertificateStoreSettings settings)
         {
             return (settings?.StorePath != null) ? SecurityProvider.CreateCertificateStore(settings) : null;
@@ -345,6 +355,22 @@ namespace NormeTra.UaBase
         public T GetConfigurationExtension<T>() where T : class
         {
             return ApplicationSettings?.GetExtension<T>();
+        }
+
+        /// <summary>
+        /// The settings extension of type T stored under elementName (the type's name when null); with ignoreErrors
+        /// an extension that cannot be read gives null instead of an exception.
+        /// </summary>
+        public T GetConfigurationExtension<T>(bool ignoreErrors, XmlQualifiedName elementName) where T : class
+        {
+            try
+            {
+                return ApplicationSettings?.GetExtension<T>(elementName);
+            }
+            catch (InvalidOperationException) when (ignoreErrors)
+            {
+                return null;
+            }
         }
 
         /// <summary>
@@ -449,7 +475,7 @@ namespace NormeTra.UaSchema
         /// <summary>
         /// The extension of type T, read from Extensions on first use; null when there is none.
         /// </summary>
-        public T GetExtension<T>() where T : class
+        public T GetExtension<T>(XmlQualifiedName elementName = null) where T : class
         {
             lock (m_extensions)
             {
@@ -458,7 +484,8 @@ namespace NormeTra.UaSchema
                     return (T)value;
                 }
 
-                var element = Extensions?.FirstOrDefault(e => e.LocalName == typeof(T).Name);
+                string name = (elementName == null || elementName.IsEmpty) ? typeof(T).Name : elementName.Name;
+                var element = Extensions?.FirstOrDefault(e => e.LocalName == name && (elementName == null || elementName.IsEmpty || e.NamespaceURI == elementName.Namespace));
 
                 if (element == null)
                 {
@@ -467,7 +494,7 @@ namespace NormeTra.UaSchema
 
                 using (var reader = new XmlNodeReader(element))
                 {
-                    var extension = (T)new XmlSerializer(typeof(T), new XmlRootAttribute(typeof(T).Name) { Namespace = element.NamespaceURI }).Deserialize(reader);
+                    var extension = (T)new XmlSerializer(typeof(T), new XmlRootAttribute(name) { Namespace = element.NamespaceURI }).Deserialize(reader);
                     m_extensions[typeof(T)] = extension;
                     return extension;
                 }
@@ -532,6 +559,28 @@ namespace NormeTra.UaSchema
     public class ClientSettings
     {
         public string ProductUri { get; set; }
+
+        public uint DiagnosticsMasks { get; set; }
+
+        public uint RequestTimeout { get; set; }
+
+        public uint MaxOperationsPerRequest { get; set; }
+
+        public uint SessionTimeout { get; set; }
+
+        public uint WatchdogCycleTime { get; set; }
+
+        public uint WatchdogTimeout { get; set; }
+
+        public bool AutomaticReconnect { get; set; }
+
+        public bool RetryInitialConnect { get; set; }
+
+        public uint ReconnectDelay { get; set; }
+
+        public uint ReconnectTimeout { get; set; }
+
+        public uint ReconnectCreateSubscriptionsDelay { get; set; }
     }
 
     /// <summary>
