@@ -421,7 +421,7 @@ namespace NormeTra.UaSchema
 
         public string ApplicationUri { get; set; }
 
-        public string[] BaseAddresses { get; set; }
+        public List<string> BaseAddresses { get; set; }
 
         public string ConfigurationFile { get; set; }
 

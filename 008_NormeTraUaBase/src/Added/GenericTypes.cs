@@ -714,40 +714,24 @@ namespace NormeTra.UaBase
         /// </summary>
         public IEncodeable CreateInstance()
         {
-            return new GenericStructure(this);
+            if (StructureType == StructureType.Union || StructureType == StructureType.UnionWithSubtypedValues)
+            {
+                return new GenericEncodeableUnion(this);
+            }
+
+            return new GenericEncodeableStructure(this);
         }
     }
 
     /// <summary>
-    /// A value of a structure known at run time: one Variant per field of its definition.
-    /// Structures with optional fields start with the encoding mask (bit n for the n-th optional field);
-    /// unions start with the switch field (1-based index of the encoded field, 0 for none).
+    /// A value of a structure (or structure with optional fields) known at run time: one Variant per field.
+    /// Structures with optional fields start with the encoding mask (bit n for the n-th optional field; null values are left out).
     /// </summary>
-    public class GenericStructure : BaseGenericEncodeableObject
+    public class GenericEncodeableStructure : BaseGenericEncodeableObject
     {
-        private Variant[] m_values;
-
-        public GenericStructure(GenericStructuredDataTypeDefinition definition)
+        public GenericEncodeableStructure(GenericStructuredDataTypeDefinition definition) : base(definition)
         {
-            DataType = definition ?? throw new ArgumentNullException(nameof(definition));
-            m_values = new Variant[definition.Fields.Count];
         }
-
-        /// <summary>
-        /// The value of the field at the index (the order of the definition's fields).
-        /// </summary>
-        public Variant this[int index]
-        {
-            get { return m_values[index]; }
-            set { m_values[index] = value; }
-        }
-
-        /// <summary>
-        /// The index of the union field that is set (1-based, 0 for none).
-        /// </summary>
-        public uint SwitchField { get; set; }
-
-        private bool IsUnion => StructureType == StructureType.Union || StructureType == StructureType.UnionWithSubtypedValues;
 
         private uint GetEncodingMask()
         {
@@ -773,19 +757,6 @@ namespace NormeTra.UaBase
         public override void Encode(IEncoder encoder)
         {
             var fields = DataType.Fields;
-
-            if (IsUnion)
-            {
-                encoder.WriteUInt32("SwitchField", SwitchField);
-
-                if (SwitchField > 0 && SwitchField <= fields.Count)
-                {
-                    EncodeField(encoder, fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
-                }
-
-                return;
-            }
-
             bool hasOptionalFields = StructureType == StructureType.StructureWithOptionalFields;
 
             if (hasOptionalFields)
@@ -809,45 +780,99 @@ namespace NormeTra.UaBase
         {
             var fields = DataType.Fields;
             m_values = new Variant[fields.Count];
-
-            if (IsUnion)
-            {
-                SwitchField = decoder.ReadUInt32("SwitchField");
-
-                if (SwitchField > 0 && SwitchField <= fields.Count)
-                {
-                    DecodeField(decoder, fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
-                }
-
-                return;
-            }
-
             bool hasOptionalFields = StructureType == StructureType.StructureWithOptionalFields;
             uint mask = hasOptionalFields ? decoder.ReadUInt32("EncodingMask") : 0;
             int bit = 0;
 
             for (int ii = 0; ii < fields.Count; ii++)
             {
-                if (hasOptionalFields && fields[ii].IsOptional)
+                if (hasOptionalFields && fields[ii].IsOptional && (mask & (1u << bit++)) == 0)
                 {
-                    bool present = (mask & (1u << bit)) != 0;
-                    bit++;
-
-                    if (!present)
-                    {
-                        continue;
-                    }
+                    continue;
                 }
 
                 DecodeField(decoder, fields[ii], ref m_values[ii]);
             }
         }
+    }
+
+    /// <summary>
+    /// A value of a union known at run time: SwitchField is the 1-based index of the field that is set (0 for none).
+    /// </summary>
+    public class GenericEncodeableUnion : BaseGenericEncodeableObject
+    {
+        public GenericEncodeableUnion(GenericStructuredDataTypeDefinition definition) : base(definition)
+        {
+        }
+
+        public uint SwitchField { get; set; }
+
+        public override void Encode(IEncoder encoder)
+        {
+            encoder.WriteUInt32("SwitchField", SwitchField);
+
+            if (SwitchField > 0 && SwitchField <= DataType.Fields.Count)
+            {
+                EncodeField(encoder, DataType.Fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
+            }
+        }
+
+        public override void Decode(IDecoder decoder)
+        {
+            m_values = new Variant[DataType.Fields.Count];
+            SwitchField = decoder.ReadUInt32("SwitchField");
+
+            if (SwitchField > 0 && SwitchField <= DataType.Fields.Count)
+            {
+                DecodeField(decoder, DataType.Fields[(int)SwitchField - 1], ref m_values[SwitchField - 1]);
+            }
+        }
 
         public override bool IsEqual(IEncodeable encodeable)
         {
-            var value = encodeable as GenericStructure;
+            return encodeable is GenericEncodeableUnion value && value.SwitchField == SwitchField && base.IsEqual(encodeable);
+        }
+    }
 
-            if (value == null || value.DataType != DataType || value.SwitchField != SwitchField || value.m_values.Length != m_values.Length)
+    public abstract partial class BaseGenericEncodeableObject
+    {
+        /// <summary>
+        /// The field values, in the order of the definition's fields.
+        /// </summary>
+        protected Variant[] m_values;
+
+        protected BaseGenericEncodeableObject(GenericStructuredDataTypeDefinition definition)
+        {
+            DataType = definition ?? throw new ArgumentNullException(nameof(definition));
+            m_values = new Variant[definition.Fields.Count];
+        }
+
+        /// <summary>
+        /// The value of the field with the name.
+        /// </summary>
+        public Variant this[string name]
+        {
+            get { return m_values[IndexOf(name)]; }
+            set { m_values[IndexOf(name)] = value; }
+        }
+
+        private int IndexOf(string name)
+        {
+            int index = DataType.Fields.FindIndex(f => f.Name == name);
+
+            if (index < 0)
+            {
+                throw new ArgumentException("The structure " + DataType.Name + " has no field " + name + ".", nameof(name));
+            }
+
+            return index;
+        }
+
+        public override bool IsEqual(IEncodeable encodeable)
+        {
+            var value = encodeable as BaseGenericEncodeableObject;
+
+            if (value == null || value.DataType != DataType || value.m_values.Length != m_values.Length)
             {
                 return false;
             }
@@ -865,7 +890,7 @@ namespace NormeTra.UaBase
 
         public override object Clone()
         {
-            var clone = (GenericStructure)MemberwiseClone();
+            var clone = (BaseGenericEncodeableObject)MemberwiseClone();
             clone.m_values = new Variant[m_values.Length];
 
             for (int ii = 0; ii < m_values.Length; ii++)
@@ -875,10 +900,7 @@ namespace NormeTra.UaBase
 
             return clone;
         }
-    }
 
-    public abstract partial class BaseGenericEncodeableObject
-    {
         /// <summary>
         /// Writes a field with more than one dimension as a Variant holding the matrix.
         /// </summary>

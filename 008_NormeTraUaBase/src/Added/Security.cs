@@ -225,7 +225,7 @@ namespace NormeTra.UaBase
     /// <summary>
     /// Validates certificates: lifetime, trust list (thumbprint or trusted issuer), otherwise the CertificateValidation event decides.
     /// </summary>
-    public class DefaultCertificateValidator : ICertificateValidator
+    public class DefaultCertificateValidator : ICertificateValidator, IDisposable
     {
         private readonly ISecurityProvider m_securityProvider;
         private readonly bool m_autoAcceptUntrusted;
@@ -320,6 +320,17 @@ namespace NormeTra.UaBase
             }
 
             return issuers;
+        }
+
+        /// <summary>
+        /// Forgets the certificates validated so far.
+        /// </summary>
+        public void Dispose()
+        {
+            lock (m_validated)
+            {
+                m_validated.Clear();
+            }
         }
 
         private static ICertificate FindBySubject(ICertificateStore store, string subjectName)
