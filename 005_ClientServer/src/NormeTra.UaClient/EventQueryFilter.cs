@@ -116,7 +116,7 @@ namespace NormeTra.UaClient
             }
             else if (expression is ConstantExpression constantExpression)
             {
-                return new FilterTree.Literal(new Variant(constantExpression.Value));
+                return new FilterTree.Literal(new Variant(constantExpression.Value, NormeTra.UaBase.TypeInfo.Construct(constantExpression.Value)));
             }
             else if (expression is MemberExpression memberExpression)
             {

@@ -446,6 +446,7 @@ namespace NormeTra.UaClient
             /// Gets or sets the discovery client.
             /// </summary>
             public DiscoveryClient Discovery { get; set; }
+            public IAsyncResult InnerResult { get; set; }
 
             /// <summary>
             /// Gets or sets the client nonce.
@@ -1484,7 +1485,9 @@ namespace NormeTra.UaClient
             /// <summary>
             /// The session is disposed.
             /// </summary>
-            Disposed = 6
+            Disposed = 6,
+
+            Invalid = 7
         }
 
         #endregion

@@ -195,7 +195,7 @@ namespace NormeTra.UaClient
                     {
                         if (reference.BrowseName?.Name == Settings.CertificateGroupName)
                         {
-                            CertificateGroupId = reference.NodeId;
+                            CertificateGroupId = (NodeId)reference.NodeId;
                             if (TraceBase<TraceClientModuleInfo>.IncludeInfo)
                             {
                                 TraceBase<TraceClientModuleInfo>.Info($"Using CertificateGroup with name {Settings.CertificateGroupName} and id {CertificateGroupId}");
@@ -215,7 +215,7 @@ namespace NormeTra.UaClient
                         {
                             if (reference.BrowseName?.Name == Settings.CertificateGroupName)
                             {
-                                CertificateGroupId = reference.NodeId;
+                                CertificateGroupId = (NodeId)reference.NodeId;
                                 if (TraceBase<TraceClientModuleInfo>.IncludeInfo)
                                 {
                                     TraceBase<TraceClientModuleInfo>.Info($"Using CertificateGroup with name {Settings.CertificateGroupName} and id {CertificateGroupId}");
@@ -312,7 +312,7 @@ namespace NormeTra.UaClient
                 FinishRequestResult signedCertificate = null;
                 try
                 {
-                    signedCertificate = await Client.FinishRequestAsync(ApplicationId, LastRequestId).ConfigureAwait(false);
+                    signedCertificate = await Client.FinishRequestAsync(ApplicationId, LastRequestId, -1).ConfigureAwait(false);
                 }
                 catch (StatusException ex)
                 {
@@ -656,7 +656,7 @@ namespace NormeTra.UaClient
                         ).ConfigureAwait(false);
                     var results = await translateBrowsePathTask;
 
-                    LastUpdateId = results[0].Targets[0].TargetId;
+                    LastUpdateId = (NodeId)results[0].Targets[0].TargetId;
                 }
 
 
@@ -1062,7 +1062,7 @@ namespace NormeTra.UaClient
                     {
                         new ReadValueId()
                         {
-                            NodeId = results[0].Targets[0].TargetId,
+                            NodeId = (NodeId)results[0].Targets[0].TargetId,
                             AttributeId = Attributes.Value
                         }
                     }).ConfigureAwait(false);

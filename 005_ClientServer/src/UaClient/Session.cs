@@ -429,7 +429,7 @@ namespace NormeTra.UaClient
                 {
                     connectRequest.OperationCompleted();
                 }
-                RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Connected, previousStatus);
+                RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Connected, previousStatus, StatusCodes.Good);
 
                 if (TraceClientModuleInfo.IncludeProgramFlow)
                 {

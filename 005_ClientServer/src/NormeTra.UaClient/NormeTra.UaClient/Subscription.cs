@@ -3237,7 +3237,7 @@ namespace NormeTra.UaClient
                     currentStatus = ConnectionStatus;
                 }
 
-                if (currentStatus == SubscriptionConnectionStatus.None)
+                if (currentStatus == SubscriptionConnectionStatus.Deleted)
                 {
                     return;
                 }

@@ -49,7 +49,7 @@ namespace NormeTra.UaClient
                 return nodeId.ToNodeId(m_session.NamespaceUris);
             }
 
-            return nodeId;
+            return (NodeId)nodeId;
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace NormeTra.UaClient
             {
                 if (!reference.NodeId.IsAbsolute)
                 {
-                    encodings.Add(reference.NodeId);
+                    encodings.Add((NodeId)reference.NodeId);
                 }
             }
 
@@ -933,7 +933,7 @@ namespace NormeTra.UaClient
                 return null;
             }
 
-            return results[0].Targets[0].TargetId;
+            return (NodeId)results[0].Targets[0].TargetId;
         }
 
         /// <summary>
@@ -1034,7 +1034,7 @@ namespace NormeTra.UaClient
             
             if (!item.AttributeValues.TryGetValue(Attributes.DisplayName, out value) && QualifiedName.IsNull(item.BrowseName))
             {
-                value = new Variant(nodeId, TypeInfo.Scalars.NodeId);;
+                value = new Variant(nodeId, NormeTra.UaBase.TypeInfo.Scalars.NodeId);;
             }
 
             item.DisplayText = value.ToString();
@@ -1110,7 +1110,7 @@ namespace NormeTra.UaClient
                     continue;
                 }
 
-                return Find(reference.NodeId);
+                return Find((NodeId)reference.NodeId);
             }
 
             return null;
@@ -1162,7 +1162,7 @@ namespace NormeTra.UaClient
                     continue;
                 }
 
-                CacheItem child = Find(reference.NodeId);
+                CacheItem child = Find((NodeId)reference.NodeId);
 
                 if (child != null)
                 {

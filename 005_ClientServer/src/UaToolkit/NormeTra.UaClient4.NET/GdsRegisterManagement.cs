@@ -40,7 +40,7 @@ namespace NormeTra.UaClient
             Client?.Dispose();
             if (this.Session != null)
             {
-                if (this.Session.ConnectionStatus != ConnectionStatus.NotConnected)
+                if (this.Session.ConnectionStatus != ServerConnectionStatus.Disconnected)
                 {
                     this.Session.Disconnect();
                 }

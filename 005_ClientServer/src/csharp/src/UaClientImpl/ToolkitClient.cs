@@ -186,7 +186,7 @@ namespace NormeTra.UaClient
                 {
                     try
                     {
-                        await m_subscription.CreateAsync().ConfigureAwait(false);
+                        await m_subscription.CreateAsync(null).ConfigureAwait(false);
                         m_isSubscriptionCreated = true;
                     }
                     catch (Exception exception) when (IsExpectedException(exception))
@@ -245,7 +245,7 @@ namespace NormeTra.UaClient
 
                     try
                     {
-                        results = await m_subscription.CreateMonitoredItemsAsync(createMonitoredItems).ConfigureAwait(false);
+                        results = await m_subscription.CreateMonitoredItemsAsync(createMonitoredItems, null).ConfigureAwait(false);
                     }
                     catch (System.Net.Sockets.SocketException)
                     {
@@ -285,7 +285,7 @@ namespace NormeTra.UaClient
 
                     try
                     {
-                        await m_subscription.DeleteMonitoredItemsAsync(monitoredItemsToRemove).ConfigureAwait(false);
+                        await m_subscription.DeleteMonitoredItemsAsync(monitoredItemsToRemove, null).ConfigureAwait(false);
                     }
                     catch (Exception exception) when (IsExpectedException(exception))
                     {

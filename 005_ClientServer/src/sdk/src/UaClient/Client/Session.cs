@@ -39,7 +39,7 @@ namespace NormeTra.UaClient
                 if (!ReconnectRequired(e, null))
                 {
                     ChangeSessionState(State.Disconnected);
-                    RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Disconnect, (e is StatusException se) ? se.StatusCode : 0);
+                    RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Disconnected, (e is StatusException se) ? se.StatusCode : 0);
                     TraceBase<TraceClientModuleInfo>.Info("CONNECTION STATUS CHANGED: Disconnected (ReactivateComplete)");
                 }
             }
@@ -195,7 +195,7 @@ namespace NormeTra.UaClient
                 if (!ReconnectRequired(e, null))
                 {
                     ChangeSessionState(State.Disconnected);
-                    RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Disconnect, (e is StatusException se) ? se.StatusCode : 0);
+                    RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Disconnected, (e is StatusException se) ? se.StatusCode : 0);
                     TraceBase<TraceClientModuleInfo>.Info("CONNECTION STATUS CHANGED: Disconnected (ReactivateComplete)");
                     a.Fault(e);
                     return;

@@ -7,7 +7,7 @@ namespace NormeTra.UaBase
     #pragma warning disable 0419
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Opc.Ua.ModelCompiler", "1.0.0.0")]
     [ExcludeFromCodeCoverage]
-    public static class MethodIds
+    public static partial class MethodIds
     {
         public static readonly NodeId OPCUANamespaceMetadata_NamespaceFile_Open = new NodeId(15971);
         public static readonly NodeId OPCUANamespaceMetadata_NamespaceFile_Close = new NodeId(15974);
