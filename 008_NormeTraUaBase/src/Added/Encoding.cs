@@ -794,6 +794,21 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
+        /// Increments a counter shared by threads and returns its new value.
+        /// </summary>
+        public static int IncrementIdentifier(ref int identifier) => System.Threading.Interlocked.Increment(ref identifier);
+
+        /// <summary>
+        /// Increments a counter shared by threads and returns its new value.
+        /// </summary>
+        public static long IncrementIdentifier(ref long identifier) => System.Threading.Interlocked.Increment(ref identifier);
+
+        /// <summary>
+        /// Checks if two values are equal (byte arrays and lists element by element), as TypeUtils.IsEqual does.
+        /// </summary>
+        public static bool IsEqual(object value1, object value2) => TypeUtils.IsEqual(value1, value2);
+
+        /// <summary>
         /// Milliseconds since the system started.
         /// </summary>
         public static int GetTickCount()

@@ -1708,7 +1708,7 @@ namespace NormeTra.UaBase
         /// <summary>
         /// Checks if another collection holds the same endpoints (as EndpointDescriptionComparer compares them), in any order.
         /// </summary>
-        public bool IsEquivalentTo(EndpointDescriptionCollection other)
+        public bool IsEquivalentTo(IList<EndpointDescription> other)
         {
             if (other == null || other.Count != Count)
             {
