@@ -371,7 +371,8 @@ namespace NormeTra.UaBase
 
                     try
                     {
-                        await candidate.ConnectAsync(new IPEndPoint(address, port), token).ConfigureAwait(false);
+                        using var linked = CancellationTokenSource.CreateLinkedTokenSource(token, ct);
+                        await candidate.ConnectAsync(new IPEndPoint(address, port), linked.Token).ConfigureAwait(false);
                         return candidate;
                     }
                     catch
