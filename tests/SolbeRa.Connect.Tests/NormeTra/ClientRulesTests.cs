@@ -1,4 +1,5 @@
 using NormeTra.UaBase;
+using NormeTra.UaClient;
 
 namespace SolbeRa.Connect.Tests.NormeTra;
 
@@ -45,5 +46,20 @@ public class ClientRulesTests
         var path = QualifiedPath.Empty.Append(speed);
         Assert.Empty(QualifiedPath.Empty);
         Assert.Single(path);
+    }
+
+    [Fact]
+    public void Discovered_transport_profiles_are_normalized_and_result_counts_checked()
+    {
+        Assert.Equal(TransportProfiles.UaTcp, TransportProfiles.NormalizeUri(" HTTP://opcfoundation.org/UA-Profile/Transport/UATCP-UASC-UABINARY/ "));
+        Assert.Equal("urn:vendor:transport", TransportProfiles.NormalizeUri("urn:vendor:transport"));
+        Assert.Null(TransportProfiles.NormalizeUri(null));
+
+        var requested = new List<int> { 1, 2 };
+        ClientBase.ValidateResponse(new List<int> { 10, 20 }, requested);
+        ClientBase.ValidateDiagnosticInfos(new DiagnosticInfoCollection(), requested);
+        var error = Assert.Throws<StatusException>(() => ClientBase.ValidateResponse(new List<int> { 10 }, requested));
+        Assert.Equal(StatusCodes.BadUnexpectedError, error.StatusCode.Code);
+        Assert.Throws<StatusException>(() => ClientBase.ValidateDiagnosticInfos(new DiagnosticInfoCollection { new DiagnosticInfo() }, requested));
     }
 }
