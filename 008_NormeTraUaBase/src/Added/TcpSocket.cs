@@ -300,7 +300,7 @@ namespace NormeTra.UaBase
         {
             if (m_disposed) throw new ObjectDisposedException(nameof(TapTcpListener));
 
-            var address = m_settings.NetworkInterface ?? IPAddress.IPv6Any;
+            var address = m_settings.NetworkInterface ?? IPAddress.Loopback;
             var socket = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
             if (address.AddressFamily == AddressFamily.InterNetworkV6)
