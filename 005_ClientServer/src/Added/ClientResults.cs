@@ -73,3 +73,130 @@ namespace NormeTra.UaClient
         }
     }
 }
+
+namespace NormeTra.UaClient
+{
+    /// <summary>
+    /// Answers questions about the type hierarchy of a server (implemented by CacheManager).
+    /// </summary>
+    public interface ITypeTable
+    {
+        bool IsKnown(ExpandedNodeId typeId);
+        bool IsKnown(NodeId typeId);
+        NodeId FindSuperType(ExpandedNodeId typeId);
+        NodeId FindSuperType(NodeId typeId);
+        bool IsTypeOf(ExpandedNodeId subTypeId, ExpandedNodeId superTypeId);
+        bool IsTypeOf(NodeId subTypeId, NodeId superTypeId);
+        QualifiedName FindReferenceTypeName(NodeId referenceTypeId);
+        NodeId FindReferenceType(QualifiedName referenceTypeName);
+        NodeId FindDataTypeId(ExpandedNodeId encodingId);
+        NodeId FindDataTypeId(NodeId encodingId);
+    }
+
+    /// <summary>
+    /// Marks a model property as a collection of the children reached over a reference type.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class UaCollectionAttribute : System.Attribute
+    {
+        public UaCollectionAttribute(string referenceTypeId)
+        {
+            ExpandedNodeId = ExpandedNodeId.Parse(referenceTypeId);
+        }
+
+        /// <summary>
+        /// The reference type that leads to the children.
+        /// </summary>
+        public ExpandedNodeId ExpandedNodeId { get; }
+    }
+
+    /// <summary>
+    /// A queue of jobs of type T worked off one at a time, in order, on the application thread pool.
+    /// </summary>
+    public class JobQueue<T>
+    {
+        private readonly object m_lock = new object();
+        private readonly Queue<(T Job, Action<T> Handler)> m_jobs = new Queue<(T, Action<T>)>();
+        private bool m_working;
+
+        public JobQueue(ApplicationThreadPool threadPool)
+        {
+            ThreadPool = threadPool;
+        }
+
+        public ApplicationThreadPool ThreadPool { get; }
+
+        /// <summary>
+        /// Queues the job for the handler and starts a worker if none runs.
+        /// </summary>
+        public StatusCode TryEnqueue(T job, Action<T> handler)
+        {
+            if (handler == null)
+            {
+                return StatusCodes.BadInvalidArgument;
+            }
+
+            lock (m_lock)
+            {
+                m_jobs.Enqueue((job, handler));
+
+                if (m_working)
+                {
+                    return StatusCodes.Good;
+                }
+
+                m_working = true;
+            }
+
+            if (ThreadPool != null)
+            {
+                ThreadPool.Queue(null, (state, error) => Work());
+            }
+            else
+            {
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => Work());
+            }
+
+            return StatusCodes.Good;
+        }
+
+        /// <summary>
+        /// Drops the jobs not started yet.
+        /// </summary>
+        public void Clear()
+        {
+            lock (m_lock)
+            {
+                m_jobs.Clear();
+            }
+        }
+
+        private void Work()
+        {
+            while (true)
+            {
+                (T Job, Action<T> Handler) next;
+
+                lock (m_lock)
+                {
+                    if (m_jobs.Count == 0)
+                    {
+                        m_working = false;
+                        return;
+                    }
+
+                    next = m_jobs.Dequeue();
+                }
+
+                try
+                {
+                    next.Handler(next.Job);
+                }
+                catch (Exception e)
+                {
+                    TraceClientModuleInfo.Error(e, "Unexpected error in a queued job.");
+                }
+            }
+        }
+    }
+}

@@ -300,7 +300,7 @@ namespace NormeTra.UaBase
         {
             if (m_disposed) throw new ObjectDisposedException(nameof(TapTcpListener));
 
-            var address = m_settings.NetworkInterface ?? IPAddress.IPv6Any;
+            var address = m_settings.NetworkInterface ?? IPAddress.Loopback;
             var socket = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
             if (address.AddressFamily == AddressFamily.InterNetworkV6)
@@ -371,7 +371,8 @@ namespace NormeTra.UaBase
 
                     try
                     {
-                        await candidate.ConnectAsync(new IPEndPoint(address, port), token).ConfigureAwait(false);
+                        using var linked = CancellationTokenSource.CreateLinkedTokenSource(token, ct);
+                        await candidate.ConnectAsync(new IPEndPoint(address, port), linked.Token).ConfigureAwait(false);
                         return candidate;
                     }
                     catch
