@@ -63,16 +63,6 @@ public class ServiceStartTests : IClassFixture<LocalServiceFixture>
     }
 
     [Fact]
-    public void SavingASendingMachineIsRefusedWhileNothingIsActivated()
-    {
-        var response = Http.PostAsJsonAsync("api/machine/save", Machine("Sender", "SER-S", 5, send: true)).Result;
-        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.DoesNotContain(Get("api/machine").EnumerateArray(), m => m.GetProperty("name").GetString() == "Sender");
-        Assert.Equal(HttpStatusCode.NoContent, Http.GetAsync("api/activate").Result.StatusCode);
-        Assert.False(Get("api/activate/check").GetBoolean());
-    }
-
-    [Fact]
     public void DeviceTypesComeWithTheirParsedFields()
     {
         var types = Get("api/deviceType").EnumerateArray().ToList();

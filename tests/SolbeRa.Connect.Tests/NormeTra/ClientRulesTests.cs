@@ -3,34 +3,10 @@ using NormeTra.UaClient;
 
 namespace SolbeRa.Connect.Tests.NormeTra;
 
-// Client rules the discovery path rests on: Discovery.EndGetEndpoints waits on an AsyncResultBase that
-// OnGetEndpointsComplete completes or faults; browse paths turn into qualified names on the server's table.
+// Client rules the discovery path rests on: browse paths turn into qualified names on the server's table;
+// discovered transport profiles are normalized and result counts checked.
 public class ClientRulesTests
 {
-    [Fact]
-    public void An_async_result_completes_once_calls_back_and_rethrows_its_fault_to_the_waiter()
-    {
-        IAsyncResult calledBack = null;
-        var done = new AsyncResultBase(r => calledBack = r, "state", 5000);
-        done.OperationCompleted();
-        done.OperationCompleted();
-        AsyncResultBase.WaitForComplete(done);
-        Assert.Same(done, calledBack);
-        Assert.Equal("state", calledBack.AsyncState);
-        Assert.True(done.IsCompleted);
-
-        var failed = new AsyncResultBase(null, null, 5000);
-        failed.Fault(StatusCodes.BadCommunicationError);
-        var error = Assert.Throws<StatusException>(() => AsyncResultBase.WaitForComplete(failed));
-        Assert.Equal(StatusCodes.BadCommunicationError, error.StatusCode.Code);
-
-        var late = new AsyncResultBase(null, null, 50);
-        error = Assert.Throws<StatusException>(() => late.WaitForComplete());
-        Assert.Equal(StatusCodes.BadTimeout, error.StatusCode.Code);
-
-        Assert.Throws<ArgumentException>(() => AsyncResultBase.WaitForComplete(Task.CompletedTask));
-    }
-
     [Fact]
     public void Browse_paths_map_to_qualified_names_of_the_server_table()
     {

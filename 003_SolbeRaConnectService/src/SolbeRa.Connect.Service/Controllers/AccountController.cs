@@ -73,7 +73,7 @@ namespace SolbeRa.Connect.Service.Controllers
         [HttpPost]
         public IActionResult Login(string userName, string password)
         {
-            var appSettings = new ConfigurationBuilder().SetBasePath(AppDomain.CurrentDomain.BaseDirectory).AddJsonFile("appsettings.json", optional: true, reloadOnChange: true).Build();
+            var appSettings = new ConfigurationBuilder().SetBasePath(AppDomain.CurrentDomain.BaseDirectory).AddJsonFile("appsettings.json", optional: true, reloadOnChange: false).Build();
             var PortalUrl = appSettings.GetValue<string>("PortalUrl");
             var PortalAppId = appSettings.GetValue<string>("PortalAppId");
             var PortalAppSecret = appSettings.GetValue<string>("PortalAppSecret");

@@ -295,6 +295,7 @@ namespace SolbeRa.Connect.Service.Controllers.API
                 _log.Information("DeRegisterMachine: Deregistering machine Name={MachineName}.", machine.Name);
 
                 string dbPath = _applicationSettings.GetDatabasePath();
+                machine.SendDataToServer = false;
                 _machineRepository.RegisterMachine(dbPath, machine);
 
                 _log.Information("DeRegisterMachine: Machine deregistered successfully. Name={MachineName}.", machine.Name);
@@ -316,8 +317,8 @@ namespace SolbeRa.Connect.Service.Controllers.API
             {
                 _log.Debug("RestartMachine: Restart called for MachineId={MachineId}.", machineId);
 
-                _deviceConnector.Restart(machineId);
                 _dataProcessor.Restart(machineId);
+                _deviceConnector.Restart(machineId);
                 _cloudDataLogger.Restart(machineId);
 
                 _log.Information("RestartMachine: Machine restarted successfully. MachineId={MachineId}.", machineId);
@@ -385,8 +386,8 @@ namespace SolbeRa.Connect.Service.Controllers.API
                 _log.Information("EnableMachinePanelLocking: Enabling panel locking for MachineId={MachineId}.", machineId);
 
                 _deviceConnector.EnableMachineLocking(machineId);
-                _deviceConnector.Restart(machineId);
                 _dataProcessor.Restart(machineId);
+                _deviceConnector.Restart(machineId);
 
                 _log.Information("EnableMachinePanelLocking: Panel locking enabled for MachineId={MachineId}.", machineId);
             }
@@ -408,8 +409,8 @@ namespace SolbeRa.Connect.Service.Controllers.API
                 _log.Information("DisableMachinePanelLocking: Disabling panel locking for MachineId={MachineId}.", machineId);
 
                 _deviceConnector.DisableMachineLocking(machineId);
-                _deviceConnector.Restart(machineId);
                 _dataProcessor.Restart(machineId);
+                _deviceConnector.Restart(machineId);
 
                 _log.Information("DisableMachinePanelLocking: Panel locking disabled for MachineId={MachineId}.", machineId);
             }

@@ -91,7 +91,7 @@ namespace SolbeRa.Connect.Service.Controllers.API
 
                 var builder = new ConfigurationBuilder()
            .SetBasePath(AppDomain.CurrentDomain.BaseDirectory)
-           .AddJsonFile("appsettings.json", optional: true, reloadOnChange: true);
+           .AddJsonFile("appsettings.json", optional: true, reloadOnChange: false);
 
                 IConfiguration config = builder.Build();
 

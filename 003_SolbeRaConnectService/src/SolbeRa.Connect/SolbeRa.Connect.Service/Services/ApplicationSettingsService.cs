@@ -16,7 +16,7 @@ namespace SolbeRa.Connect.Service.Services
             {
                 var builder = new ConfigurationBuilder()
                     .SetBasePath(AppDomain.CurrentDomain.BaseDirectory)
-                    .AddJsonFile("appsettings.json", optional: true, reloadOnChange: true);
+                    .AddJsonFile("appsettings.json", optional: true, reloadOnChange: false);
             
 
             // Log Database_Path
