@@ -54,7 +54,6 @@ public class Focas1
     public class ODBPRO
     {
         public short data;
-        public short mdata;
     }
 
     public class REALPRM
@@ -267,7 +266,6 @@ public class Focas1
         short ret = Cnc(handle, out JsonObject cnc);
         if (ret != EW_OK) return ret;
         prgnum.data = (short)((int?)cnc["program"] ?? 0);
-        prgnum.mdata = (short)((int?)cnc["mainProgram"] ?? prgnum.data);
         return EW_OK;
     }
 

@@ -62,9 +62,9 @@ class Agent(BaseHTTPRequestHandler):
     def do_GET(self):
         now = datetime.now(timezone.utc).strftime("%Y-%m-%dT%H:%M:%S.%fZ")
         path = self.path.split("?")[0].rstrip("/")
-        if path in ("/probe", "", f"/{DEVICE}"):
+        if path == "/probe":
             status, xml = 200, probe(read_items(), now)
-        elif path in ("/current", f"/{DEVICE}/current"):
+        elif path == "/current":
             status, xml = 200, current(read_items(), now)
         else:
             status, xml = 404, ('<?xml version="1.0" encoding="UTF-8"?>\n<MTConnectError xmlns="urn:mtconnect.org:MTConnectError:1.3">'

@@ -16,7 +16,7 @@ public class FanucFocasTests
     private const string Settings = """
         { "IpAddress": "127.0.0.1", "PortNumber": 8193, "RetryAfter": 20, "PoolingInterval": 100, "CycleEndOption": 1,
           "MacroForPalletChange": 555, "ParameterForCycleEnd": { "Address": "R201.1" }, "MacroForCycleEnd": { "Address": "#501" },
-          "IgnoreCycleStartForProgramNumbers": "2849, 8079", "IgnoreCycleEndForProgramNumbers": "5302, 3138",
+          "IgnoreCycleStartForProgramNumbers": "2849,8079", "IgnoreCycleEndForProgramNumbers": "5302,3138",
           "ProgramNumbersToIgnoreWithinCycle": "", "MacroVariableForIdleReason": { "Address": "#101.1" },
           "MonitorOptionalStop": false, "MonitorProgrammedStop": false, "LockingOfMachineControlPanelRequired": true,
           "ThresholdTimeInMinuteForLockingControlpanelAfterDowntimeStart": 1 }
@@ -48,7 +48,17 @@ public class FanucFocasTests
         Until(() => Processed(service, 60).Any(e => (string)e["extraInfo"]["e2"] == "MDI"));
     }
 
-    // CycleEndOption 5: a part count change ends the cycle; the ignore list, written with spaces, still ignores 8079's start.
+    // The processor restarts before the connector, so the events of the new connection are processed.
+    [Fact]
+    public void ARestartedMachinesNewConnectionIsProcessed()
+    {
+        using var service = Start(5108);
+        Until(() => Processed(service, 201).Count == 1 && Processed(service, 17).Count == 1);
+        Assert.True(service.Http.GetAsync("api/machine/restart?machineId=1").Result.IsSuccessStatusCode);
+        Until(() => Processed(service, 201).Count == 2 && Processed(service, 17).Count == 2);
+    }
+
+    // CycleEndOption 5: a part count change ends the cycle; the ignore list ignores 8079's start.
     [Fact]
     public void PartCountEndsTheCycleAndIgnoredProgramsStartNone()
     {

@@ -92,7 +92,7 @@ public class MTConnectHaasTests
         Assert.Contains("\"isProcessing\":false", run.Service.Http.GetStringAsync("api/machine").Result);
     }
 
-    private sealed class HaasRun : IDisposable
+    internal sealed class HaasRun : IDisposable
     {
         private static readonly string Stub = FindStub();
         public ServiceProcess Service { get; }
@@ -100,10 +100,10 @@ public class MTConnectHaasTests
         private readonly int _agentPort;
         private Process _agent;
 
-        public HaasRun(int servicePort, int agentPort, bool startAgent = true)
+        public HaasRun(int servicePort, int agentPort, bool startAgent = true, Action<JsonObject> serviceSettings = null)
         {
             _agentPort = agentPort;
-            Service = ServiceProcess.Start(servicePort);
+            Service = ServiceProcess.Start(servicePort, serviceSettings);
             _data = Path.Combine(Service.Dir, "haas.data");
             File.Copy(Path.Combine(Stub, "haas.data"), _data);
             if (startAgent) StartAgent();

@@ -63,6 +63,26 @@ public class ServiceStartTests : IClassFixture<LocalServiceFixture>
     }
 
     [Fact]
+    public void DeregisterLeavesTheMachineNotSending()
+    {
+        var machine = SaveMachine(Machine("Quiet", "SER-Q", 5));
+        Assert.Equal(HttpStatusCode.OK, Http.PostAsJsonAsync("api/machine/deregister", new { id = machine, sendDataToServer = true }).Result.StatusCode);
+        Assert.False(Get($"api/machine/getMachine?id={machine}").GetProperty("sendDataToServer").GetBoolean());
+    }
+
+    // Each settings read builds its configuration without a file watcher: reads hold no inotify instance.
+    [Fact]
+    public void SettingsReadsLeaveNoFileWatchers()
+    {
+        int Watchers() => Directory.GetFiles($"/proc/{_service.Pid}/fd").Count(f => new FileInfo(f).LinkTarget == "anon_inode:inotify");
+        Get("api/machine");
+        var before = Watchers();
+        for (var i = 0; i < 100; i++)
+            Get("api/machine");
+        Assert.Equal(before, Watchers());
+    }
+
+    [Fact]
     public void DeviceTypesComeWithTheirParsedFields()
     {
         var types = Get("api/deviceType").EnumerateArray().ToList();

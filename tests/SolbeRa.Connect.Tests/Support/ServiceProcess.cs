@@ -10,6 +10,7 @@ public sealed class ServiceProcess : IDisposable
     private readonly Process _process;
     public string Dir { get; }
     public HttpClient Http { get; }
+    public int Pid => _process.Id;
 
     private ServiceProcess(string dir, int port)
     {

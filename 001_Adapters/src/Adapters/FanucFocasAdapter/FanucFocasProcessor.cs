@@ -74,8 +74,8 @@ namespace SolbeRa.Connect.FanucFocasAdapter
 
                 #region Initialize Values                
                
-                programsToIgnoreAtCycleStart = settings.IgnoreCycleStartForProgramNumbers.Split(',', StringSplitOptions.TrimEntries);
-                programsToIgnoreAtCycleEnd = settings.IgnoreCycleEndForProgramNumbers.Split(',', StringSplitOptions.TrimEntries);
+                programsToIgnoreAtCycleStart = settings.IgnoreCycleStartForProgramNumbers.Split(',');
+                programsToIgnoreAtCycleEnd = settings.IgnoreCycleEndForProgramNumbers.Split(',');
                 
                 #endregion
             }
