@@ -81,16 +81,6 @@ namespace NormeTra.UaClient
     /// </summary>
     public interface ITypeTable
     {
-        bool IsKnown(ExpandedNodeId typeId);
-        bool IsKnown(NodeId typeId);
-        NodeId FindSuperType(ExpandedNodeId typeId);
-        NodeId FindSuperType(NodeId typeId);
-        bool IsTypeOf(ExpandedNodeId subTypeId, ExpandedNodeId superTypeId);
-        bool IsTypeOf(NodeId subTypeId, NodeId superTypeId);
-        QualifiedName FindReferenceTypeName(NodeId referenceTypeId);
-        NodeId FindReferenceType(QualifiedName referenceTypeName);
-        NodeId FindDataTypeId(ExpandedNodeId encodingId);
-        NodeId FindDataTypeId(NodeId encodingId);
     }
 
     /// <summary>

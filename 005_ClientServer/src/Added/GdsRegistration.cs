@@ -56,14 +56,5 @@ namespace NormeTra.UaClient
     /// </summary>
     public interface IGlobalDiscoveryService
     {
-        event EventHandler<BeforeConnectEventArgs> BeforeConnect;
-        event EventHandler<ActionFailedEventArgs> ConnectFailed;
-        event EventHandler<ApplicationRegisteredEventArgs> ApplicationRegistered;
-        event EventHandler<ActionFailedEventArgs> RegisterApplicationFailed;
-        event EventHandler<EventArgs> ApplicationUnregistered;
-
-        void Start(GdsSettings settings);
-
-        void Stop();
     }
 }

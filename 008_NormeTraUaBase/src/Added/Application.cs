@@ -97,16 +97,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IServerBase
     {
-        ApplicationInstanceBase Application { get; }
-        MessageContext MessageContext { get; }
-        ApplicationThreadPool ThreadPool { get; }
-        StatusCode ServerError { get; }
-        ISecurityProvider SecurityProvider { get; }
-        void ScheduleIncomingRequest(IEndpointIncomingRequest request);
-        ApplicationLicense GetProductLicense();
-        void RunInThreadPool(ThreadPoolEventHandler callback, object request);
-        void Start(ApplicationInstanceBase application);
-        void Stop();
     }
 
     /// <summary>
@@ -262,11 +252,6 @@ namespace NormeTra.UaBase
         private ReverseConnectManager m_reverseConnectManager;
 
         /// <summary>
-        /// The assembly whose embedded resources belong to the application.
-        /// </summary>
-        public Assembly ResourceAssembly { get; set; } = Assembly.GetEntryAssembly();
-
-        /// <summary>
         /// Creates what the application needs to run: names, security provider, stores, validator, protocol factory and endpoint limits.
         /// </summary>
         public virtual void Start()
@@ -393,14 +378,6 @@ namespace NormeTra.UaBase
             lock (m_endpointStatus)
             {
                 m_endpointStatus[endpoint] = status;
-            }
-        }
-
-        public StatusCode GetEndpointStatus(EndpointDescription endpoint)
-        {
-            lock (m_endpointStatus)
-            {
-                return m_endpointStatus.TryGetValue(endpoint, out var status) ? status : StatusCodes.BadServerHalted;
             }
         }
     }

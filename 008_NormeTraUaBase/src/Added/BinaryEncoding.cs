@@ -104,16 +104,7 @@ namespace NormeTra.UaBase
         #endregion
 
         #region IEncoder Members
-        public EncodingType EncodingType => EncodingType.Binary;
-
         public MessageContext Context => m_context;
-
-        public void SetMappingTables(NamespaceTable namespaceUris, StringTable serverUris)
-        {
-            m_namespaceMappings.Clear();
-            m_serverMappings.Clear();
-            PushMappingTables(namespaceUris, serverUris);
-        }
 
         public void PushMappingTables(NamespaceTable namespaceUris, StringTable serverUris)
         {
@@ -557,8 +548,6 @@ namespace NormeTra.UaBase
         public void WriteGenericEnumeratedArray(string fieldName, IList<int> values, GenericEnumerationDataTypeDefinition definition, uint maxArrayLength = 0) => WriteArray(values, maxArrayLength, v => WriteInt32(null, v));
 
         public void WriteEncodingMask(uint encodingMask) => m_writer.Write(encodingMask);
-
-        public void WriteSwitchField(uint switchField) => m_writer.Write(switchField);
         #endregion
 
         #region Private Methods
@@ -765,11 +754,6 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
-        /// The stream read from.
-        /// </summary>
-        public Stream BaseStream => m_istrm;
-
-        /// <summary>
         /// Reads a message: the NodeId of its binary encoding followed by its body.
         /// </summary>
         public IEncodeable DecodeMessage(Type expectedType)
@@ -798,19 +782,6 @@ namespace NormeTra.UaBase
             }
         }
 
-        /// <summary>
-        /// Reads a message from a buffer.
-        /// </summary>
-        public static IEncodeable DecodeMessage(byte[] buffer, Type expectedType, MessageContext context)
-        {
-            using (BinaryDecoder decoder = new BinaryDecoder(buffer, context))
-            {
-                return decoder.DecodeMessage(expectedType);
-            }
-        }
-
-        public void Close() => Dispose();
-
         public void Dispose()
         {
             m_reader?.Dispose();
@@ -819,18 +790,6 @@ namespace NormeTra.UaBase
         #endregion
 
         #region IDecoder Members
-        public EncodingType EncodingType => EncodingType.Binary;
-
-        public MessageContext Context => m_context;
-
-        public string UnionFieldName => null;
-
-        public void SetMappingTables(NamespaceTable namespaceUris, StringTable serverUris)
-        {
-            m_namespaceMappings.Clear();
-            m_serverMappings.Clear();
-            PushMappingTables(namespaceUris, serverUris);
-        }
 
         public void PushMappingTables(NamespaceTable namespaceUris, StringTable serverUris)
         {
@@ -1233,28 +1192,7 @@ namespace NormeTra.UaBase
 
         public Int32Collection ReadGenericEnumeratedArray(string fieldName, GenericEnumerationDataTypeDefinition definition, uint maxArrayLength = 0) => ReadInt32Array(null, maxArrayLength);
 
-        /// <summary>
-        /// Skips an ExtensionObject.
-        /// </summary>
-        public void SkipExtensionObject(string fieldName)
-        {
-            ReadNodeId(null);
-            byte encoding = m_reader.ReadByte();
-
-            if (encoding != 0)
-            {
-                int length = m_reader.ReadInt32();
-
-                if (length > 0)
-                {
-                    ReadRaw(length);
-                }
-            }
-        }
-
         public uint? ReadEncodingMask() => m_reader.ReadUInt32();
-
-        public uint? ReadSwitchField() => m_reader.ReadUInt32();
         #endregion
 
         #region Private Methods

@@ -209,26 +209,6 @@ namespace NormeTra.UaBase
         }
 
         /// <summary>
-        /// Returns the built-in type of a data type id of namespace 0 (Null for any other id).
-        /// </summary>
-        public static BuiltInType GetBuiltInType(NodeId dataTypeId)
-        {
-            if (dataTypeId == null || dataTypeId.NamespaceIndex != 0 || dataTypeId.IdType != IdType.Numeric)
-            {
-                return BuiltInType.Null;
-            }
-
-            uint id = (uint)dataTypeId.Identifier;
-
-            if (id <= (uint)BuiltInType.Enumeration)
-            {
-                return (BuiltInType)id;
-            }
-
-            return BuiltInType.Null;
-        }
-
-        /// <summary>
         /// Returns the system type that holds values of a built-in type and value rank.
         /// </summary>
         public static Type GetSystemType(BuiltInType builtInType, int valueRank)
@@ -479,11 +459,6 @@ namespace NormeTra.UaBase
         /// Checks if a byte string is null or empty.
         /// </summary>
         public static bool IsNull(byte[] value) => value == null || value.Length == 0;
-
-        /// <summary>
-        /// Checks if a byte string is null or empty.
-        /// </summary>
-        public static bool IsNull(ByteString value) => value == null || IsNull(value.m_value);
 
         /// <summary>
         /// Parses a hexadecimal text (as ToString writes it).
@@ -829,14 +804,6 @@ namespace NormeTra.UaBase
             m_statusCode = statusCode;
         }
 
-        public DataValue(Variant value, StatusCode statusCode, DateTime sourceTimestamp, DateTime serverTimestamp)
-        {
-            m_value = value;
-            m_statusCode = statusCode;
-            m_sourceTimestamp = sourceTimestamp;
-            m_serverTimestamp = serverTimestamp;
-        }
-
         /// <summary>
         /// The value.
         /// </summary>
@@ -903,16 +870,6 @@ namespace NormeTra.UaBase
 
             return m_value.GetValue(defaultValue);
         }
-
-        /// <summary>
-        /// Checks if the status of a value is good.
-        /// </summary>
-        public static bool IsGood(DataValue value) => value != null && StatusCode.IsGood(value.m_statusCode);
-
-        /// <summary>
-        /// Checks if the status of a value is bad (a missing value is bad).
-        /// </summary>
-        public static bool IsBad(DataValue value) => value == null || StatusCode.IsBad(value.m_statusCode);
 
         public object Clone() => MemberwiseClone();
 
@@ -1157,30 +1114,6 @@ namespace NormeTra.UaBase
         /// </summary>
         public TypeInfo TypeInfo => new TypeInfo(m_builtInType, m_dimensions.Length);
 
-        /// <summary>
-        /// Returns the matrix as a multi-dimensional array of the element type.
-        /// </summary>
-        public Array ToArray()
-        {
-            Array array = Array.CreateInstance(m_elements.GetType().GetElementType(), m_dimensions);
-            int[] indexes = new int[m_dimensions.Length];
-
-            for (int ii = 0; ii < m_elements.Length; ii++)
-            {
-                int rest = ii;
-
-                for (int jj = m_dimensions.Length - 1; jj >= 0; jj--)
-                {
-                    indexes[jj] = rest % m_dimensions[jj];
-                    rest /= m_dimensions[jj];
-                }
-
-                array.SetValue(m_elements.GetValue(ii), indexes);
-            }
-
-            return array;
-        }
-
         public object Clone() => new Matrix((Array)m_elements.Clone(), m_builtInType, (int[])m_dimensions.Clone());
 
         public override bool Equals(object obj)
@@ -1218,11 +1151,6 @@ namespace NormeTra.UaBase
         public string GetString(uint index) => index < Count ? this[(int)index] : null;
 
         /// <summary>
-        /// Returns the index of a string (-1 when it is not in the table).
-        /// </summary>
-        public int GetIndex(string value) => string.IsNullOrEmpty(value) ? -1 : IndexOf(value);
-
-        /// <summary>
         /// Returns the index of a string, adding it at the end when it is not in the table.
         /// </summary>
         public int GetIndexOrAppend(string value)
@@ -1236,15 +1164,6 @@ namespace NormeTra.UaBase
             }
 
             return index;
-        }
-
-        /// <summary>
-        /// Adds a string at the end and returns its index.
-        /// </summary>
-        public int Append(string value)
-        {
-            Add(value);
-            return Count - 1;
         }
 
         /// <summary>

@@ -100,8 +100,6 @@ namespace NormeTra.UaBase
         /// </summary>
         public static QualifiedPath Empty { get; } = new QualifiedPath(new QualifiedName[0]);
 
-        public int Count => m_names.Length;
-
         /// <summary>
         /// This path followed by one more name.
         /// </summary>

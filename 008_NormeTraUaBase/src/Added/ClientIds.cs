@@ -20,7 +20,6 @@ namespace NormeTra.UaBase
 		public static readonly NodeId FilterOperand = new NodeId(589u);
 		public static readonly NodeId ElementOperand = new NodeId(592u);
 		public static readonly NodeId LiteralOperand = new NodeId(595u);
-		public static readonly NodeId AttributeOperand = new NodeId(598u);
 		public static readonly NodeId SimpleAttributeOperand = new NodeId(601u);
 		public static readonly NodeId ContentFilterElementResult = new NodeId(604u);
 		public static readonly NodeId ContentFilterResult = new NodeId(607u);
@@ -85,7 +84,6 @@ namespace NormeTra.UaBase
 		public static readonly NodeId DataChangeNotification = new NodeId(809u);
 		public static readonly NodeId EventNotificationList = new NodeId(914u);
 		public static readonly NodeId StatusChangeNotification = new NodeId(818u);
-		public static readonly NodeId AggregateFilter = new NodeId(728u);
 		public static readonly NodeId AggregateFilterResult = new NodeId(737u);
 		public static readonly NodeId AnonymousIdentityToken = new NodeId(319u);
 		public static readonly NodeId UserNameIdentityToken = new NodeId(322u);
@@ -201,8 +199,6 @@ namespace NormeTra.UaBase
 		public static readonly NodeId ElementOperand_Encoding_DefaultBinary = new NodeId(594u);
 		public static readonly NodeId LiteralOperand_Encoding_DefaultXml = new NodeId(596u);
 		public static readonly NodeId LiteralOperand_Encoding_DefaultBinary = new NodeId(597u);
-		public static readonly NodeId AttributeOperand_Encoding_DefaultXml = new NodeId(599u);
-		public static readonly NodeId AttributeOperand_Encoding_DefaultBinary = new NodeId(600u);
 		public static readonly NodeId SimpleAttributeOperand_Encoding_DefaultXml = new NodeId(602u);
 		public static readonly NodeId SimpleAttributeOperand_Encoding_DefaultBinary = new NodeId(603u);
 		public static readonly NodeId ContentFilterElementResult_Encoding_DefaultXml = new NodeId(605u);
@@ -331,8 +327,6 @@ namespace NormeTra.UaBase
 		public static readonly NodeId EventNotificationList_Encoding_DefaultBinary = new NodeId(916u);
 		public static readonly NodeId StatusChangeNotification_Encoding_DefaultXml = new NodeId(819u);
 		public static readonly NodeId StatusChangeNotification_Encoding_DefaultBinary = new NodeId(820u);
-		public static readonly NodeId AggregateFilter_Encoding_DefaultXml = new NodeId(729u);
-		public static readonly NodeId AggregateFilter_Encoding_DefaultBinary = new NodeId(730u);
 		public static readonly NodeId AggregateFilterResult_Encoding_DefaultXml = new NodeId(738u);
 		public static readonly NodeId AggregateFilterResult_Encoding_DefaultBinary = new NodeId(739u);
 		public static readonly NodeId AnonymousIdentityToken_Encoding_DefaultXml = new NodeId(320u);

@@ -51,14 +51,6 @@ namespace NormeTra.UaBase
         /// </summary>
         public string Url { get; }
 
-        /// <summary>
-        /// The connections not used yet.
-        /// </summary>
-        public IList<IProtocolConnection> Connections
-        {
-            get { lock (m_lock) { return m_connections.ToList(); } }
-        }
-
         public void Add(IProtocolConnection connection)
         {
             lock (m_lock) { m_connections.Add(connection); }

@@ -251,7 +251,6 @@ namespace NormeTra.UaBase
         public const uint ActivateSessionRequest = 465;
         public const uint FindServersRequest = 420;
         public const uint GetEndpointsRequest = 426;
-        public const uint GetEndpointsResponse = 429;
     }
     #endregion
 
@@ -284,28 +283,11 @@ namespace NormeTra.UaBase
         public const uint BrowseName = 3;
         public const uint DisplayName = 4;
         public const uint Description = 5;
-        public const uint WriteMask = 6;
-        public const uint UserWriteMask = 7;
-        public const uint IsAbstract = 8;
-        public const uint Symmetric = 9;
-        public const uint InverseName = 10;
-        public const uint ContainsNoLoops = 11;
         public const uint EventNotifier = 12;
         public const uint Value = 13;
         public const uint DataType = 14;
         public const uint ValueRank = 15;
-        public const uint ArrayDimensions = 16;
-        public const uint AccessLevel = 17;
-        public const uint UserAccessLevel = 18;
-        public const uint MinimumSamplingInterval = 19;
-        public const uint Historizing = 20;
-        public const uint Executable = 21;
-        public const uint UserExecutable = 22;
         public const uint DataTypeDefinition = 23;
-        public const uint RolePermissions = 24;
-        public const uint UserRolePermissions = 25;
-        public const uint AccessRestrictions = 26;
-        public const uint AccessLevelEx = 27;
     }
     #endregion
 
@@ -315,15 +297,9 @@ namespace NormeTra.UaBase
     /// </summary>
     public static class AccessLevels
     {
-        public const byte None = 0;
         public const byte CurrentRead = 1;
         public const byte CurrentWrite = 2;
         public const byte CurrentReadOrWrite = 3;
-        public const byte HistoryRead = 4;
-        public const byte HistoryWrite = 8;
-        public const byte SemanticChange = 16;
-        public const byte StatusWrite = 32;
-        public const byte TimestampWrite = 64;
     }
     #endregion
 
@@ -333,12 +309,10 @@ namespace NormeTra.UaBase
     /// </summary>
     public static class ValueRanks
     {
-        public const int ScalarOrOneDimension = -3;
         public const int Any = -2;
         public const int Scalar = -1;
         public const int OneOrMoreDimensions = 0;
         public const int OneDimension = 1;
-        public const int TwoDimensions = 2;
     }
     #endregion
 }

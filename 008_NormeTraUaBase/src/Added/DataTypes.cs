@@ -3647,52 +3647,6 @@ namespace NormeTra.UaBase
     }
     #endregion
 
-    #region StatusResultCollection Class
-    /// <summary>
-    /// A collection of StatusResult values.
-    /// </summary>
-    [CollectionDataContract(Name = "ListOfStatusResult", Namespace = Namespaces.OpcUaXsd, ItemName = "StatusResult")]
-    public class StatusResultCollection : List<StatusResult>, ICloneable
-    {
-        public StatusResultCollection() {}
-
-        public StatusResultCollection(int capacity) : base(capacity) {}
-
-        public StatusResultCollection(IEnumerable<StatusResult> collection) : base(collection) {}
-
-        public static implicit operator StatusResultCollection(StatusResult[] values)
-        {
-            if (values != null)
-            {
-                return new StatusResultCollection(values);
-            }
-
-            return new StatusResultCollection();
-        }
-
-        public static explicit operator StatusResult[](StatusResultCollection values)
-        {
-            if (values != null)
-            {
-                return values.ToArray();
-            }
-
-            return null;
-        }
-
-        public object Clone()
-        {
-            StatusResultCollection clone = new StatusResultCollection(this.Count);
-
-            for (int ii = 0; ii < this.Count; ii++)
-            {
-                clone.Add((StatusResult)TypeUtils.Clone(this[ii]));
-            }
-
-            return clone;
-        }
-    }
-    #endregion
     #region DataSetFieldFlags Enumeration
     /// <summary>
     /// The flags of a field of a DataSet.

@@ -36,10 +36,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IDecoder : IDisposable
     {
-        EncodingType EncodingType { get; }
-        MessageContext Context { get; }
-        string UnionFieldName { get; }
-        void SetMappingTables(NamespaceTable namespaceUris, StringTable serverUris);
         void PushMappingTables(NamespaceTable namespaceUris, StringTable serverUris);
         void PopMappingTables();
         void PushNamespace(string namespaceUri);
@@ -65,7 +61,6 @@ namespace NormeTra.UaBase
         ExpandedNodeId ReadExpandedNodeId(string fieldName);
         StatusCode ReadStatusCode(string fieldName);
         DiagnosticInfo ReadDiagnosticInfo(string fieldName);
-        DiagnosticInfo ReadDiagnosticInfo();
         QualifiedName ReadQualifiedName(string fieldName);
         LocalizedText ReadLocalizedText(string fieldName, uint maxStringLength = 0);
         Variant ReadVariant(string fieldName);
@@ -106,9 +101,7 @@ namespace NormeTra.UaBase
         Array ReadGenericEncodeableArray(string fieldName, GenericStructuredDataTypeDefinition definition, uint maxArrayLength = 0);
         Array ReadEnumeratedArray(string fieldName, Type enumType, uint maxArrayLength = 0);
         Int32Collection ReadGenericEnumeratedArray(string fieldName, GenericEnumerationDataTypeDefinition definition, uint maxArrayLength = 0);
-        void SkipExtensionObject(string fieldName);
         uint? ReadEncodingMask();
-        uint? ReadSwitchField();
     }
     #endregion
 
@@ -118,9 +111,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IEncoder : IDisposable
     {
-        EncodingType EncodingType { get; }
-        MessageContext Context { get; }
-        void SetMappingTables(NamespaceTable namespaceUris, StringTable serverUris);
         void PushMappingTables(NamespaceTable namespaceUris, StringTable serverUris);
         void PopMappingTables();
         void PushNamespace(string namespaceUri);
@@ -186,7 +176,6 @@ namespace NormeTra.UaBase
         void WriteEnumeratedArray(string fieldName, Array values, Type systemType, uint maxArrayLength = 0);
         void WriteGenericEnumeratedArray(string fieldName, IList<int> values, GenericEnumerationDataTypeDefinition definition, uint maxArrayLength = 0);
         void WriteEncodingMask(uint encodingMask);
-        void WriteSwitchField(uint switchField);
     }
     #endregion
 
@@ -330,28 +319,6 @@ namespace NormeTra.UaBase
                 {
                     AddEncodeableType(type);
                 }
-            }
-        }
-
-        /// <summary>
-        /// Adds a generic structure type under its encoding ids.
-        /// </summary>
-        public void AddGenericType(ExpandedNodeId id, GenericStructureDataType genericType)
-        {
-            lock (m_lock)
-            {
-                m_genericTypes[id] = genericType;
-            }
-        }
-
-        /// <summary>
-        /// Adds a structure definition under its encoding ids.
-        /// </summary>
-        public void AddDataTypeDefinition(ExpandedNodeId id, GenericStructuredDataTypeDefinition definition)
-        {
-            lock (m_lock)
-            {
-                m_definitions[id] = definition;
             }
         }
 
@@ -797,11 +764,6 @@ namespace NormeTra.UaBase
         /// Increments a counter shared by threads and returns its new value.
         /// </summary>
         public static int IncrementIdentifier(ref int identifier) => System.Threading.Interlocked.Increment(ref identifier);
-
-        /// <summary>
-        /// Increments a counter shared by threads and returns its new value.
-        /// </summary>
-        public static long IncrementIdentifier(ref long identifier) => System.Threading.Interlocked.Increment(ref identifier);
 
         /// <summary>
         /// Checks if two values are equal (byte arrays and lists element by element), as TypeUtils.IsEqual does.

@@ -271,7 +271,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IDataTypeDefinitionSettings
     {
-        ExtensionObject ToExtensionObject(RequestEncoding messageEncoding);
     }
 
     /// <summary>
@@ -279,7 +278,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IEnumDefinitionSettings : IDataTypeDefinitionSettings
     {
-        EnumFieldCollection Fields { get; set; }
     }
 
     /// <summary>
@@ -287,13 +285,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IStructureDefinitionSettings : IDataTypeDefinitionSettings
     {
-        NodeId BinaryEncodingId { get; }
-        NodeId XmlEncodingId { get; }
-        StructureType Type { get; set; }
-        StructureFieldDataSettingsCollection Fields { get; }
-        NodeId SuperTypeId { get; set; }
-        DataTypeNode DataTypeNode { get; set; }
-        IDefinitionHelper DefinitionHelper { get; set; }
     }
 
     /// <summary>
@@ -362,11 +353,6 @@ namespace NormeTra.UaBase
         }
 
         public BuiltInType BuiltInType { get; set; }
-
-        /// <summary>
-        /// The length in bits of bit-sized values (0 when the built-in type decides).
-        /// </summary>
-        public int LengthInBits { get; set; }
     }
 
     /// <summary>

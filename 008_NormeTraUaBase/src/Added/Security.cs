@@ -24,17 +24,12 @@ namespace NormeTra.UaBase
         DateTime ValidFrom { get; }
         ushort HashSize { get; }
         ushort PublicKeySize { get; }
-        string SerialNumber { get; }
         bool HasPrivateKey { get; }
-        bool IsCertificateAuthority { get; }
         bool IsSelfSigned { get; }
-        bool IsApplicationCertificate { get; }
-        X509ExtensionCollection Extensions { get; }
         string ApplicationUri { get; }
         IEnumerable<string> DomainNames { get; }
         byte[] GetRawData(bool includeChain = false);
         object PublicKey { get; }
-        object PrivateKey { get; }
         IList<ICertificate> Issuers { get; }
         string StorePath { get; set; }
         X509Certificate2 InternalCertificate { get; }
@@ -45,19 +40,13 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface ICryptoProvider : IDisposable
     {
-        ISecurityProvider SecurityProvider { get; }
-        CryptoProviderSettings Settings { get; }
-        string SecurityProfileUri { get; }
         string AsymmetricEncryptionAlgorithmUri { get; }
         string AsymmetricSignatureAlgorithmUri { get; }
-        int MaxAsymmetricKeySize { get; }
-        int MinAsymmetricKeySize { get; }
         int SymmetricInitializationVectorSize { get; }
         int SymmetricSigningKeySize { get; }
         int SymmetricEncryptingKeySize { get; }
         int SymmetricBlockSize { get; }
         int SecureChannelNonceLength { get; }
-        object UserData { get; set; }
         bool IsCertificateAllowed(ICertificate certificate);
         int GetAsymmetricPlainTextDataSize(ICertificate certificate, int cipherTextLength);
         void AsymmetricDecrypt(ICertificate certificate, ArraySegment<byte> cipherText, ArraySegment<byte> plainText);
@@ -69,7 +58,6 @@ namespace NormeTra.UaBase
         bool AsymmetricVerify(ICertificate certificate, ArraySegment<byte> dataToSign, ArraySegment<byte> signature);
         byte[][] DeriveKeys(byte[] secret, byte[] seed, params int[] lengths);
         void GetRandomBytes(byte[] buffer, int offset, int count);
-        int GetSymmetricEncryptedDataSize(int plainTextLength);
         int GetSymmetricPadding(int plainTextLength);
         int GetSymmetricPlainTextDataSize(int cipherTextLength);
         int GetSymmetricSignatureSize();
@@ -87,7 +75,6 @@ namespace NormeTra.UaBase
         ICertificateFactory CreateCertificateFactory();
         ICertificateStore CreateCertificateStore(string storePath, bool noPrivateKeys, bool readOnly);
         ICertificateStore CreateCertificateStore(CertificateStoreSettings settings);
-        void SetSecurityLevel(ApplicationInstanceBase application, EndpointDescription endpoint);
         bool IsSupportedPolicy(string securityPolicyUri);
         ICertificateValidator CreateCertificateValidator(CertificateValidatorSettings settings);
         ICryptoProvider CreateCryptoProvider(CryptoProviderSettings settings);
@@ -111,7 +98,6 @@ namespace NormeTra.UaBase
     {
         byte[] RawData { get; }
         string IssuerName { get; }
-        DateTime ThisUpdate { get; }
     }
 
     /// <summary>
@@ -147,7 +133,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface ICertificateStore : IEnumerable<ICertificate>, IDisposable
     {
-        string StorePath { get; }
         ICertificate Find(string subjectName, string thumbprint, bool needPrivateKey, string password);
         ICertificate Find(string thumbprint, bool needPrivateKey);
         void Add(ICertificate certificate, bool replaceExisting, bool includePrivateKey);
@@ -161,9 +146,6 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface ICertificateValidator
     {
-        CertificateValidatorSettings Settings { get; }
-        event EventHandler<CertificateValidationEventArgs> CertificateValidation;
-        void Validate(ICertificate certificate);
         void Validate(ICertificate certificate, IList<ICertificate> issuers);
         void Validate(ICertificate certificate, IList<ICertificate> issuers, string applicationUri, string endpointUrl, object connectionData);
         IList<ICertificate> GetIssuers(ICertificate certificate);

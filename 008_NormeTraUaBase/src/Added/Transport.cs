@@ -96,7 +96,6 @@ namespace NormeTra.UaBase
     {
         ProtocolListenerSettings CreateListenerSettings(ApplicationInstanceBase application, string transportProfileUri, Uri endpointUrl);
         ProtocolListenerSettings CreateChannelSettings(ApplicationInstanceBase application, EndpointDescription endpoint);
-        void SetTransportProfile(ApplicationInstanceBase application, EndpointDescription endpoint);
         IProtocolListener CreateListener(ProtocolListenerSettings settings);
     }
 
@@ -105,37 +104,14 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface ISecureChannel : IDisposable
     {
-        ISecurityProvider SecurityProvider { get; }
-        SecureChannelSettings Settings { get; }
-        ICryptoProvider CryptoProvider { get; }
-        uint MaxOutgoingBufferSize { get; }
-        uint MaxIncomingBufferSize { get; }
-        uint MaxOutgoingMessageSize { get; }
-        uint MaxOutgoingChunkCount { get; }
-        uint MaxIncomingChunkCount { get; }
-        uint SecureChannelLifetime { get; }
         Uri EndpointUrl { get; }
         MessageSecurityMode SecurityMode { get; }
         string SecurityProfileUri { get; }
-        bool ServerSide { get; }
-        bool DiscoveryOnly { get; }
-        bool HelloAcknowledgeComplete { get; }
-        bool FirstTokenIssued { get; }
         ICertificate RemoteCertificate { get; }
         ICertificate LocalCertificate { get; }
         uint SecureChannelId { get; }
-        uint RemoteSequenceNumber { get; }
-        uint CurrentTokenId { get; }
         uint TokenLifetime { get; }
-        DateTime TokenCreationTime { get; }
-        uint DefaultTokenLifetime { get; }
-        uint PreviousTokenId { get; }
-        uint LocalSequenceNumber { get; }
-        uint LocalRequestId { get; }
-        uint RemoteRequestId { get; }
         bool SecurityDisabled { get; }
-        byte[] ClientNonce { get; }
-        byte[] ServerNonce { get; }
         object UserData { get; set; }
         ArraySegment<byte> CreateReverseHello(string serverUri, string endpointUrl);
         ArraySegment<byte> CreateHello(string endpointUrl, MessageSecurityMode securityMode = MessageSecurityMode.None, string securityProfileUri = null, ICertificate remoteCertificate = null);
@@ -144,7 +120,6 @@ namespace NormeTra.UaBase
         void ProcessAcknowledge(ArraySegment<byte> request);
         ArraySegment<byte> CreateErrorResponse(uint errorCode, string reason);
         BufferCollection CreateServiceFault(ArraySegment<byte> messageSegment, StatusCode error);
-        StatusCode ProcessErrorResponse(ArraySegment<byte> request);
         ArraySegment<byte> CreateOpenSecureChannelRequest(SecurityTokenRequestType requestType);
         ArraySegment<byte> ProcessOpenSecureChannelRequest(ArraySegment<byte> request);
         void ProcessOpenSecureChannelResponse(ArraySegment<byte> request);
@@ -162,16 +137,11 @@ namespace NormeTra.UaBase
     public interface ITransportChannel : IDisposable
     {
         event EventHandler<ConnectionStateChangeEventArgs> Closed;
-        MessageSecurityMode SecurityMode { get; }
-        string SecurityProfileUri { get; }
-        ICertificate ServerCertificate { get; set; }
         EndpointDescription EndpointDescription { get; }
         EndpointConfiguration EndpointConfiguration { get; }
         int DefaultOperationTimeout { get; set; }
         MessageContext MessageContext { get; set; }
-        void Initialize(Uri url, TransportChannelSettings settings, IProtocolConnection connection);
         void Close();
-        IServiceResponse SendRequest(IServiceRequest request);
         IAsyncResult BeginSendRequest(IServiceRequest request, AsyncCallback callback, object callbackData);
         IServiceResponse EndSendRequest(IAsyncResult result);
         Task<IServiceResponse> SendRequestAsync(IServiceRequest request);
@@ -241,15 +211,10 @@ namespace NormeTra.UaBase
     public interface ITransportListener : IDisposable
     {
         event EventHandler<TransportMessageEventArgs> MessageReceived;
-        event EventHandler<IncomingReverseConnectionOpenedEventArgs> IncomingReverseConnectionOpened;
-        event EventHandler<IncomingReverseConnectionClosedEventArgs> IncomingReverseConnectionClosed;
         event EventHandler<OutgoingReverseConnectionUpdateEventArgs> OutgoingReverseConnectionOpened;
         event EventHandler<OutgoingReverseConnectionUpdateEventArgs> OutgoingReverseConnectionClosed;
-        event EventHandler<OpenSecureChannelData> SecureChannelOpened;
-        event EventHandler<CloseSecureChannelData> SecureChannelClosed;
         void Open(Uri endpointUrl, TransportListenerSettings settings);
         void OpenReverseConnect(ReverseConnectionSettings settings);
-        void CloseConnectionsWithUntrustedTransportCertificates();
         void Close();
     }
 
@@ -269,9 +234,7 @@ namespace NormeTra.UaBase
         MessageSecurityMode SecurityMode { get; }
         string TransportProfileUri { get; }
         RequestEncoding Encoding { get; }
-        uint RequestId { get; }
         IServiceRequest Request { get; }
-        IServiceResponse Response { get; }
         void ProcessingComplete(IServiceResponse response);
     }
 
@@ -456,9 +419,7 @@ namespace NormeTra.UaBase
     /// </summary>
     public interface IEndpointIncomingRequest
     {
-        SecureChannelContext SecureChannelContext { get; }
         IServiceRequest Request { get; }
-        IServiceResponse Response { get; set; }
         void CallSynchronously();
         void OperationCompleted(IServiceResponse response, StatusCode error);
     }
