@@ -1,4 +1,4 @@
-// Added by sdkC: the client's application instance; the process-wide instance is ApplicationInstance.Default (from ApplicationInstanceBase).
+// The client's application instance; the process-wide instance is ApplicationInstance.Default (from ApplicationInstanceBase).
 using NormeTra.UaBase;
 
 namespace NormeTra.UaClient

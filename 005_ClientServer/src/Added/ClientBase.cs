@@ -1,4 +1,4 @@
-// Added by sdkC: the client's service proxies (ClientBase, DiscoveryClient, SessionClient), written from their callers
+// The client's service proxies (ClientBase, DiscoveryClient, SessionClient), written from their callers
 // in NormeTra.UaClient. They send the requests over 008's transport channel (DefaultTransportChannel + DefaultSecureChannel).
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Added by sdkC: small result types and helpers of the client, written from their callers in NormeTra.UaClient.
+// Small result types and helpers of the client, written from their callers in NormeTra.UaClient.
 using System;
 using System.Collections.Generic;
 using NormeTra.UaBase;

@@ -1,4 +1,4 @@
-// Added by sdkC: the data type dictionaries a client reads from a server (OPC UA Part 3, 5.8 and Part 5, Annex D) and the
+// The data type dictionaries a client reads from a server (OPC UA Part 3, 5.8 and Part 5, Annex D) and the
 // builders that turn their OPC Binary or XML schema types into the SDK's generic data types; written from DataTypeManager's calls.
 using System;
 using System.Collections.Generic;

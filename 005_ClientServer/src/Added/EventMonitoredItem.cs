@@ -1,4 +1,4 @@
-// Added by sdkC: the monitored item of the events of a notifier and its filter, written from their callers
+// The monitored item of the events of a notifier and its filter, written from their callers
 // (Subscription, Session, EventQuery, NewEvent).
 using System;
 using System.Collections.Generic;

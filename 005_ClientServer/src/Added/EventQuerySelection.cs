@@ -1,4 +1,4 @@
-// Added by sdkC: the expression helpers of the client's LINQ event queries, written from their callers
+// The expression helpers of the client's LINQ event queries, written from their callers
 // (EventQueryFilter: ExpressionEvaluator; EventQuery.Select: EventQuerySelector).
 using System;
 using System.Collections.Generic;

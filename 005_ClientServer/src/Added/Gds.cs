@@ -1,4 +1,4 @@
-// Added by sdkC: the Global Discovery Server types the client uses (OPC UA Part 12), written from their callers
+// The Global Discovery Server types the client uses (OPC UA Part 12), written from their callers
 // (CertificateDirectoryClient, GdsPullManagement, GdsRegisterManagement).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Added by sdkC: the settings and the service interface of the GDS registration (read off GdsRegisterManagement).
+// The settings and the service interface of the GDS registration (read off GdsRegisterManagement).
 using System;
 using System.Collections.Generic;
 using NormeTra.UaBase;

@@ -1,4 +1,4 @@
-// Added by sdkC: turns the generic data types built from a server's data type dictionary into the data type
+// Turns the generic data types built from a server's data type dictionary into the data type
 // definitions DataTypeDefinitionManager keeps (written from its calls; the class name is spelt as its callers spell it).
 using System.Collections.Generic;
 using NormeTra.UaBase;

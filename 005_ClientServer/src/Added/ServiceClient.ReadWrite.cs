@@ -1,4 +1,4 @@
-// Added by sdkC: the ServiceClient members its callers use and no slice of ServiceClient holds
+// The ServiceClient members its callers use and no slice of ServiceClient holds
 // (Read, Begin/End Read, Begin/End Write, HistoryUpdateEventAsyncCore, Trace), in the style of the sibling slices:
 // the Begin/End pairs wrap the Async methods with AsApm, as BeginTranslateBrowsePath/EndTranslateBrowsePath do.
 using System;

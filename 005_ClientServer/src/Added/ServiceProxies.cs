@@ -1,4 +1,4 @@
-// Added by sdkC: the service methods of the client's service proxies, one Begin/End pair per OPC UA service
+// The service methods of the client's service proxies, one Begin/End pair per OPC UA service
 // the client files call; each builds the service's request, sends it over the transport channel and reads its response.
 using System;
 using NormeTra.UaBase;

@@ -1,4 +1,4 @@
-// Added by sdkC: the Session members that Subscription calls and no slice of Session holds
+// The Session members that Subscription calls and no slice of Session holds
 // (Begin/End ModifyMonitoredItems, DeleteMonitoredItems, SetMonitoringMode, OnCreateMonitoredItemsComplete),
 // written in the style of BeginCreateMonitoredItems/EndCreateMonitoredItems and OnSetPublishingModeComplete.
 using System;

@@ -1,4 +1,4 @@
-// Added by sdkC: the shorter Session overloads its callers use and no slice of Session holds,
+// The shorter Session overloads its callers use and no slice of Session holds,
 // each forwarding to the full form with the defaults the siblings use (no transport profile, no retry, default settings).
 using System.Threading.Tasks;
 using NormeTra.UaBase;

@@ -1,4 +1,4 @@
-// Added by sdkC: the base of the helpers that call methods of a server's objects over a session
+// The base of the helpers that call methods of a server's objects over a session
 // (FileMethodHelper, FileDirectoryMethodHelper, TrustListManagement, CertificateDirectoryClient, ...), written from its callers.
 using System;
 using NormeTra.UaBase;

@@ -1,4 +1,4 @@
-// Added by sdkC: the base of the client's trace module info. The client calls the trace as statics on
+// The base of the client's trace module info. The client calls the trace as statics on
 // TraceClientModuleInfo (TraceClientModuleInfo.Data(...), IncludeError, ...), which reach these members;
 // they write through the base's TraceBase<TraceClientModuleInfo>.
 using System;

@@ -1,4 +1,4 @@
-// Added by sdkC: the base of the client's asynchronous operation states, written from its callers in NormeTra.UaClient (which names it NormeTra.UaBase.AsyncResultBase).
+// The base of the client's asynchronous operation states, written from its callers in NormeTra.UaClient (which names it NormeTra.UaBase.AsyncResultBase).
 using System;
 using System.Runtime.ExceptionServices;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Added by sdkC: browse names that carry their namespace URI (AbsoluteName) and immutable browse paths (QualifiedPath),
+// Browse names that carry their namespace URI (AbsoluteName) and immutable browse paths (QualifiedPath),
 // written from their callers in NormeTra.UaClient (model descriptors, event queries, cache manager, model binder).
 using System;
 using System.Collections;

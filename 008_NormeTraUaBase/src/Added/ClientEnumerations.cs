@@ -1,4 +1,4 @@
-// Added by sdkC: the OPC UA enumerations only the client (NormeTra.UaClient) uses (values from the OPC UA specification, Parts 4, 5 and 14).
+// The OPC UA enumerations only the client (NormeTra.UaClient) uses (values from the OPC UA specification, Parts 4, 5 and 14).
 using System;
 using System.Runtime.Serialization;
 

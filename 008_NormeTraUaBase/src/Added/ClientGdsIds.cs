@@ -1,4 +1,4 @@
-// Added by sdkC: the ids of the Global Discovery Server's directory (OPC UA Part 12, NodeIds of the GDS namespace)
+// The ids of the Global Discovery Server's directory (OPC UA Part 12, NodeIds of the GDS namespace)
 // that the client's CertificateDirectoryClient calls (the first-commit MethodIds class is made partial for its Directory_* method ids); they are in the GDS namespace, so ExpandedNodeIds that
 // the caller resolves against the server's namespace table (ToNodeId(Session.NamespaceUris)).
 namespace NormeTra.UaBase

@@ -1,4 +1,4 @@
-// Added by sdkC: encryption of the secrets of the user identity tokens the client sends in ActivateSession
+// Encryption of the secrets of the user identity tokens the client sends in ActivateSession
 // (OPC UA Part 4, 7.36: the secret followed by the server nonce, prefixed with their length, encrypted with the server's key).
 using System;
 using System.Text;

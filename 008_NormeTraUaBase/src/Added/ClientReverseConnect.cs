@@ -1,4 +1,4 @@
-// Added by sdkC: the client side of reverse connect (OPC UA Part 6, 7.1.3), written from its callers in NormeTra.UaClient:
+// The client side of reverse connect (OPC UA Part 6, 7.1.3), written from its callers in NormeTra.UaClient:
 // a client listens on a URL and servers dial in; the connections that arrive are kept in groups per listening URL.
 using System;
 using System.Collections.Generic;

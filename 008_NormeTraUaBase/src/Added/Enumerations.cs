@@ -1,4 +1,4 @@
-// Added by sdkA: the OPC UA enumerations the SDK files use (values from the OPC UA specification, Parts 4 and 5).
+// The OPC UA enumerations the SDK files use (values from the OPC UA specification, Parts 4 and 5).
 using System;
 using System.Runtime.Serialization;
 
