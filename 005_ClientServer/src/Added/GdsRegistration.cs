@@ -1,4 +1,4 @@
-// Added by sdkC: the settings and the service interface of the GDS registration (read off GdsRegisterManagement).
+// The settings and the service interface of the GDS registration (read off GdsRegisterManagement).
 using System;
 using System.Collections.Generic;
 using NormeTra.UaBase;
@@ -56,14 +56,5 @@ namespace NormeTra.UaClient
     /// </summary>
     public interface IGlobalDiscoveryService
     {
-        event EventHandler<BeforeConnectEventArgs> BeforeConnect;
-        event EventHandler<ActionFailedEventArgs> ConnectFailed;
-        event EventHandler<ApplicationRegisteredEventArgs> ApplicationRegistered;
-        event EventHandler<ActionFailedEventArgs> RegisterApplicationFailed;
-        event EventHandler<EventArgs> ApplicationUnregistered;
-
-        void Start(GdsSettings settings);
-
-        void Stop();
     }
 }

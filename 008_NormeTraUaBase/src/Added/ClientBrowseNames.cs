@@ -1,4 +1,4 @@
-// Added by sdkC: browse names that carry their namespace URI (AbsoluteName) and immutable browse paths (QualifiedPath),
+// Browse names that carry their namespace URI (AbsoluteName) and immutable browse paths (QualifiedPath),
 // written from their callers in NormeTra.UaClient (model descriptors, event queries, cache manager, model binder).
 using System;
 using System.Collections;
@@ -99,8 +99,6 @@ namespace NormeTra.UaBase
         /// The path with no element.
         /// </summary>
         public static QualifiedPath Empty { get; } = new QualifiedPath(new QualifiedName[0]);
-
-        public int Count => m_names.Length;
 
         /// <summary>
         /// This path followed by one more name.

@@ -1,4 +1,4 @@
-// Added by sdkC: the client side of reverse connect (OPC UA Part 6, 7.1.3), written from its callers in NormeTra.UaClient:
+// The client side of reverse connect (OPC UA Part 6, 7.1.3), written from its callers in NormeTra.UaClient:
 // a client listens on a URL and servers dial in; the connections that arrive are kept in groups per listening URL.
 using System;
 using System.Collections.Generic;
@@ -50,14 +50,6 @@ namespace NormeTra.UaBase
         /// The URL the client listens on.
         /// </summary>
         public string Url { get; }
-
-        /// <summary>
-        /// The connections not used yet.
-        /// </summary>
-        public IList<IProtocolConnection> Connections
-        {
-            get { lock (m_lock) { return m_connections.ToList(); } }
-        }
 
         public void Add(IProtocolConnection connection)
         {
