@@ -50,6 +50,7 @@ public class WebPagesTests : IClassFixture<WebPagesFixture>
             Assert.Equal("/Settings/" + screen, response.Headers.Location!.OriginalString);
             Assert.Contains("const screen = '" + screen + "'", Page("Settings/" + screen, screen));
         }
+        Assert.Equal(HttpStatusCode.NotFound, _http.GetAsync("settings?screen=unknown.html").Result.StatusCode);
     }
 
     private string LoginAnswer(string userName, string password)

@@ -258,7 +258,7 @@ namespace SolbeRa.Connect.Service.Controllers
             else
             {
                 _log.Warning("GetParameter: No matching screen found for Screen={Screen}.", screen);
-                return null;
+                return NotFound();
             }
         }
     }
