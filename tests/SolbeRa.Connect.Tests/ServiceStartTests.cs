@@ -62,6 +62,21 @@ public class ServiceStartTests : IClassFixture<LocalServiceFixture>
         Assert.True(Get("api/machine/checkAllowMultiple").GetBoolean());
     }
 
+    // A browser page of another origin posts JSON to the API: the preflight must allow the Content-Type header.
+    [Fact]
+    public void ACrossOriginPreflightAllowsTheContentTypeHeader()
+    {
+        var preflight = new HttpRequestMessage(HttpMethod.Options, "api/machine/save");
+        preflight.Headers.Add("Origin", "http://localhost:8080");
+        preflight.Headers.Add("Access-Control-Request-Method", "POST");
+        preflight.Headers.Add("Access-Control-Request-Headers", "content-type");
+        var response = Http.SendAsync(preflight).Result;
+        Assert.True(response.Headers.TryGetValues("Access-Control-Allow-Headers", out var allowed));
+        var names = string.Join(",", allowed!).Split(',').Select(h => h.Trim()).ToList();
+        Assert.Contains(names, h => h.Equals("content-type", StringComparison.OrdinalIgnoreCase));
+        Assert.All(names, h => Assert.Matches("^[A-Za-z-]+$", h)); // a browser reads the list as header names
+    }
+
     [Fact]
     public void DeregisterLeavesTheMachineNotSending()
     {

@@ -45,7 +45,7 @@ internal class Program
                 builder => {
                     builder.WithOrigins("*")
                     .WithMethods("GET", "POST", "PUT", "DELETE", "OPTIONS")
-                    .WithHeaders("Accept, Origin, Content-type,Authorization") ;
+                    .WithHeaders("Accept", "Origin", "Content-type", "Authorization") ;
                     });
         });
 
