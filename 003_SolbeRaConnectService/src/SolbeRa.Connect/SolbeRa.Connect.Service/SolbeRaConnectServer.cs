@@ -46,6 +46,7 @@ namespace SolbeRa.Connect.Service
             catch (Exception ex)
             {
                 _log.Error("Failed to start one or more pipeline modules: {Error}", ex.Message);
+                throw;
             }
 
             return Task.CompletedTask;
