@@ -80,7 +80,7 @@ namespace SolbeRa.Connect.Service
             {
                 _log.Error("Failed to serialize object of type {Type}: {Error}",
                     obj?.GetType().Name, ex.Message);
-                return string.Empty;
+                throw;
             }
         }
 
