@@ -614,7 +614,7 @@ namespace NormeTra.UaClient
                 }
 
                 //check if exists already
-                if( m_dataTypes.TryGetValue(dataTypeId, out GenericDataTypeDefinition structure) )
+                if( TryGetDataType(dataTypeId, out GenericDataTypeDefinition structure) )
                 {
                     if( TraceBase<TraceClientModuleInfo>.IncludeData )
                     {
@@ -649,7 +649,7 @@ namespace NormeTra.UaClient
         /// </summary>
         private async Task<GenericStructuredDataTypeDefinition> GetStructureDefinitionFromDataTypeIdInternalAsync(NodeId dataTypeId)
         {
-            if( m_dataTypes.TryGetValue(dataTypeId, out GenericDataTypeDefinition structure) )
+            if( TryGetDataType(dataTypeId, out GenericDataTypeDefinition structure) )
             {
                 if( TraceBase<TraceClientModuleInfo>.IncludeData )
                 {
