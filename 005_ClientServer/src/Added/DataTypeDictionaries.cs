@@ -384,7 +384,8 @@ namespace NormeTra.UaClient
                             Name = element.Name,
                             TypeDescription = element.SchemaTypeName.Namespace == XmlSchema.Namespace
                                 ? new GenericSimpleDataType(XsdBuiltInType(element.SchemaTypeName.Name)) { Name = element.SchemaTypeName }
-                                : NewTypeFromDictionary(element.SchemaTypeName),
+                                : NewTypeFromDictionary(element.SchemaTypeName)
+                                    ?? throw new StatusException(StatusCodes.BadTypeDefinitionInvalid, "{0}: the type {1} of a field is unknown.", typeName.Name, element.SchemaTypeName),
                             ValueRank = element.MaxOccurs > 1 ? ValueRanks.OneDimension : ValueRanks.Scalar
                         });
                     }
