@@ -146,7 +146,7 @@ namespace NormeTra.UaClient
 
                 while (item is MemberExpression member && TryGetName(member.Member, out AbsoluteName name, out uint memberAttributeId))
                 {
-                    if (browsePath.Count == 0)
+                    if (item == node)
                     {
                         attributeId = memberAttributeId;
                     }
