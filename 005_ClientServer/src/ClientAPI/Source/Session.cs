@@ -672,6 +672,7 @@ namespace NormeTra.UaClient
             if (TraceBase<TraceClientModuleInfo>.IncludeProgramFlow)
             { TraceBase<TraceClientModuleInfo>.ProgramFlow("=> Session.OnCloseSessionComplete(SessionId={0})", m_sessionId); }
             Exception exception = null;
+            bool superseded = false;
             DisconnectAsyncResult operation = (DisconnectAsyncResult)result.AsyncState;
 
             try
@@ -688,7 +689,8 @@ namespace NormeTra.UaClient
             {
                 if (operation.ConnectCounter < m_connectCounter)
                 {
-                    operation.Fault(e);
+                    superseded = true;
+                    exception = e;
                     return;
                 }
                 ChangeSessionState(State.Disconnected);
@@ -706,17 +708,20 @@ namespace NormeTra.UaClient
                         operation.Session.Dispose();
                         operation.Session = null;
                     }
-                    m_session = null;
-                    m_authenticationToken = null;
-                    m_sessionId = null;
-                    m_revisedSessionTimeout = 0;
-                    m_serverNonce = null;
-                    m_serverCertificate = null;
-                    m_serverCertificateChain = null;
-                    m_serverEndpoints = null;
-                    m_serverSoftwareCertificates = null;
-                    m_maxRequestMessageSize = 0;
-                    m_state = State.Disconnected;
+                    if (!superseded)
+                    {
+                        m_session = null;
+                        m_authenticationToken = null;
+                        m_sessionId = null;
+                        m_revisedSessionTimeout = 0;
+                        m_serverNonce = null;
+                        m_serverCertificate = null;
+                        m_serverCertificateChain = null;
+                        m_serverEndpoints = null;
+                        m_serverSoftwareCertificates = null;
+                        m_maxRequestMessageSize = 0;
+                        m_state = State.Disconnected;
+                    }
                 }
 
                 // set results.
