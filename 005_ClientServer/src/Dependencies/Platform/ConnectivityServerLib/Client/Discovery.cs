@@ -1841,7 +1841,7 @@ namespace NormeTra.UaClient
                         }
                     }
                     // crypto policy is not as secure as before, check the security level
-                    else
+                    else if (endpoint != null)
                     {
                         if ((candidate.SecurityLevel == endpoint.SecurityLevel) &&
                             (candidate.SecurityMode == NormeTra.UaBase.MessageSecurityMode.SignAndEncrypt) &&
