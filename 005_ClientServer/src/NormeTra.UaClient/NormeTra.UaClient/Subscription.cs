@@ -481,7 +481,23 @@ namespace NormeTra.UaClient
                     AsyncState = userData
                 };
 
-                m_session.BeginCreateSubscription(this, result.RequestSettings, OnCreateComplete, result);
+                try
+                {
+                    m_session.BeginCreateSubscription(this, result.RequestSettings, OnCreateComplete, result);
+                }
+                catch
+                {
+                    lock (m_lock)
+                    {
+                        foreach (MonitoredItem monitoredItem in monitoredItemsToAdd)
+                        {
+                            m_monitoredItemsByClientHandle[monitoredItem.ClientHandle] = monitoredItem;
+                        }
+                        m_monitoredItems = new List<MonitoredItem>(m_monitoredItemsByClientHandle.Values).ToArray();
+                    }
+
+                    throw;
+                }
 
                 return result;
             }
@@ -711,7 +727,19 @@ namespace NormeTra.UaClient
                 {
                     lock (m_lock)
                     {
-                        asyncResult.CreateMonitoredItemsResults[asyncResult.CurrentCreateMonitoredItemsCall - 1] = results;
+                        var createdItems = ((CreateMonitoredItemsAsyncResult)result).MonitoredItems;
+
+                        if (asyncResult.Results == null)
+                        {
+                            asyncResult.Results = new List<StatusCode>(new StatusCode[asyncResult.MonitoredItems.Count]);
+                        }
+
+                        for (int ii = 0; ii < createdItems.Count; ii++)
+                        {
+                            asyncResult.Results[asyncResult.MonitoredItems.IndexOf(createdItems[ii])] = results[ii];
+                        }
+
+                        asyncResult.CreateMonitoredItemsResults[asyncResult.CreateMonitoredItemsResults.IndexOf(null)] = results;
                         bool complete = true;
 
                         foreach (var createMonitoredItemsResult in asyncResult.CreateMonitoredItemsResults)
@@ -724,13 +752,6 @@ namespace NormeTra.UaClient
 
                         if (complete)
                         {
-                            asyncResult.Results = new List<StatusCode>();
-
-                            foreach (var createMonitoredItemsResult in asyncResult.CreateMonitoredItemsResults)
-                            {
-                                asyncResult.Results.AddRange(createMonitoredItemsResult);
-                            }
-
                             asyncResult.OperationCompleted();
                         }
                     }
