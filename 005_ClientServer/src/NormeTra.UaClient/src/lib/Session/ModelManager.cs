@@ -1284,6 +1284,8 @@ public class ModelManager : SessionMethodHelper
             ar.NodesToBrowse.Clear();
             ar.CurrentReferences.Clear();
             ar.CurrentIndexes.Clear();
+            ar.Instances.Clear();
+            ar.InstanceParentIndexes.Clear();
 
             ar.CurrentReferences.Add(ar.CurrentType);
             ar.CurrentIndexes.Add(-1);
@@ -1891,7 +1893,10 @@ public class ModelManager : SessionMethodHelper
         for (int ii = 0; ii < mappings.Count; ii++)
         {
             ModelMapping mapping = mappings[ii];
-            results.Add((StatusCode)StatusCodes.Good);
+            if (results.Count <= ii)
+            {
+                results.Add((StatusCode)StatusCodes.Good);
+            }
 
             if (mapping.AccessLevel != 0)
             {
@@ -1927,7 +1932,10 @@ public class ModelManager : SessionMethodHelper
         for (int ii = 0; ii < mappings.Count; ii++)
         {
             ModelMapping mapping = mappings[ii];
-            results.Add((StatusCode)StatusCodes.Good);
+            if (results.Count <= ii)
+            {
+                results.Add((StatusCode)StatusCodes.Good);
+            }
 
             if (mapping.AccessLevel != 0 && !NodeId.IsNull(mapping.NodeId))
             {
@@ -1950,7 +1958,10 @@ public class ModelManager : SessionMethodHelper
         for (int ii = 0; ii < mappings.Count; ii++)
         {
             ModelMapping mapping = mappings[ii];
-            results.Add((StatusCode)StatusCodes.Good);
+            if (results.Count <= ii)
+            {
+                results.Add((StatusCode)StatusCodes.Good);
+            }
 
             if ((mapping.AccessLevel & 1) != 0 && !NodeId.IsNull(mapping.NodeId))
             {
@@ -1979,7 +1990,11 @@ public class ModelManager : SessionMethodHelper
         for (int ii = 0; ii < handle.Mappings.Count; ii++)
         {
             ModelMapping mapping = handle.Mappings[ii];
-            results.Add((StatusCode)StatusCodes.Good);
+
+            if (results.Count <= ii)
+            {
+                results.Add((StatusCode)StatusCodes.Good);
+            }
 
             if (mapping.AccessLevel != 0 && !NodeId.IsNull(mapping.NodeId))
             {
