@@ -331,7 +331,15 @@ namespace NormeTra.UaClient
                     }
                     break;
                 case SecurityPolicies.Aes256_Sha256_RsaPss:
-                    return false;
+                    if (securityProfileToCheckAgainst == SecurityPolicies.None
+                    || securityProfileToCheckAgainst == SecurityPolicies.Basic128Rsa15
+                    || securityProfileToCheckAgainst == SecurityPolicies.Basic256
+                    || securityProfileToCheckAgainst == SecurityPolicies.Basic256Sha256
+                    || securityProfileToCheckAgainst == SecurityPolicies.Aes128_Sha256_RsaOaep)
+                    {
+                        return true;
+                    }
+                    break;
                 case SecurityPolicies.Aes128_Sha256_RsaOaep:
                     if (securityProfileToCheckAgainst == SecurityPolicies.None
                     || securityProfileToCheckAgainst == SecurityPolicies.Basic128Rsa15
