@@ -442,7 +442,7 @@ namespace NormeTra.UaClient
 
                 if (m_referenceTypeNames != null)
                 {
-                    m_referenceTypeNames.Clear();
+                    m_referenceTypeNames = null;
                 }
             }
         }
