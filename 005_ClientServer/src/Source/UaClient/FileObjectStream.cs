@@ -24,7 +24,7 @@ namespace NormeTra.UaClient
         #region Constructors
         /// <include file="../CommonSetup.cs.xml" path="CommonSetup/Classes/Class[@name='FileObjectStream']/Constructor[(count(Parameter) = 1) and (Parameter[@name='model' and @type='NormeTra.UaClient.FileMethodHelper']) and (@access='public') and not(contains(@exclude,'.NETStandard'))]/*" />
         /// <exclude />
-        public FileObjectStream(FileMethodHelper model) : this(model, FileAccessModes.None)
+        public FileObjectStream(FileMethodHelper model) : this(model, FileAccessModes.Read)
         {
         }
 
