@@ -619,6 +619,7 @@ namespace NormeTra.UaClient
 
         private NodeId LastUpdateId { get; set; }
         private DateTime LastUpdateTime { get; set; } = DateTime.MinValue;
+        private DateTime m_pendingUpdateTime = DateTime.MinValue;
         private async Task<bool> IsReadTrustListRequiredAsync(NodeId certificateGroupId)
         {
             if (TraceBase<TraceClientModuleInfo>.IncludeProgramFlow)
@@ -684,7 +685,7 @@ namespace NormeTra.UaClient
 
                 if (lastUpdateTime != LastUpdateTime)
                 {
-                    LastUpdateTime = lastUpdateTime;
+                    m_pendingUpdateTime = lastUpdateTime;
                     return true;
                 }
 
@@ -730,6 +731,7 @@ namespace NormeTra.UaClient
             {
                 if (LastTrustListFromGds != null && LastTrustListFromGds.IsEqual(trustList))
                 {
+                    LastUpdateTime = m_pendingUpdateTime;
                     return;
                 }
 
@@ -785,6 +787,7 @@ namespace NormeTra.UaClient
                     Application.IssuerStore.AddCRLs(issuerCrls, true);
                 }
                 LastTrustListFromGds = trustList;
+                LastUpdateTime = m_pendingUpdateTime;
                 RaiseTrustListUpdatedEvent();
             }
             finally
