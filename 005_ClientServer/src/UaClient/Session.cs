@@ -561,6 +561,17 @@ namespace NormeTra.UaClient
                 }
 
                 TraceClientModuleInfo.Error(e, "Could not fetch operation limits from server.");
+
+                ServerConnectionStatus previousStatus = ConnectionStatus;
+                // Update the ConnectionStatus
+                ConnectionStatus = ServerConnectionStatus.Connected;
+
+                // release request blocking Connect().
+                if (connectRequest != null)
+                {
+                    connectRequest.OperationCompleted();
+                }
+                RaiseConnectionStatusUpdateEvent(ServerConnectionStatus.Connected, previousStatus, StatusCodes.Good);
             }
             finally
             {
