@@ -19,6 +19,8 @@ namespace NormeTra.UaClient
         public event EventHandler<ApplicationRegisteredEventArgs> ApplicationRegistered;
         public event EventHandler<ActionFailedEventArgs> RegisterApplicationFailed;
         public event EventHandler<EventArgs> ApplicationUnregistered;
+
+        private volatile bool m_stopped;
         #endregion
 
         #region Constructors, Destructor, Initialization
@@ -94,6 +96,7 @@ namespace NormeTra.UaClient
                 TraceClientModuleInfo.InterfaceCall("=> GdsRegisterManagement.Stop");
             }
 
+            m_stopped = true;
             try
             {
                 Timer?.Dispose();
@@ -120,6 +123,11 @@ namespace NormeTra.UaClient
 
         protected virtual async void DoInitialGdsInteraction(object state)
         {
+            if (m_stopped)
+            {
+                return;
+            }
+
             if (TraceClientModuleInfo.IncludeProgramFlow)
             {
                 TraceClientModuleInfo.ProgramFlow("=> GdsRegisterManagement.DoInitialGdsInteraction");
@@ -140,7 +148,10 @@ namespace NormeTra.UaClient
                     TraceClientModuleInfo.Warning(ex, "Error on DoInitialGdsInteraction. Retry in " + (this.Settings.RetryFrequency / 1000) + " seconds.");
                 }
 
-                Timer = new Timer(DoInitialGdsInteraction, null, Settings.RetryFrequency, Settings.RetryFrequency);
+                if (!m_stopped)
+                {
+                    Timer = new Timer(DoInitialGdsInteraction, null, Settings.RetryFrequency, Settings.RetryFrequency);
+                }
 
                 return;
             }
