@@ -723,12 +723,12 @@ namespace NormeTra.UaClient
             /// <summary>
             /// Requested number of new DataSetWriterGroup ids that are reserved.
             /// </summary>
-            public uint NumReqWriterGroupIds;
+            public ushort NumReqWriterGroupIds;
 
             /// <summary>
             /// Requested number of new DataSetWriter ids that are reserved. The reserved identifiers are unique within the server for this stack configuration. The method will not reserve more than 65535 ids.
             /// </summary>
-            public uint NumReqDataSetWriterIds;
+            public ushort NumReqDataSetWriterIds;
 
             /// <summary>
             /// The result of the method call.
