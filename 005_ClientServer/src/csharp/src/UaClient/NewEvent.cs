@@ -128,8 +128,7 @@ namespace NormeTra.UaClient
 
             QualifiedName[] path = null;
 
-            if (sourceTable != null && 
-                MonitoredItem.Subscription != null && 
+            if (MonitoredItem.Subscription != null && 
                 MonitoredItem.Subscription.Session != null)
             {
                 path = AbsoluteName.ToQualifiedNames(browsePath, MonitoredItem.Subscription.Session.NamespaceUris);
