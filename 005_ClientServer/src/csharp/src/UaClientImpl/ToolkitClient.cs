@@ -289,7 +289,7 @@ namespace NormeTra.UaClient
                     }
                     catch (Exception exception) when (IsExpectedException(exception))
                     {
-                        ReAddItems(null, itemsToRemove, createMonitoredItems);
+                        ReAddItems(null, itemsToRemove, itemsToDelete);
                         return;
                     }
                 }
@@ -311,7 +311,7 @@ namespace NormeTra.UaClient
                     }
                     catch (Exception exception) when (IsExpectedException(exception))
                     {
-                        ReAddItems(null, null, createMonitoredItems);
+                        ReAddItems(null, null, itemsToDelete);
                         return;
                     }
                 }
