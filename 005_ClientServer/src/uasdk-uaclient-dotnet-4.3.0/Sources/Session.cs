@@ -676,7 +676,7 @@ namespace NormeTra.UaClient
 
                     // Scheme needs to match
                     var alternativeUri = new Uri(alternativeUrl);
-                    if (alternativeUri.Scheme != endpointUrl.Scheme)
+                    if (Uri.TryCreate(endpoint.EndpointUrl, UriKind.Absolute, out var currentUri) && alternativeUri.Scheme != currentUri.Scheme)
                     {
                         TraceBase<TraceClientModuleInfo>.Warning(
                             $"Ignoring AlternativeEndpointUrl={alternativeUrl} due to scheme mismatch.");
