@@ -1060,6 +1060,8 @@ namespace NormeTra.UaBase
                 return new ExtensionObject(absoluteId);
             }
 
+            CheckLength(length, 0, m_context.MaxByteStringLength, "ByteString");
+
             if (systemType == null)
             {
                 return new ExtensionObject(absoluteId, ReadRaw(length));
