@@ -340,16 +340,44 @@ namespace NormeTra.UaBase
             }
 
             var chain = (issuers != null && issuers.Count > 0) ? issuers : GetIssuers(certificate);
+            var current = certificate;
 
             foreach (var issuer in chain)
             {
+                if (!IsSignedBy(current, issuer))
+                {
+                    return false;
+                }
+
                 if (trusted.Find(issuer.Thumbprint, false) != null)
                 {
                     return true;
                 }
+
+                current = issuer;
             }
 
             return false;
+        }
+
+        private static bool IsSignedBy(ICertificate certificate, ICertificate issuer)
+        {
+            using (var x509Chain = new X509Chain())
+            {
+                x509Chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                x509Chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                x509Chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+                x509Chain.ChainPolicy.CustomTrustStore.Add(issuer.InternalCertificate);
+                x509Chain.ChainPolicy.ExtraStore.Add(issuer.InternalCertificate);
+                x509Chain.Build(certificate.InternalCertificate);
+
+                if (x509Chain.ChainElements.Count < 2 || !string.Equals(x509Chain.ChainElements[1].Certificate.Thumbprint, issuer.InternalCertificate.Thumbprint, StringComparison.OrdinalIgnoreCase))
+                {
+                    return false;
+                }
+
+                return !x509Chain.ChainElements[0].ChainElementStatus.Any(s => s.Status == X509ChainStatusFlags.NotSignatureValid);
+            }
         }
     }
 
