@@ -337,7 +337,19 @@ namespace NormeTra.UaBase
                     return;
                 }
 
-                Open(accepted);
+                try
+                {
+                    Open(accepted);
+                }
+                catch (Exception e)
+                {
+                    if (TraceBase<TraceStackModuleInfo>.IncludeError)
+                    {
+                        TraceBase<TraceStackModuleInfo>.Error(e, "TapTcpListener: opening an accepted connection failed.");
+                    }
+
+                    accepted.Dispose();
+                }
             }
         }
 
@@ -507,7 +519,19 @@ namespace NormeTra.UaBase
                     byte[] buffer = BufferManager.TakeBuffer(size, "TapTcpConnection.Receive");
                     Buffer.BlockCopy(header, 0, buffer, 0, HeaderSize);
 
-                    if (!await ReadAsync(buffer, HeaderSize, size - HeaderSize).ConfigureAwait(false))
+                    bool complete;
+
+                    try
+                    {
+                        complete = await ReadAsync(buffer, HeaderSize, size - HeaderSize).ConfigureAwait(false);
+                    }
+                    catch
+                    {
+                        BufferManager.ReturnBuffer(buffer, "TapTcpConnection.Receive");
+                        throw;
+                    }
+
+                    if (!complete)
                     {
                         BufferManager.ReturnBuffer(buffer, "TapTcpConnection.Receive");
                         break;
