@@ -279,8 +279,8 @@ namespace NormeTra.UaBase
                         case 2048:
                             keySize = 2048;
                             break;
-                        case 3076:
-                            keySize = 3076;
+                        case 3072:
+                            keySize = 3072;
                             break;
                         case 4096:
                             keySize = 4096;
@@ -336,8 +336,8 @@ namespace NormeTra.UaBase
                     case 2048:
                         creationParameter.KeySize = 2048;
                         break;
-                    case 3076:
-                        creationParameter.KeySize = 3076;
+                    case 3072:
+                        creationParameter.KeySize = 3072;
                         break;
                     case 4096:
                         creationParameter.KeySize = 4096;
