@@ -505,6 +505,8 @@ namespace NormeTra.UaBase
                     }
                     catch (Exception e)
                     {
+                        certificate = null;
+
                         if (TraceBase<TraceStackModuleInfo>.IncludeInfo)
                         {
                             TraceBase<TraceStackModuleInfo>.Info($"Could not load private key from certificate at {filePath} using X509KeyStorageFlags {storageFlag} ({e})");
