@@ -810,9 +810,7 @@ namespace NormeTra.UaBase
                 return null;
             }
 
-            uint? nodeIdentifier = nodeId.Identifier as uint?;
-
-            return new ExpandedNodeId(nodeId.IdType, (object)nodeIdentifier, 0);
+            return ToAbsoluteNodeId(nodeId, namespaceUris);
         }
 
         /// <summary>
