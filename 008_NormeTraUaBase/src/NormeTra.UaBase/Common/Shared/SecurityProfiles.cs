@@ -189,10 +189,14 @@ namespace NormeTra.UaBase
             FieldInfo[] fields = typeof(SecurityProfiles).GetFields(BindingFlags.Public | BindingFlags.Static);
 
             int ii = 0;
-            String[] names = new String[fields.Length];
+            String[] names = new String[fields.Length - 1];
 
             foreach (FieldInfo field in fields)
             {
+                if (field.Name == nameof(BaseUri))
+                {
+                    continue;
+                }
                 names[ii++] = field.Name;
             }
 
