@@ -155,7 +155,7 @@ public sealed class TaskWithTimeout<T> : IDisposable
     /// <summary>
     /// Complete the task with the specified result value.
     /// </summary>
-    public void Completed(T result) => m_tcs.SetResult(result);
+    public void Completed(T result) => m_tcs.TrySetResult(result);
 
     #endregion
 }
