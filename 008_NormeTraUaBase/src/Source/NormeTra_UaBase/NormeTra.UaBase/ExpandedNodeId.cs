@@ -403,7 +403,7 @@ public class ExpandedNodeId : IComparable, IFormattable, ICloneable
                 return nsCompRes;
             }
 
-            if (string.IsNullOrEmpty(NamespaceUri))
+            if (!string.IsNullOrEmpty(NamespaceUri))
             {
                 return 1;
             }
