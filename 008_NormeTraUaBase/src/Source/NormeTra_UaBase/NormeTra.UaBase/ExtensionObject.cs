@@ -99,7 +99,7 @@ public class ExtensionObject : IFormattable, ICloneable
             return;
         }
 
-        if (body as XmlString != null)
+        if (body is XmlElement || body as XmlString != null)
         {
             Encoding = ExtensionObjectEncoding.Xml;
             return;
@@ -141,7 +141,7 @@ public class ExtensionObject : IFormattable, ICloneable
                     clone.Body = ((ByteString)(byte[])Body).Clone();
                     break;
                 case ExtensionObjectEncoding.Xml:
-                    clone.Body = ((XmlString)Body).Clone();
+                    clone.Body = Body is XmlElement element ? (object)element.CloneNode(true) : ((XmlString)Body).Clone();
                     break;
                 case ExtensionObjectEncoding.EncodeableObject:
                     clone.Body = ((IEncodeable)Body).Clone();
