@@ -202,9 +202,13 @@ namespace NormeTra.UaBase
             var connection = Connection;
             if (connection != null)
             {
-                var request = SecureChannel.CreateCloseRequest();
+                var secureChannel = SecureChannel;
+                if (secureChannel != null)
+                {
+                    var request = secureChannel.CreateCloseRequest();
 
-                Connection.DisconnectAsync(request, CancellationToken.None);
+                    connection.DisconnectAsync(request, CancellationToken.None);
+                }
                 connection.MessageReceived -= Connection_MessageReceived;
                 connection.Dispose();
                 Connection = null;
@@ -267,7 +271,7 @@ namespace NormeTra.UaBase
             var connecting = true;
             lock (m_lock)
             {
-                connecting = Connection == null;
+                connecting = SecureChannel == null;
 
                 if (m_connected == null)
                 {
@@ -278,7 +282,7 @@ namespace NormeTra.UaBase
 
             if (connecting)
             {
-                if (!m_connected.WaitOne(timeout))
+                if (!m_connected.WaitOne(timeout > 0 ? timeout : Timeout.Infinite))
                 {
                     throw new TimeoutException();
                 }
