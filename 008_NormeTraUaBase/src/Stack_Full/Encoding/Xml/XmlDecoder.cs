@@ -352,7 +352,10 @@ namespace NormeTra.UaBase
 
             while (m_reader.NodeType != XmlNodeType.Element)
             {
-                m_reader.Read();
+                if (m_reader.NodeType == XmlNodeType.EndElement || !m_reader.Read())
+                {
+                    throw new StatusException(StatusCodes.BadDecodingError, "Expected element not found while decoding a Variant.");
+                }
             }
 
             try
@@ -1379,10 +1382,7 @@ namespace NormeTra.UaBase
                     m_reader.MoveToContent();
                 }
 
-                using (XmlReader reader = XmlReader.Create(new StringReader(m_reader.ReadInnerXml()), Utils.DefaultXmlReaderSettings()))
-                {
-                    doc.Load(reader);
-                }
+                root.InnerXml = m_reader.ReadInnerXml();
 
                 EndField(fieldName);
 
