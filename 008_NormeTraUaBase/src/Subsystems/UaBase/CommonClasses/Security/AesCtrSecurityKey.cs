@@ -198,7 +198,7 @@ namespace NormeTra.UaBase
         /// <param name="signatureBuffer">The buffer where the signature should be co.</param>
         public override bool Verify(System.ArraySegment<byte> buffer, System.ArraySegment<byte> signatureBuffer)
         {
-            return HMACSHA256.HashData(SigningKey, buffer).AsSpan().SequenceEqual(signatureBuffer);
+            return CryptographicOperations.FixedTimeEquals(HMACSHA256.HashData(SigningKey, buffer), signatureBuffer);
         }
     }
 }
