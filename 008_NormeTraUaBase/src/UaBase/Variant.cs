@@ -937,7 +937,7 @@ namespace NormeTra.UaBase
         /// </summary>
         public Variant ConvertTo(BuiltInType targetType)
         {
-            return new Variant(TypeUtils.Cast(m_value, m_typeInfo, targetType), new TypeInfo(targetType, m_typeInfo.ValueRank));
+            return new Variant(TypeUtils.Cast(m_value, m_typeInfo, targetType), new TypeInfo(targetType, ValueRank));
         }
         #endregion
 
@@ -1105,7 +1105,7 @@ namespace NormeTra.UaBase
         /// <returns>The value converted to a ByteString.</returns>
         public byte[] ToByteString()
         {
-            if (m_typeInfo.BuiltInType == BuiltInType.Byte && m_typeInfo.ValueRank == ValueRanks.OneDimension)
+            if (DataType == BuiltInType.Byte && ValueRank == ValueRanks.OneDimension)
             {
                 return m_value as byte[];
             }
@@ -1200,7 +1200,7 @@ namespace NormeTra.UaBase
         /// <returns>The value converted to an array of Byte values.</returns>
         public Byte[] ToByteArray()
         {
-            if (m_typeInfo.BuiltInType == BuiltInType.ByteString && m_typeInfo.ValueRank == ValueRanks.Scalar)
+            if (DataType == BuiltInType.ByteString && ValueRank == ValueRanks.Scalar)
             {
                 return (m_value as IEnumerable<byte>).ToArray();
             }
