@@ -973,7 +973,7 @@ namespace NormeTra.UaBase
                         }
                     }
 
-                    discoveryUrls.Add(discUrl);
+                    discoveryUrls.Add(url.ToString());
                 }
             }
 
