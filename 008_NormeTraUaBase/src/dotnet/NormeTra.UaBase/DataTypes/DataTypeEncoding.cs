@@ -128,6 +128,7 @@ namespace NormeTra.UaBase
             catch (Exception e)
             {
                 TraceBase<TraceStackModuleInfo>.Warning(e, "Error encoding Type:{0}.", TypeDefinition.Name);
+                throw;
             }
         }
 
@@ -805,7 +806,7 @@ namespace NormeTra.UaBase
                     {
                         if (value.IsNull)
                         {
-                            if (value.ArrayLength < 0)
+                            if (field.ValueRank < 0)
                             {
                                 encoder.WriteInt32(field.Name, 0);
                             }
@@ -840,7 +841,7 @@ namespace NormeTra.UaBase
 
                         if (value.IsNull)
                         {
-                            if (value.ArrayLength < 0)
+                            if (field.ValueRank < 0)
                             {
                                 switch (optionSet.LengthInBits)
                                 {
@@ -1052,7 +1053,7 @@ namespace NormeTra.UaBase
                         {
                             switch (optionSet.LengthInBits)
                             {
-                                case 8: { value = new Variant(decoder.ReadByteArray(field.Name, 0)); break; }
+                                case 8: { value = Variant.FromByteArray(decoder.ReadByteArray(field.Name, 0)); break; }
                                 case 16: { value = new Variant(decoder.ReadUInt16Array(field.Name, 0)); break; }
                                 case 32: { value = new Variant(decoder.ReadUInt32Array(field.Name, 0)); break; }
                                 case 64: { value = new Variant(decoder.ReadUInt64Array(field.Name, 0)); break; }
