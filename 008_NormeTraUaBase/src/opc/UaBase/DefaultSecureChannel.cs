@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 
 namespace NormeTra.UaBase
@@ -960,6 +961,9 @@ namespace NormeTra.UaBase
             if (SecurityMode == MessageSecurityMode.SignAndEncrypt)
             {
                 DecryptMessage(messageSize, keyset, startOfEncryption, ref offset, ref message);
+
+                // free original buffer.
+                Settings.BufferManager.ReturnBuffer(messageSegment.Array, "DefaultSecureChannel.ProcessMessage");
             }
 
             // verify the signature and get the end of the buffer.
@@ -1401,7 +1405,7 @@ namespace NormeTra.UaBase
                     }
                     else
                     {
-                        sameCertificate = Object.Equals(clientCertificate, RemoteCertificate.GetRawData(true));
+                        sameCertificate = !clientCertificate.SequenceEqual(RemoteCertificate.GetRawData(true));
                     }
                   
                     if (sameCertificate)
@@ -2435,9 +2439,7 @@ namespace NormeTra.UaBase
                 // copy the header.
                 Buffer.BlockCopy(message, offset, decryptedMessage, 0, startOfEncryption);
 
-                // free original buffer and update references.
-                Settings.BufferManager.ReturnBuffer(message, "DefaultSecureChannel.ProcessMessage");
-
+                // update references; the caller frees the original buffer.
                 message = decryptedMessage;
                 offset = 0;
 
@@ -2513,6 +2515,8 @@ namespace NormeTra.UaBase
             endOfData = messageSize;
 
             // check if the message needs to be decrypted.
+            byte[] encryptedMessage = message;
+
             if (SecurityMode == MessageSecurityMode.SignAndEncrypt)
             {
                 DecryptMessage(messageSize, keyset, startOfEncryption, ref offset, ref message);
@@ -2521,7 +2525,25 @@ namespace NormeTra.UaBase
             // verify the signature and get the end of the buffer.
             if (!SecurityDisabled)
             {
-                VerifySignatureAndGetEndOfData(message, messageSize, offset, keyset, out endOfData);
+                try
+                {
+                    VerifySignatureAndGetEndOfData(message, messageSize, offset, keyset, out endOfData);
+                }
+                catch
+                {
+                    if (message != encryptedMessage)
+                    {
+                        Settings.BufferManager.ReturnBuffer(message, "DefaultSecureChannel.ProcessMessage");
+                    }
+
+                    throw;
+                }
+            }
+
+            // free original buffer once the decrypted buffer is verified.
+            if (message != encryptedMessage)
+            {
+                Settings.BufferManager.ReturnBuffer(encryptedMessage, "DefaultSecureChannel.ProcessMessage");
             }
 
             // get the request.
