@@ -21,4 +21,26 @@ public class RabbitMQTests
         foreach (var name in new[] { queue + "1", queue + "RawEvent_1", queue + "ProcessEvent_1" })
             Assert.Matches($@"(?m)^{name}\s+1\s*$", queues);
     }
+
+    // A machine started while the broker is down is read by its processor once the broker is back.
+    [Fact]
+    public void AMachineStartedDuringABrokerOutageDeliversOnceTheBrokerIsBack()
+    {
+        static void Broker(string command) => Process.Start("rabbitmqctl", "-q " + command)!.WaitForExit();
+        var queue = "SolbeRaConnectTest" + Guid.NewGuid().ToString("N")[..8] + "_";
+        Broker("stop_app");
+        try
+        {
+            using var run = new MTConnectHaasTests.HaasRun(5152, 5252, serviceSettings: s => { s["UseRabbitMQ"] = true; s["QueueName"] = queue; });
+            Thread.Sleep(5000);
+            Broker("start_app");
+            Broker("await_startup");
+            run.Set("rstat", "ACTIVE");
+            run.WaitProcessed(70, 90);
+        }
+        finally
+        {
+            Broker("start_app");
+        }
+    }
 }

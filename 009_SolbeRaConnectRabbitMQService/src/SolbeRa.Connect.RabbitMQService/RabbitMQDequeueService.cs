@@ -52,8 +52,10 @@ namespace SolbeRa.Connect.RabbitMQService
         {
             try
             {
-                ConnectToRabbitMq();
-                ReadFromQueue();
+                if (ConnectToRabbitMq())
+                    ReadFromQueue();
+                else
+                    TryConnectToQueue(token);
             }
             catch (Exception)
             {
