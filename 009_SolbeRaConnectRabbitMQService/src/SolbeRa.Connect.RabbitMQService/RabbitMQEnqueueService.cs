@@ -52,7 +52,15 @@ namespace SolbeRa.Connect.RabbitMQService
             {
                 if (channel == null || channel?.IsOpen == false)
                 {
-                    ConnectToRabbitMQ();
+                    try
+                    {
+                        _diTask?.Wait();
+                    }
+                    catch (AggregateException)
+                    {
+                    }
+                    if (channel == null || channel?.IsOpen == false)
+                        ConnectToRabbitMQ();
                 }
                 if (channel == null)
                     throw new ApplicationException("Unable to establish connection to RabbitMQ");
