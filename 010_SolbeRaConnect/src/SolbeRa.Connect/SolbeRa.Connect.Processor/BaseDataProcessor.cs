@@ -119,8 +119,9 @@ namespace SolbeRa.Connect.Processor
             {
                 this.ProcessEventenqueService.Enqueue(processedEvent);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine($"[ERROR] Failed to enqueue processed event: {ex}");
             }
         }
 
