@@ -95,6 +95,7 @@ namespace SolbeRa.Connect.SQLite.Repository
                             {
                                 Console.WriteLine(excp.ToString());
                                 transaction.Rollback();
+                                throw;
                             }
                             finally
                             {
@@ -136,6 +137,7 @@ namespace SolbeRa.Connect.SQLite.Repository
                             {
                                 Console.WriteLine(excp.ToString());
                                 transaction.Rollback();
+                                throw;
                             }
                             finally
                             {
