@@ -131,6 +131,7 @@ namespace SolbeRa.Connect.SQLite.Repository
                             {
                                 Console.WriteLine(excp.ToString());
                                 transaction.Rollback();
+                                throw;
                             }
                             finally
                             {
@@ -171,6 +172,7 @@ namespace SolbeRa.Connect.SQLite.Repository
                             {
                                 Console.WriteLine(excp.ToString());
                                 transaction.Rollback();
+                                throw;
                             }
                             finally
                             {
@@ -207,7 +209,6 @@ namespace SolbeRa.Connect.SQLite.Repository
         public void Import(string dbPath, string csvFile)
         {
             string destPath = Path.Combine(dbPath, "importProcessedEvents.cmd");
-            if (!File.Exists(destPath))
             {
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "commands", "importProcessedEvents.cmd"), destPath, true);
                 string file = File.ReadAllText(destPath);
