@@ -32,6 +32,7 @@ namespace SolbeRa.Connect.SQLite.Repository
             lock (database)
             {
                 File.WriteAllBytes(database, new byte[0]);
+                var created = false;
                 using (var connection = new SqliteConnection($@"Data Source={database};"))
                 {
                     connection.Open();
@@ -46,6 +47,7 @@ namespace SolbeRa.Connect.SQLite.Repository
                             command.ExecuteNonQuery();
                         }
                         transaction.Commit();
+                        created = true;
                     }
                     catch (Exception excp)
                     {
@@ -58,6 +60,8 @@ namespace SolbeRa.Connect.SQLite.Repository
                         connection.Close();
                     }
                 }
+                if (!created)
+                    File.Delete(database);
             }
         }
     }
