@@ -13,7 +13,7 @@ namespace SolbeRa.Connect.SQLite.Repository
         {
             try
             {
-                string path = dbPath;
+                string path = GetDBPath(dbPath);
 
                 lock (path)
                 {
@@ -88,7 +88,7 @@ namespace SolbeRa.Connect.SQLite.Repository
 
             try
             {
-                string path = dbPath;
+                string path = GetDBPath(dbPath);
 
                 lock (path)
                 {
@@ -122,7 +122,7 @@ namespace SolbeRa.Connect.SQLite.Repository
             }
             catch (Exception ex)
             {
-               
+                throw ex;
             }
 
             return logins;
