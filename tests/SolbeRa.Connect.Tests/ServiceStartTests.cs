@@ -172,3 +172,17 @@ public class EventRetentionTests
         }
     }
 }
+
+public class MachineUpdateErrorTests
+{
+    // An update the database refuses is answered as an error, not as saved.
+    [Fact]
+    public void AMachineUpdateThatFailsIsAnsweredAsAnError()
+    {
+        using var service = ServiceProcess.Start(5303);
+        var http = service.Http;
+        http.PostAsJsonAsync("api/machine/save", new { name = "Lathe", deviceSerialNumber = "SER-L", deviceType = new { id = 5, name = "t" }, settings = "{}" }).Result.EnsureSuccessStatusCode();
+        Assert.Equal(HttpStatusCode.InternalServerError, http.PostAsJsonAsync("api/machine/save", new { id = 1, name = "Lathe 2", deviceType = (object?)null }).Result.StatusCode);
+        Assert.Equal("Lathe", JsonDocument.Parse(http.GetStringAsync("api/machine/getMachine?id=1").Result).RootElement.GetProperty("name").GetString());
+    }
+}

@@ -81,6 +81,8 @@ namespace SolbeRa.Connect.SQLite.Repository
                         insertCommand.Parameters.AddWithValue("@settings", machine.Settings ?? string.Empty);
                         insertCommand.Parameters.AddWithValue("@deviceSerialNumber", machine.DeviceSerialNumber ?? string.Empty);
                         insertCommand.ExecuteNonQuery();
+                        var idCommand = new SqliteCommand("select last_insert_rowid();", conn);
+                        machine.Id = Convert.ToInt32(idCommand.ExecuteScalar());
 
 
                         conn.Close();
@@ -162,6 +164,7 @@ namespace SolbeRa.Connect.SQLite.Repository
             catch (Exception ex)
             {
                 _logger.Error("Error occured while updating machine, {0}", ex);
+                throw;
             }
         }
         public Machine Get(string dbPath, int id)
