@@ -140,6 +140,7 @@ public class UserRepository : LWCRepositoryBase, IUserRepository
         catch (Exception ex)
         {
             _logger.Error(ex, "Error occurred while updating user password.");
+            throw;
         }
     }
 
