@@ -63,7 +63,8 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
             }
             catch (Exception exception)
             {
-                logger?.Error(exception, "Error while starting processor for machine: {MachineName}", machine.Name);
+                logger = logger ?? Log.ForContext<DeltaDVPSEProcessor>();
+                logger.Error(exception, "Error while starting processor for machine: {MachineName}", machine.Name);
             }
         }
         public override void ProcessEvent(RawEvent rawEvent)
