@@ -3,7 +3,7 @@ using SolbeRa.Connect.DeltaDVPSEModbus.model;
 using Nancy;
 using Nancy.ModelBinding;
 using Newtonsoft.Json;
-using HttpStatusCode = System.Net.HttpStatusCode;
+using HttpStatusCode = Nancy.HttpStatusCode;
 using ILogger = Serilog.ILogger;
 
 namespace SolbeRa.Connect.DeltaDVPSEModbus

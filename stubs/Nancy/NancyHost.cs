@@ -1,6 +1,5 @@
 // Stand-in for Nancy's hosting (Nancy is not served): finds the NancyModule classes in the program's assemblies
 // and maps each Post route into the ASP.NET Core endpoints; each request gets a new module instance, as in Nancy.
-using System.Net;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;

@@ -1,4 +1,4 @@
-// Stand-in for Nancy's NancyModule (Nancy is not served): a module with a base path whose Post routes
+// Stand-in for Nancy's NancyModule and HttpStatusCode (Nancy is not served): a module with a base path whose Post routes
 // the host below maps into ASP.NET Core; the request body is kept for this.Bind<T>().
 namespace Nancy
 {
@@ -17,6 +17,13 @@ namespace Nancy
         {
             PostRoutes[path] = action;
         }
+    }
+
+    // The status codes the modules return; the host answers with the code a route returns.
+    public enum HttpStatusCode
+    {
+        OK = 200,
+        InternalServerError = 500
     }
 }
 
