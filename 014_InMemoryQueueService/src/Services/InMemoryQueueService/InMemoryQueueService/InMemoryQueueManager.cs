@@ -63,12 +63,14 @@ namespace SolbeRa.Connect.InMemoryQueueService
                     queue.Add(queueName, new Queue<byte[]>());
                 }
 
-                queue[queueName].Enqueue(data);
-
                 if (handlers != null && handlers.ContainsKey(queueName))
                 {
                     var handler = handlers[queueName];
                     handler?.Invoke(this, new OnMessageEventArgs { Data = data });
+                }
+                else
+                {
+                    queue[queueName].Enqueue(data);
                 }
             }
 
