@@ -62,6 +62,21 @@ public class ServiceStartTests : IClassFixture<LocalServiceFixture>
         Assert.True(Get("api/machine/checkAllowMultiple").GetBoolean());
     }
 
+    // A browser page of another origin posts JSON to the API: the preflight must allow the Content-Type header.
+    [Fact]
+    public void ACrossOriginPreflightAllowsTheContentTypeHeader()
+    {
+        var preflight = new HttpRequestMessage(HttpMethod.Options, "api/machine/save");
+        preflight.Headers.Add("Origin", "http://localhost:8080");
+        preflight.Headers.Add("Access-Control-Request-Method", "POST");
+        preflight.Headers.Add("Access-Control-Request-Headers", "content-type");
+        var response = Http.SendAsync(preflight).Result;
+        Assert.True(response.Headers.TryGetValues("Access-Control-Allow-Headers", out var allowed));
+        var names = string.Join(",", allowed!).Split(',').Select(h => h.Trim()).ToList();
+        Assert.Contains(names, h => h.Equals("content-type", StringComparison.OrdinalIgnoreCase));
+        Assert.All(names, h => Assert.Matches("^[A-Za-z-]+$", h)); // a browser reads the list as header names
+    }
+
     [Fact]
     public void DeregisterLeavesTheMachineNotSending()
     {
@@ -155,5 +170,19 @@ public class EventRetentionTests
             db.Open();
             Assert.Equal(1L, new SqliteCommand($"select count(*) from {table}", db).ExecuteScalar());
         }
+    }
+}
+
+public class MachineUpdateErrorTests
+{
+    // An update the database refuses is answered as an error, not as saved.
+    [Fact]
+    public void AMachineUpdateThatFailsIsAnsweredAsAnError()
+    {
+        using var service = ServiceProcess.Start(5303);
+        var http = service.Http;
+        http.PostAsJsonAsync("api/machine/save", new { name = "Lathe", deviceSerialNumber = "SER-L", deviceType = new { id = 5, name = "t" }, settings = "{}" }).Result.EnsureSuccessStatusCode();
+        Assert.Equal(HttpStatusCode.InternalServerError, http.PostAsJsonAsync("api/machine/save", new { id = 1, name = "Lathe 2", deviceType = (object?)null }).Result.StatusCode);
+        Assert.Equal("Lathe", JsonDocument.Parse(http.GetStringAsync("api/machine/getMachine?id=1").Result).RootElement.GetProperty("name").GetString());
     }
 }
