@@ -779,7 +779,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			StatusCode = decoder.ReadStatusCode("StatusCode");
 			ContinuationPoint = decoder.ReadByteString("ContinuationPoint");
-			References = (ReferenceDescriptionCollection)(ReferenceDescription[])(object)decoder.ReadEncodeableArray("References", typeof(ReferenceDescription));
+			References = (ReferenceDescriptionCollection)(ReferenceDescription[])decoder.ReadEncodeableArray("References", typeof(ReferenceDescription));
 			decoder.PopNamespace();
 		}
 
@@ -1196,7 +1196,7 @@ namespace NormeTra.UaBase
 		public virtual void Decode(IDecoder decoder)
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			Elements = (RelativePathElementCollection)(RelativePathElement[])(object)decoder.ReadEncodeableArray("Elements", typeof(RelativePathElement));
+			Elements = (RelativePathElementCollection)(RelativePathElement[])decoder.ReadEncodeableArray("Elements", typeof(RelativePathElement));
 			decoder.PopNamespace();
 		}
 
@@ -1733,7 +1733,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			StatusCode = decoder.ReadStatusCode("StatusCode");
-			Targets = (BrowsePathTargetCollection)(BrowsePathTarget[])(object)decoder.ReadEncodeableArray("Targets", typeof(BrowsePathTarget));
+			Targets = (BrowsePathTargetCollection)(BrowsePathTarget[])decoder.ReadEncodeableArray("Targets", typeof(BrowsePathTarget));
 			decoder.PopNamespace();
 		}
 
@@ -2157,7 +2157,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			TypeDefinitionNode = decoder.ReadExpandedNodeId("TypeDefinitionNode");
 			IncludeSubTypes = decoder.ReadBoolean("IncludeSubTypes");
-			DataToReturn = (QueryDataDescriptionCollection)(QueryDataDescription[])(object)decoder.ReadEncodeableArray("DataToReturn", typeof(QueryDataDescription));
+			DataToReturn = (QueryDataDescriptionCollection)(QueryDataDescription[])decoder.ReadEncodeableArray("DataToReturn", typeof(QueryDataDescription));
 			decoder.PopNamespace();
 		}
 
@@ -2761,7 +2761,7 @@ namespace NormeTra.UaBase
 		public virtual void Decode(IDecoder decoder)
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			Elements = (ContentFilterElementCollection)(ContentFilterElement[])(object)decoder.ReadEncodeableArray("Elements", typeof(ContentFilterElement));
+			Elements = (ContentFilterElementCollection)(ContentFilterElement[])decoder.ReadEncodeableArray("Elements", typeof(ContentFilterElement));
 			decoder.PopNamespace();
 		}
 
@@ -3700,7 +3700,7 @@ namespace NormeTra.UaBase
 		public virtual void Decode(IDecoder decoder)
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			ElementResults = (ContentFilterElementResultCollection)(ContentFilterElementResult[])(object)decoder.ReadEncodeableArray("ElementResults", typeof(ContentFilterElementResult));
+			ElementResults = (ContentFilterElementResultCollection)(ContentFilterElementResult[])decoder.ReadEncodeableArray("ElementResults", typeof(ContentFilterElementResult));
 			ElementDiagnosticInfos = decoder.ReadDiagnosticInfoArray("ElementDiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -5176,7 +5176,7 @@ namespace NormeTra.UaBase
 		public virtual void Decode(IDecoder decoder)
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			Events = (HistoryEventFieldListCollection)(HistoryEventFieldList[])(object)decoder.ReadEncodeableArray("Events", typeof(HistoryEventFieldList));
+			Events = (HistoryEventFieldListCollection)(HistoryEventFieldList[])decoder.ReadEncodeableArray("Events", typeof(HistoryEventFieldList));
 			decoder.PopNamespace();
 		}
 
@@ -5816,7 +5816,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			PerformInsertReplace = (PerformUpdateType)decoder.ReadEnumerated("PerformInsertReplace", typeof(PerformUpdateType));
 			Filter = (EventFilter)decoder.ReadEncodeable("Filter", typeof(EventFilter));
-			EventData = (HistoryEventFieldListCollection)(HistoryEventFieldList[])(object)decoder.ReadEncodeableArray("EventData", typeof(HistoryEventFieldList));
+			EventData = (HistoryEventFieldListCollection)(HistoryEventFieldList[])decoder.ReadEncodeableArray("EventData", typeof(HistoryEventFieldList));
 			decoder.PopNamespace();
 		}
 
@@ -6852,7 +6852,7 @@ namespace NormeTra.UaBase
 			base.Decode(decoder);
 
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			SelectClauses = (SimpleAttributeOperandCollection)(SimpleAttributeOperand[])(object)decoder.ReadEncodeableArray("SelectClauses", typeof(SimpleAttributeOperand));
+			SelectClauses = (SimpleAttributeOperandCollection)(SimpleAttributeOperand[])decoder.ReadEncodeableArray("SelectClauses", typeof(SimpleAttributeOperand));
 			WhereClause = (ContentFilter)decoder.ReadEncodeable("WhereClause", typeof(ContentFilter));
 			decoder.PopNamespace();
 		}
@@ -13420,7 +13420,7 @@ namespace NormeTra.UaBase
 			base.Decode(decoder);
 
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			ModificationInfos = (ModificationInfoCollection)(ModificationInfo[])(object)decoder.ReadEncodeableArray("ModificationInfos", typeof(ModificationInfo));
+			ModificationInfos = (ModificationInfoCollection)(ModificationInfo[])decoder.ReadEncodeableArray("ModificationInfos", typeof(ModificationInfo));
 			decoder.PopNamespace();
 		}
 
@@ -13866,7 +13866,7 @@ namespace NormeTra.UaBase
 			base.Decode(decoder);
 
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			MonitoredItems = (MonitoredItemNotificationCollection)(MonitoredItemNotification[])(object)decoder.ReadEncodeableArray("MonitoredItems", typeof(MonitoredItemNotification));
+			MonitoredItems = (MonitoredItemNotificationCollection)(MonitoredItemNotification[])decoder.ReadEncodeableArray("MonitoredItems", typeof(MonitoredItemNotification));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -13996,7 +13996,7 @@ namespace NormeTra.UaBase
 			base.Decode(decoder);
 
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			Events = (EventFieldListCollection)(EventFieldList[])(object)decoder.ReadEncodeableArray("Events", typeof(EventFieldList));
+			Events = (EventFieldListCollection)(EventFieldList[])decoder.ReadEncodeableArray("Events", typeof(EventFieldList));
 			decoder.PopNamespace();
 		}
 
@@ -15726,7 +15726,7 @@ namespace NormeTra.UaBase
 			DefaultEncodingId = decoder.ReadNodeId("DefaultEncodingId");
 			BaseDataType = decoder.ReadNodeId("BaseDataType");
 			StructureType = (StructureType)decoder.ReadEnumerated("StructureType", typeof(StructureType));
-			Fields = (StructureFieldDataTypeCollection)(StructureFieldDataType[])(object)decoder.ReadEncodeableArray("Fields", typeof(StructureFieldDataType));
+			Fields = (StructureFieldDataTypeCollection)(StructureFieldDataType[])decoder.ReadEncodeableArray("Fields", typeof(StructureFieldDataType));
 			decoder.PopNamespace();
 		}
 
@@ -16051,7 +16051,7 @@ namespace NormeTra.UaBase
 			base.Decode(decoder);
 
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
-			Fields = (EnumFieldCollection)(EnumField[])(object)decoder.ReadEncodeableArray("Fields", typeof(EnumField));
+			Fields = (EnumFieldCollection)(EnumField[])decoder.ReadEncodeableArray("Fields", typeof(EnumField));
 			decoder.PopNamespace();
 		}
 
@@ -16346,7 +16346,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Servers = (ApplicationDescriptionCollection)(ApplicationDescription[])(object)decoder.ReadEncodeableArray("Servers", typeof(ApplicationDescription));
+			Servers = (ApplicationDescriptionCollection)(ApplicationDescription[])decoder.ReadEncodeableArray("Servers", typeof(ApplicationDescription));
 			decoder.PopNamespace();
 		}
 
@@ -16653,7 +16653,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
 			LastCounterResetTime = decoder.ReadDateTime("LastCounterResetTime");
-			Servers = (ServerOnNetworkCollection)(ServerOnNetwork[])(object)decoder.ReadEncodeableArray("Servers", typeof(ServerOnNetwork));
+			Servers = (ServerOnNetworkCollection)(ServerOnNetwork[])decoder.ReadEncodeableArray("Servers", typeof(ServerOnNetwork));
 			decoder.PopNamespace();
 		}
 
@@ -17101,8 +17101,8 @@ namespace NormeTra.UaBase
 			RevisedSessionTimeout = decoder.ReadDouble("RevisedSessionTimeout");
 			ServerNonce = decoder.ReadByteString("ServerNonce");
 			ServerCertificate = decoder.ReadByteString("ServerCertificate");
-			ServerEndpoints = (EndpointDescriptionCollection)(EndpointDescription[])(object)decoder.ReadEncodeableArray("ServerEndpoints", typeof(EndpointDescription));
-			ServerSoftwareCertificates = (SignedSoftwareCertificateCollection)(SignedSoftwareCertificate[])(object)decoder.ReadEncodeableArray("ServerSoftwareCertificates", typeof(SignedSoftwareCertificate));
+			ServerEndpoints = (EndpointDescriptionCollection)(EndpointDescription[])decoder.ReadEncodeableArray("ServerEndpoints", typeof(EndpointDescription));
+			ServerSoftwareCertificates = (SignedSoftwareCertificateCollection)(SignedSoftwareCertificate[])decoder.ReadEncodeableArray("ServerSoftwareCertificates", typeof(SignedSoftwareCertificate));
 			ServerSignature = (SignatureData)decoder.ReadEncodeable("ServerSignature", typeof(SignatureData));
 			MaxRequestMessageSize = decoder.ReadUInt32("MaxRequestMessageSize");
 			decoder.PopNamespace();
@@ -17296,7 +17296,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			ClientSignature = (SignatureData)decoder.ReadEncodeable("ClientSignature", typeof(SignatureData));
-			ClientSoftwareCertificates = (SignedSoftwareCertificateCollection)(SignedSoftwareCertificate[])(object)decoder.ReadEncodeableArray("ClientSoftwareCertificates", typeof(SignedSoftwareCertificate));
+			ClientSoftwareCertificates = (SignedSoftwareCertificateCollection)(SignedSoftwareCertificate[])decoder.ReadEncodeableArray("ClientSoftwareCertificates", typeof(SignedSoftwareCertificate));
 			LocaleIds = decoder.ReadStringArray("LocaleIds");
 			UserIdentityToken = decoder.ReadExtensionObject("UserIdentityToken");
 			UserTokenSignature = (SignatureData)decoder.ReadEncodeable("UserTokenSignature", typeof(SignatureData));
@@ -17873,7 +17873,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			NodesToAdd = (AddNodesItemCollection)(AddNodesItem[])(object)decoder.ReadEncodeableArray("NodesToAdd", typeof(AddNodesItem));
+			NodesToAdd = (AddNodesItemCollection)(AddNodesItem[])decoder.ReadEncodeableArray("NodesToAdd", typeof(AddNodesItem));
 			decoder.PopNamespace();
 		}
 
@@ -18018,7 +18018,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (AddNodesResultCollection)(AddNodesResult[])(object)decoder.ReadEncodeableArray("Results", typeof(AddNodesResult));
+			Results = (AddNodesResultCollection)(AddNodesResult[])decoder.ReadEncodeableArray("Results", typeof(AddNodesResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -18156,7 +18156,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			ReferencesToAdd = (AddReferencesItemCollection)(AddReferencesItem[])(object)decoder.ReadEncodeableArray("ReferencesToAdd", typeof(AddReferencesItem));
+			ReferencesToAdd = (AddReferencesItemCollection)(AddReferencesItem[])decoder.ReadEncodeableArray("ReferencesToAdd", typeof(AddReferencesItem));
 			decoder.PopNamespace();
 		}
 
@@ -18439,7 +18439,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			NodesToDelete = (DeleteNodesItemCollection)(DeleteNodesItem[])(object)decoder.ReadEncodeableArray("NodesToDelete", typeof(DeleteNodesItem));
+			NodesToDelete = (DeleteNodesItemCollection)(DeleteNodesItem[])decoder.ReadEncodeableArray("NodesToDelete", typeof(DeleteNodesItem));
 			decoder.PopNamespace();
 		}
 
@@ -18722,7 +18722,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			ReferencesToDelete = (DeleteReferencesItemCollection)(DeleteReferencesItem[])(object)decoder.ReadEncodeableArray("ReferencesToDelete", typeof(DeleteReferencesItem));
+			ReferencesToDelete = (DeleteReferencesItemCollection)(DeleteReferencesItem[])decoder.ReadEncodeableArray("ReferencesToDelete", typeof(DeleteReferencesItem));
 			decoder.PopNamespace();
 		}
 
@@ -19027,7 +19027,7 @@ namespace NormeTra.UaBase
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			View = (ViewDescription)decoder.ReadEncodeable("View", typeof(ViewDescription));
 			RequestedMaxReferencesPerNode = decoder.ReadUInt32("RequestedMaxReferencesPerNode");
-			NodesToBrowse = (BrowseDescriptionCollection)(BrowseDescription[])(object)decoder.ReadEncodeableArray("NodesToBrowse", typeof(BrowseDescription));
+			NodesToBrowse = (BrowseDescriptionCollection)(BrowseDescription[])decoder.ReadEncodeableArray("NodesToBrowse", typeof(BrowseDescription));
 			decoder.PopNamespace();
 		}
 
@@ -19176,7 +19176,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (BrowseResultCollection)(BrowseResult[])(object)decoder.ReadEncodeableArray("Results", typeof(BrowseResult));
+			Results = (BrowseResultCollection)(BrowseResult[])decoder.ReadEncodeableArray("Results", typeof(BrowseResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -19472,7 +19472,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (BrowseResultCollection)(BrowseResult[])(object)decoder.ReadEncodeableArray("Results", typeof(BrowseResult));
+			Results = (BrowseResultCollection)(BrowseResult[])decoder.ReadEncodeableArray("Results", typeof(BrowseResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -19610,7 +19610,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			BrowsePaths = (BrowsePathCollection)(BrowsePath[])(object)decoder.ReadEncodeableArray("BrowsePaths", typeof(BrowsePath));
+			BrowsePaths = (BrowsePathCollection)(BrowsePath[])decoder.ReadEncodeableArray("BrowsePaths", typeof(BrowsePath));
 			decoder.PopNamespace();
 		}
 
@@ -19755,7 +19755,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (BrowsePathResultCollection)(BrowsePathResult[])(object)decoder.ReadEncodeableArray("Results", typeof(BrowsePathResult));
+			Results = (BrowsePathResultCollection)(BrowsePathResult[])decoder.ReadEncodeableArray("Results", typeof(BrowsePathResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -20461,7 +20461,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			View = (ViewDescription)decoder.ReadEncodeable("View", typeof(ViewDescription));
-			NodeTypes = (NodeTypeDescriptionCollection)(NodeTypeDescription[])(object)decoder.ReadEncodeableArray("NodeTypes", typeof(NodeTypeDescription));
+			NodeTypes = (NodeTypeDescriptionCollection)(NodeTypeDescription[])decoder.ReadEncodeableArray("NodeTypes", typeof(NodeTypeDescription));
 			Filter = (ContentFilter)decoder.ReadEncodeable("Filter", typeof(ContentFilter));
 			MaxDataSetsToReturn = decoder.ReadUInt32("MaxDataSetsToReturn");
 			MaxReferencesToReturn = decoder.ReadUInt32("MaxReferencesToReturn");
@@ -20647,9 +20647,9 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			QueryDataSets = (QueryDataSetCollection)(QueryDataSet[])(object)decoder.ReadEncodeableArray("QueryDataSets", typeof(QueryDataSet));
+			QueryDataSets = (QueryDataSetCollection)(QueryDataSet[])decoder.ReadEncodeableArray("QueryDataSets", typeof(QueryDataSet));
 			ContinuationPoint = decoder.ReadByteString("ContinuationPoint");
-			ParsingResults = (ParsingResultCollection)(ParsingResult[])(object)decoder.ReadEncodeableArray("ParsingResults", typeof(ParsingResult));
+			ParsingResults = (ParsingResultCollection)(ParsingResult[])decoder.ReadEncodeableArray("ParsingResults", typeof(ParsingResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			FilterResult = (ContentFilterResult)decoder.ReadEncodeable("FilterResult", typeof(ContentFilterResult));
 			decoder.PopNamespace();
@@ -20952,7 +20952,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			QueryDataSets = (QueryDataSetCollection)(QueryDataSet[])(object)decoder.ReadEncodeableArray("QueryDataSets", typeof(QueryDataSet));
+			QueryDataSets = (QueryDataSetCollection)(QueryDataSet[])decoder.ReadEncodeableArray("QueryDataSets", typeof(QueryDataSet));
 			RevisedContinuationPoint = decoder.ReadByteString("RevisedContinuationPoint");
 			decoder.PopNamespace();
 		}
@@ -21112,7 +21112,7 @@ namespace NormeTra.UaBase
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			MaxAge = decoder.ReadDouble("MaxAge");
 			TimestampsToReturn = (TimestampsToReturn)decoder.ReadEnumerated("TimestampsToReturn", typeof(TimestampsToReturn));
-			NodesToRead = (ReadValueIdCollection)(ReadValueId[])(object)decoder.ReadEncodeableArray("NodesToRead", typeof(ReadValueId));
+			NodesToRead = (ReadValueIdCollection)(ReadValueId[])decoder.ReadEncodeableArray("NodesToRead", typeof(ReadValueId));
 			decoder.PopNamespace();
 		}
 
@@ -21432,7 +21432,7 @@ namespace NormeTra.UaBase
 			HistoryReadDetails = decoder.ReadExtensionObject("HistoryReadDetails");
 			TimestampsToReturn = (TimestampsToReturn)decoder.ReadEnumerated("TimestampsToReturn", typeof(TimestampsToReturn));
 			ReleaseContinuationPoints = decoder.ReadBoolean("ReleaseContinuationPoints");
-			NodesToRead = (HistoryReadValueIdCollection)(HistoryReadValueId[])(object)decoder.ReadEncodeableArray("NodesToRead", typeof(HistoryReadValueId));
+			NodesToRead = (HistoryReadValueIdCollection)(HistoryReadValueId[])decoder.ReadEncodeableArray("NodesToRead", typeof(HistoryReadValueId));
 			decoder.PopNamespace();
 		}
 
@@ -21583,7 +21583,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (HistoryReadResultCollection)(HistoryReadResult[])(object)decoder.ReadEncodeableArray("Results", typeof(HistoryReadResult));
+			Results = (HistoryReadResultCollection)(HistoryReadResult[])decoder.ReadEncodeableArray("Results", typeof(HistoryReadResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -21721,7 +21721,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			NodesToWrite = (WriteValueCollection)(WriteValue[])(object)decoder.ReadEncodeableArray("NodesToWrite", typeof(WriteValue));
+			NodesToWrite = (WriteValueCollection)(WriteValue[])decoder.ReadEncodeableArray("NodesToWrite", typeof(WriteValue));
 			decoder.PopNamespace();
 		}
 
@@ -22149,7 +22149,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (HistoryUpdateResultCollection)(HistoryUpdateResult[])(object)decoder.ReadEncodeableArray("Results", typeof(HistoryUpdateResult));
+			Results = (HistoryUpdateResultCollection)(HistoryUpdateResult[])decoder.ReadEncodeableArray("Results", typeof(HistoryUpdateResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -22287,7 +22287,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			MethodsToCall = (CallMethodRequestCollection)(CallMethodRequest[])(object)decoder.ReadEncodeableArray("MethodsToCall", typeof(CallMethodRequest));
+			MethodsToCall = (CallMethodRequestCollection)(CallMethodRequest[])decoder.ReadEncodeableArray("MethodsToCall", typeof(CallMethodRequest));
 			decoder.PopNamespace();
 		}
 
@@ -22432,7 +22432,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (CallMethodResultCollection)(CallMethodResult[])(object)decoder.ReadEncodeableArray("Results", typeof(CallMethodResult));
+			Results = (CallMethodResultCollection)(CallMethodResult[])decoder.ReadEncodeableArray("Results", typeof(CallMethodResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -22592,7 +22592,7 @@ namespace NormeTra.UaBase
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			SubscriptionId = decoder.ReadUInt32("SubscriptionId");
 			TimestampsToReturn = (TimestampsToReturn)decoder.ReadEnumerated("TimestampsToReturn", typeof(TimestampsToReturn));
-			ItemsToCreate = (MonitoredItemCreateRequestCollection)(MonitoredItemCreateRequest[])(object)decoder.ReadEncodeableArray("ItemsToCreate", typeof(MonitoredItemCreateRequest));
+			ItemsToCreate = (MonitoredItemCreateRequestCollection)(MonitoredItemCreateRequest[])decoder.ReadEncodeableArray("ItemsToCreate", typeof(MonitoredItemCreateRequest));
 			decoder.PopNamespace();
 		}
 
@@ -22741,7 +22741,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (MonitoredItemCreateResultCollection)(MonitoredItemCreateResult[])(object)decoder.ReadEncodeableArray("Results", typeof(MonitoredItemCreateResult));
+			Results = (MonitoredItemCreateResultCollection)(MonitoredItemCreateResult[])decoder.ReadEncodeableArray("Results", typeof(MonitoredItemCreateResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -22901,7 +22901,7 @@ namespace NormeTra.UaBase
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
 			SubscriptionId = decoder.ReadUInt32("SubscriptionId");
 			TimestampsToReturn = (TimestampsToReturn)decoder.ReadEnumerated("TimestampsToReturn", typeof(TimestampsToReturn));
-			ItemsToModify = (MonitoredItemModifyRequestCollection)(MonitoredItemModifyRequest[])(object)decoder.ReadEncodeableArray("ItemsToModify", typeof(MonitoredItemModifyRequest));
+			ItemsToModify = (MonitoredItemModifyRequestCollection)(MonitoredItemModifyRequest[])decoder.ReadEncodeableArray("ItemsToModify", typeof(MonitoredItemModifyRequest));
 			decoder.PopNamespace();
 		}
 
@@ -23050,7 +23050,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (MonitoredItemModifyResultCollection)(MonitoredItemModifyResult[])(object)decoder.ReadEncodeableArray("Results", typeof(MonitoredItemModifyResult));
+			Results = (MonitoredItemModifyResultCollection)(MonitoredItemModifyResult[])decoder.ReadEncodeableArray("Results", typeof(MonitoredItemModifyResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}
@@ -25172,7 +25172,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			RequestHeader = (RequestHeader)decoder.ReadEncodeable("RequestHeader", typeof(RequestHeader));
-			SubscriptionAcknowledgements = (SubscriptionAcknowledgementCollection)(SubscriptionAcknowledgement[])(object)decoder.ReadEncodeableArray("SubscriptionAcknowledgements", typeof(SubscriptionAcknowledgement));
+			SubscriptionAcknowledgements = (SubscriptionAcknowledgementCollection)(SubscriptionAcknowledgement[])decoder.ReadEncodeableArray("SubscriptionAcknowledgements", typeof(SubscriptionAcknowledgement));
 			decoder.PopNamespace();
 		}
 
@@ -25948,7 +25948,7 @@ namespace NormeTra.UaBase
 		{
 			decoder.PushNamespace(Namespaces.OpcUaXsd);
 			ResponseHeader = (ResponseHeader)decoder.ReadEncodeable("ResponseHeader", typeof(ResponseHeader));
-			Results = (TransferResultCollection)(TransferResult[])(object)decoder.ReadEncodeableArray("Results", typeof(TransferResult));
+			Results = (TransferResultCollection)(TransferResult[])decoder.ReadEncodeableArray("Results", typeof(TransferResult));
 			DiagnosticInfos = decoder.ReadDiagnosticInfoArray("DiagnosticInfos");
 			decoder.PopNamespace();
 		}

@@ -122,7 +122,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace("http://opcfoundation.org/UA/2008/02/Types.xsd");
 			
 			this.RequestDataSetMetaData = (DataSetMetaDataType)decoder.ReadEncodeable("RequestDataSetMetaData", typeof(DataSetMetaDataType));
-			this.ActionTargets = (ActionTargetDataTypeCollection)(ActionTargetDataType[])(object)decoder.ReadEncodeableArray("ActionTargets", typeof(ActionTargetDataType));
+			this.ActionTargets = (ActionTargetDataTypeCollection)(ActionTargetDataType[])decoder.ReadEncodeableArray("ActionTargets", typeof(ActionTargetDataType));
 
 			decoder.PopNamespace();
 		}

@@ -109,7 +109,7 @@ namespace NormeTra.UaBase
 			
 			decoder.PushNamespace("http://opcfoundation.org/UA/2008/02/Types.xsd");
 			
-			this.ActionMethods = (ActionMethodDataTypeCollection)(ActionMethodDataType[])(object)decoder.ReadEncodeableArray("ActionMethods", typeof(ActionMethodDataType));
+			this.ActionMethods = (ActionMethodDataTypeCollection)(ActionMethodDataType[])decoder.ReadEncodeableArray("ActionMethods", typeof(ActionMethodDataType));
 
 			decoder.PopNamespace();
 		}

@@ -98,7 +98,7 @@ namespace NormeTra.UaBase
 			decoder.PushNamespace("http://opcfoundation.org/UA/2008/02/Types.xsd");
 
 			ConfigurationVersion = decoder.ReadUInt32("ConfigurationVersion");
-			ConfigurationProperties = (KeyValuePairCollection)(KeyValuePair[])(object)decoder.ReadEncodeableArray("ConfigurationProperties", typeof(KeyValuePair), 0);
+			ConfigurationProperties = (KeyValuePairCollection)(KeyValuePair[])decoder.ReadEncodeableArray("ConfigurationProperties", typeof(KeyValuePair), 0);
 			decoder.PopNamespace();
 		}
 
