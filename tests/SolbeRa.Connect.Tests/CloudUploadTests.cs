@@ -8,7 +8,7 @@ using SolbeRa.Connect.Tests.Support;
 
 namespace SolbeRa.Connect.Tests;
 
-// Issue 8: CloudDataLogger as the service starts it, against the event hub stand-in and mosquitto.
+// CloudDataLogger as the service starts it, against the event hub stand-in and mosquitto.
 public class CloudUploadTests : IDisposable
 {
     private readonly string _root = Path.Combine(Path.GetTempPath(), $"solbera-cloud-{Guid.NewGuid():N}");

@@ -7,7 +7,7 @@ using SolbeRa.Connect.Tests.Support;
 
 namespace SolbeRa.Connect.Tests;
 
-// Issue 9: the portal flows through the controllers as the service joins them, against the portal stand-in,
+// The portal flows through the controllers as the service joins them, against the portal stand-in,
 // whose licence calls always refuse.
 public class PortalTests
 {
