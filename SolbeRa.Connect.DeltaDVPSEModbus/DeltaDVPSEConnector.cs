@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Serilog;
 using Serilog.Filters;
 using System.Net.Sockets;
+using SolbeRa.Connect.Contracts.Constants;
 
 namespace SolbeRa.Connect.DeltaDVPSEModbus
 {
@@ -147,7 +148,7 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                                 master = ModbusIpMaster.CreateIp(tcpclient);
                                 DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
 
-                                de.deltarawevent.Id = 16;
+                                de.deltarawevent.Id = LWRawEvents.CONNECTION_STATUS;
                                 de.deltarawevent.data = "1";
                                 save("", de, machine.Id);
                                 logger.Information("Connected successfully to PLC");
@@ -160,7 +161,7 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                             DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
 
 
-                            de.deltarawevent.Id = 16;
+                            de.deltarawevent.Id = LWRawEvents.CONNECTION_STATUS;
                             de.deltarawevent.data = "0";
                             save("", de, machine.Id);
                             await Task.Delay(TimeSpan.FromSeconds(10), cancellationToken);
@@ -270,7 +271,7 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                             {
                                 logger.Information("No PLC events received for {Seconds} seconds. Generating heartbeat...", timeSinceLastEvent.TotalSeconds);
                                 DeltaDVPSECommonEvent de = new DeltaDVPSECommonEvent();
-                                de.deltarawevent.Id = 18;
+                                de.deltarawevent.Id = LWRawEvents.HEARTBEAT;
                                 save("Heart Beat", de, machine.Id);
                                 logger.Information("Heartbeat generated at {Time}", DateTime.Now);
                                 logger.Information("No Event received..... "+DateTime.Now.ToString());

@@ -18,6 +18,7 @@ using Serilog.Events;
 using Serilog.Filters;
 
 using SolbeRa.Connect.DeltaDVPSEModbus.model;
+using SolbeRa.Connect.Contracts.Constants;
 
 namespace SolbeRa.Connect.DeltaDVPSEModbus
 {
@@ -90,15 +91,15 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
 
                 if (eventData.deltarawevent.Id > 0)
                 {
-                    if (eventData.deltarawevent.Id == 18)
+                    if (eventData.deltarawevent.Id == LWRawEvents.HEARTBEAT)
                     {
-                        processedEvent.EventId = 200;
+                        processedEvent.EventId = SolbeRaEvent.MTD_HEARTBEAT;
                         processedEvent.SetExtraInfo("e1", "Heartbeat");
                         logger.Information("Heartbeat event at {Time}", processedEvent.OccuredAt);
                     }
-                    else if (eventData.deltarawevent.Id == 16)
+                    else if (eventData.deltarawevent.Id == LWRawEvents.CONNECTION_STATUS)
                     {
-                        processedEvent.EventId = 201;
+                        processedEvent.EventId = SolbeRaEvent.MTD_CON_STATUS_CHANGE;
                         if (Data == "1")
                         {
                             processedEvent.SetExtraInfo("e1", "1");

@@ -28,6 +28,7 @@ using System.Net.Security;
 using Serilog;
 using SolbeRa.Connect.Data.Contracts.Model;
 using System.IO;
+using SolbeRa.Connect.Contracts.Constants;
 
 namespace SolbeRa.Connect.FanucFocasAdapter
 {
@@ -809,7 +810,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                         if (ret != Focas1.EW_OK)
                         {
                             FanucEvent e1 = new FanucEvent();
-                            e1.FREvent.Id = 16;
+                            e1.FREvent.Id = LWRawEvents.CONNECTION_STATUS;
                             e1.FREvent.data = "0";
                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                             Save("Machine Connection", e1, machine.Id);
@@ -821,7 +822,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                         else
                         {
                             FanucEvent e1 = new FanucEvent();
-                            e1.FREvent.Id = 16;
+                            e1.FREvent.Id = LWRawEvents.CONNECTION_STATUS;
                             e1.FREvent.data = "1";
                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                             Save("Machine Connection", e1, machine.Id);
@@ -836,7 +837,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                 throw new Exception("Error in reading cnc system info. Error: " + ret);
                             }
                             FanucEvent e1 = new FanucEvent();
-                            e1.FREvent.Id = 17;
+                            e1.FREvent.Id = LWRawEvents.SYSTEM_INFO;
                             e1.FREvent.data = "1";
                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                             e1.FREvent.AdditionalData.Add("cnc_type", new string(sysinfo.cnc_type));
@@ -868,7 +869,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                 if (timeElapsed.TotalSeconds > interval)//No events sent since last thread , then send heart beat false
                                 {
                                     FanucEvent e1 = new FanucEvent();
-                                    e1.FREvent.Id = 18;
+                                    e1.FREvent.Id = LWRawEvents.HEARTBEAT;
                                     e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                     e1.FREvent.data = "";
                                     Save("Heart beat generated", e1, machine.Id);
@@ -933,7 +934,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                             {
                                                 FanucEvent e1 = new FanucEvent();
                                                 e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                e1.FREvent.Id = 55;
+                                                e1.FREvent.Id = LWRawEvents.OPERATOR_MESSAGE;
                                                 e1.FREvent.DateTime = DateTime.Now;
                                                 e1.FREvent.AdditionalData.Add("datano", opmsg.msg1.datano.ToString());
                                                 e1.FREvent.AdditionalData.Add("type", opmsg.msg1.type.ToString());
@@ -1022,7 +1023,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                     if (status.previousMode != status.currentMode)
                                     {
                                         FanucEvent e1 = new FanucEvent();
-                                        e1.FREvent.Id = 60;
+                                        e1.FREvent.Id = LWRawEvents.MODE;
                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                         e1.FREvent.data = status.currentMode.ToString();
                                         Save("Read PMC parameter F3", e1, machine.Id);
@@ -1030,7 +1031,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                         {
                                             e1 = new FanucEvent();
                                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                            e1.FREvent.Id = 7;
+                                            e1.FREvent.Id = LWRawEvents.AUTO_MODE;
                                             e1.FREvent.data = "1";
                                             Save("Auto mode", e1, machine.Id);
                                         }
@@ -1038,7 +1039,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                         if (status.previousMode == 3 && status.currentMode != 3)
                                         {
                                             e1 = new FanucEvent();
-                                            e1.FREvent.Id = 7;
+                                            e1.FREvent.Id = LWRawEvents.AUTO_MODE;
                                             e1.FREvent.data = "0";
 
                                             Save("Auto mode", e1, machine.Id);
@@ -1104,7 +1105,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                             status.IsCycleStarted = 1;
                                             bCycleStarted = true;
                                             FanucEvent e1 = new FanucEvent();
-                                            e1.FREvent.Id = 2;
+                                            e1.FREvent.Id = LWRawEvents.CYCLE;
                                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                             e1.FREvent.data = status.IsCycleStarted.ToString();
                                             e1.FREvent.AdditionalData.Add("ProgramNumber", programNumber.ToString());
@@ -1171,7 +1172,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                         FanucEvent e1 = new FanucEvent();
                                                         e1.FREvent.data = "0";
                                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                        e1.FREvent.Id = 2;
+                                                        e1.FREvent.Id = LWRawEvents.CYCLE;
                                                         e1.FREvent.DateTime = DateTime.Now;
                                                         e1.FREvent.AdditionalData.Add("PartCount", status.CurrentPartCount.ToString());
                                                         status.PreviousPartCount = status.CurrentPartCount;
@@ -1252,7 +1253,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                     FanucEvent e1 = new FanucEvent();
                                                     e1.FREvent.data = "0";
                                                     e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                    e1.FREvent.Id = 2;
+                                                    e1.FREvent.Id = LWRawEvents.CYCLE;
                                                     e1.FREvent.DateTime = DateTime.Now;
                                                     e1.FREvent.AdditionalData.Add("PartCount", strData1.ToString());
                                                     status.PreviousPartCount = status.CurrentPartCount;
@@ -1325,7 +1326,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                         FanucEvent e1 = new FanucEvent();
                                                         e1.FREvent.data = "0";
                                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                        e1.FREvent.Id = 2;
+                                                        e1.FREvent.Id = LWRawEvents.CYCLE;
                                                         e1.FREvent.DateTime = DateTime.Now;
                                                         e1.FREvent.AdditionalData.Add("PartCount", partCount.ToString());
                                                         status.PreviousPartCount = status.CurrentPartCount;
@@ -1401,7 +1402,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                         FanucEvent e1 = new FanucEvent();
                                                         e1.FREvent.data = "0";
                                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                        e1.FREvent.Id = 2;
+                                                        e1.FREvent.Id = LWRawEvents.CYCLE;
                                                         e1.FREvent.DateTime = DateTime.Now;
                                                         e1.FREvent.AdditionalData.Add("PartCount", partCount.ToString());
                                                         e1.FREvent.AdditionalData.Add("ProgramNumber", nCount.ToString());
@@ -1477,7 +1478,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                         FanucEvent e1 = new FanucEvent();
                                                         e1.FREvent.data = "0";
                                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                        e1.FREvent.Id = 2;
+                                                        e1.FREvent.Id = LWRawEvents.CYCLE;
                                                         e1.FREvent.DateTime = DateTime.Now;
                                                         e1.FREvent.AdditionalData.Add("PartCount", partCount.ToString());
                                                         status.PreviousPartCount = status.CurrentPartCount;
@@ -1540,7 +1541,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                         FanucEvent e1 = new FanucEvent();
                                                         e1.FREvent.data = "0";
                                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                        e1.FREvent.Id = 2;
+                                                        e1.FREvent.Id = LWRawEvents.CYCLE;
                                                         e1.FREvent.DateTime = DateTime.Now;
                                                         e1.FREvent.AdditionalData.Add("PartCount", partCount.ToString());
                                                         status.PreviousPartCount = status.CurrentPartCount;
@@ -1571,7 +1572,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                     status.IsCycleStarted = 0;
                                     bCycleStarted = false;
                                     FanucEvent e1 = new FanucEvent();
-                                    e1.FREvent.Id = 2;
+                                    e1.FREvent.Id = LWRawEvents.CYCLE;
                                     e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
                                     e1.FREvent.data = status.IsCycleStarted.ToString();
                                     e1.FREvent.AdditionalData.Add("ProgramNumber", progNumCurrent.data.ToString());
@@ -1620,7 +1621,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                         if (status.CurrentSpindleStatus == 1)
                                         {
                                             FanucEvent e1 = new FanucEvent();
-                                            e1.FREvent.Id = 4;
+                                            e1.FREvent.Id = LWRawEvents.SPINDLE;
                                             e1.FREvent.data = "1";
                                             Save("Read Spindle status (G70)", e1, machine.Id);
                                             // Spindle ON — reset timer so lock only fires after machine goes idle again
@@ -1633,7 +1634,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                         else
                                         {
                                             FanucEvent e1 = new FanucEvent();
-                                            e1.FREvent.Id = 4;
+                                            e1.FREvent.Id = LWRawEvents.SPINDLE;
                                             e1.FREvent.data = "0";
                                             Save("Read Spindle status (G70)", e1, machine.Id);
                                             machineId = machine.Id;
@@ -1702,7 +1703,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                             logger.Information("Programmed stop reason " + tempVal.ToString());
                                             FanucEvent e1 = new FanucEvent();
                                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                            e1.FREvent.Id = 13;
+                                            e1.FREvent.Id = LWRawEvents.PROGRAMMED_STOP;
                                             e1.FREvent.DateTime = DateTime.Now;
                                             e1.FREvent.AdditionalData.Add("e1", tempVal.ToString());
                                             e1.FREvent.AdditionalData.Add("e3", "1");
@@ -1770,7 +1771,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                             logger.Information("Optional stop reason " + tempVal.ToString());
                                             FanucEvent e1 = new FanucEvent();
                                             e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                            e1.FREvent.Id = 12;
+                                            e1.FREvent.Id = LWRawEvents.OPTIONAL_STOP;
                                             e1.FREvent.DateTime = DateTime.Now;
                                             e1.FREvent.AdditionalData.Add("e1", tempVal.ToString());
                                             e1.FREvent.AdditionalData.Add("e3", "2");
@@ -1808,7 +1809,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                     {
                                         FanucEvent e1 = new FanucEvent();
                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                        e1.FREvent.Id = 5;
+                                        e1.FREvent.Id = LWRawEvents.TOOL_CHANGE;
                                         e1.FREvent.DateTime = DateTime.Now;
                                         e1.FREvent.AdditionalData.Add("info", prevToolNo.ToString());
                                         Save("tool change", e1, machine.Id);
@@ -1844,7 +1845,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                                 nPrevProgrammedSpindleSpeed = nCurrentProgrammedSpindleSpeed;
                                                 FanucEvent e1 = new FanucEvent();
                                                 e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                                e1.FREvent.Id = 51;
+                                                e1.FREvent.Id = LWRawEvents.SPINDLE_SPEED_OVERRIDE;
                                                 e1.FREvent.DateTime = DateTime.Now;
 
                                                 dValue = ((double.Parse(nCurrentSSOSwitchPos.ToString()) / 100) * nCurrentProgrammedSpindleSpeed);
@@ -1896,7 +1897,7 @@ namespace SolbeRa.Connect.FanucFocasAdapter
                                         nPrevProgrammedFeedrate = nCurrentProgrammedFeedrate;
                                         FanucEvent e1 = new FanucEvent();
                                         e1.FREvent.DeviceSerialNumber = machine.DeviceSerialNumber;
-                                        e1.FREvent.Id = 52;
+                                        e1.FREvent.Id = LWRawEvents.FEED_RATE_OVERRIDE;
                                         e1.FREvent.DateTime = DateTime.Now;
                                         dValue = ((double.Parse(nCurrentFROSwitchPos.ToString()) / 100) * nCurrentProgrammedFeedrate);
                                         e1.FREvent.AdditionalData.Add("info", dValue.ToString());

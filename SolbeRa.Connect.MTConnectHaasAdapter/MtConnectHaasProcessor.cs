@@ -9,6 +9,7 @@ using Serilog;
 using Serilog.Core;
 using Serilog.Events;
 using Serilog.Filters;
+using SolbeRa.Connect.Contracts.Constants;
 
 namespace SolbeRa.Connect.MTConnectHaasAdapter
 {
@@ -183,7 +184,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                     if ((DateTime.Now - lastEventProcessedTime).TotalSeconds > heartbeatInterval && currConnectionstatus == 1)
                     {
                         ProcessedEvent processedEvent = new ProcessedEvent();
-                        processedEvent.EventId = 200;
+                        processedEvent.EventId = SolbeRaEvent.MTD_HEARTBEAT;
                         processedEvent.OccuredAt = DateTime.Now;
                         processedEvent.EventOccuredAt = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
                         processedEvent.MachineId = machine!.Id;
@@ -316,7 +317,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                 if (!bIsErrorSignalOn && strCurrentErrorMsg != "" && strCurrentErrorMsg != strPrevErrorMsg)
                 {
                     processedEvent.EventOccuredAt = rawEvent.EventOccuredAt;
-                    processedEvent.EventId = 45;
+                    processedEvent.EventId = SolbeRaEvent.ERROR_SIGNAL_ON;
                     processedEvent.SetExtraInfo("e2", strCurrentErrorMsg);
                     SaveProcessedEvent(processedEvent);
                     logger.Information("Error signal turned ON: {ErrorMsg}", strCurrentErrorMsg);
@@ -326,7 +327,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                 else if (bIsErrorSignalOn && strCurrentErrorMsg == "")
                 {
                     processedEvent.EventOccuredAt = rawEvent.EventOccuredAt;
-                    processedEvent.EventId = 46;
+                    processedEvent.EventId = SolbeRaEvent.ERROR_SIGNAL_OFF;
                     SaveProcessedEvent(processedEvent);
                     logger.Information("Error signal turned OFF (was: {PrevErrorMsg})", strPrevErrorMsg);
                     strPrevErrorMsg = strCurrentErrorMsg;
@@ -339,7 +340,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                 {
                     if (!bIsCycleStarted && strCurrentExecution.ToLower() == "active" && bIsCycleStopped)
                     {
-                        processedEvent.EventId = 70;
+                        processedEvent.EventId = SolbeRaEvent.CYCLE_START;
                         processedEvent.EventName = "Cycle start";
                         processedEvent.OccuredAt = DateTime.Now;
                         processedEvent.SetExtraInfo("e2", strProgName);
@@ -353,7 +354,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                         nPrevCount = nPartCount;
                         bIsCycleStopped = false;
                         Thread.Sleep(2000);
-                        processedEvent.EventId = 68;
+                        processedEvent.EventId = SolbeRaEvent.SPINDLE_ON;
                         processedEvent.EventName = "Spindle on";
                         processedEvent.OccuredAt = DateTime.Now;
                         processedEvent.SetExtraInfo("e5", "spindle on cycle start");
@@ -367,7 +368,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                         {
                             if (strCurrentExecution.ToLower() == "stopped" && (strPrevExecution.ToLower() == "active") || strCurrentExecution.ToLower() == "interrupted" || strCurrentExecution.ToLower() == "ready" || strCurrentExecution.ToLower() == "feed_hold" || strCurrentExecution.ToLower() == "program_stopped")
                             {
-                                processedEvent.EventId = 69;
+                                processedEvent.EventId = SolbeRaEvent.SPINDLE_OFF;
                                 processedEvent.EventName = "pgm stopped";
                                 processedEvent.SetExtraInfo("e1", "9914");
                                 processedEvent.SetExtraInfo("e5", "Spindle off");
@@ -382,7 +383,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                         {
                             if (strPrevExecution.ToLower() == "stopped" || strPrevExecution.ToLower() == "interrupted" || strPrevExecution.ToLower() == "ready" || strPrevExecution.ToLower() == "feed_hold" || strPrevExecution.ToLower() == "program_stopped")
                             {
-                                processedEvent.EventId = 68;
+                                processedEvent.EventId = SolbeRaEvent.SPINDLE_ON;
                                 processedEvent.EventName = "Spindle on";
                                 processedEvent.SetExtraInfo("e5", "Spindle on");
                                 processedEvent.OccuredAt = DateTime.Now;
@@ -394,7 +395,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
 
                         if (strPrevExecution.ToLower() != "active" && strCurrentExecution.ToLower() == "active")
                         {
-                            processedEvent.EventId = 64;
+                            processedEvent.EventId = SolbeRaEvent.INTRA_CYCLE_IDLE_END;
                             processedEvent.OccuredAt = DateTime.Now;
                             SaveProcessedEvent(processedEvent);
                             logger.Information("Active state transition (EventId=64). CurrentExecution={CurrentExecution}", strCurrentExecution);
@@ -404,7 +405,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
                         if (nPartCount != nPrevCount)
                         {
                             cuttimeAtCycleEnd = cutTime;
-                            processedEvent.EventId = 71;
+                            processedEvent.EventId = SolbeRaEvent.CYCLE_END;
                             processedEvent.EventName = "Cycle end";
                             processedEvent.SetExtraInfo("e1", nPartCount.ToString());
                             processedEvent.SetExtraInfo("e3", cutTime.ToString());
@@ -433,7 +434,7 @@ namespace SolbeRa.Connect.MTConnectHaasAdapter
 
                     if (nPrevPalletNo != nCurrentPalletNo && nCurrentPalletNo!=0)
                     {
-                        processedEvent.EventId = 80;
+                        processedEvent.EventId = SolbeRaEvent.PALLET_CHANGE;
                         processedEvent.EventName = "Pallet Change";
                         processedEvent.OccuredAt = DateTime.Now;
                         processedEvent.SetExtraInfo("e1", nCurrentPalletNo.ToString());
