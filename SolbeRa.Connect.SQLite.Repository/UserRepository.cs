@@ -78,6 +78,7 @@ public class UserRepository : LWCRepositoryBase, IUserRepository
         catch (Exception ex)
         {
             _logger.Error(ex, "Error occurred while fetching user from database for login name: {LoginName}.", loginName);
+            throw;
         }
         return user;
     }

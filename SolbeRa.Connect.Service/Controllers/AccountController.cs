@@ -86,7 +86,7 @@ namespace SolbeRa.Connect.Service.Controllers
             }
 
             var user = _userRepository.Get(connectionString, userName);
-            if (user is null || user.Password != password)
+            if (user is null || !System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(System.Text.Encoding.UTF8.GetBytes(user.Password ?? string.Empty), System.Text.Encoding.UTF8.GetBytes(password)))
             {
                 _log.Warning("Login: Invalid credentials for UserName={UserName}.", userName);
                 return RedirectToAction("Login");
@@ -259,6 +259,8 @@ namespace SolbeRa.Connect.Service.Controllers
                         else
                         {
                             machine.Id = existing.Id;
+                            existing.Settings = machine.Settings;
+                            _machineRepository.Update(connectionString, existing);
                             _log.Information("Login: Machine already exists. Stopping services for MachineId={MachineId}.", machine.Id);
                             _deviceConnector.StopMachine(machine.Id);
                             _dataProcessor.StopMachine(machine.Id);

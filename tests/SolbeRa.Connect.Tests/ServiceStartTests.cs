@@ -9,8 +9,9 @@ namespace SolbeRa.Connect.Tests;
 
 public sealed class LocalServiceFixture : IDisposable
 {
-    public ServiceProcess Service { get; } = ServiceProcess.Start(5301);
-    public void Dispose() => Service.Dispose();
+    public StandInServer Portal { get; } = StandInServer.Start("portal", 5311);
+    public ServiceProcess Service { get; } = ServiceProcess.Start(5301, s => s["PortalUrl"] = "http://127.0.0.1:5311");
+    public void Dispose() { Service.Dispose(); Portal.Dispose(); }
 }
 
 // The local jobs of the service, started as the README starts it, on an empty database.
@@ -122,14 +123,24 @@ public class ServiceStartTests : IClassFixture<LocalServiceFixture>
         Assert.Equal(new[] { "2026-11-09", "2026-11-05" }, processed.EnumerateArray().Select(e => e.GetProperty("clientRefId").GetString()));
     }
 
+    private HttpResponseMessage Post(string url, string name, string password, string nameField = "loginName", string passwordField = "loginPassword") =>
+        Http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { [nameField] = name, [passwordField] = password })).Result;
+
+    // Only a signed-in user changes a password, and the new one goes in the request's body, not its URL.
     [Fact]
     public void ChangePasswordChangesTheUserThatLoginReads()
     {
-        Assert.Equal("400", Http.GetStringAsync("api/Login/changePassword?loginName=&loginPassword=x").Result);
-        Assert.Equal("200", Http.GetStringAsync("api/Login/changePassword?loginName=admin&loginPassword=n3w").Result);
         using var db = new SqliteConnection($"Data Source={Path.Combine(_service.Dir, "data", "LWC.db")}");
         db.Open();
-        Assert.Equal("n3w", new SqliteCommand("select Password from User where LoginName = 'admin'", db).ExecuteScalar());
+        string Password() => (string)new SqliteCommand("select Password from User where LoginName = 'admin'", db).ExecuteScalar()!;
+        Http.GetAsync("api/Login/changePassword?loginName=admin&loginPassword=anon").Wait();
+        Assert.Equal(HttpStatusCode.Unauthorized, Post("api/Login/changePassword", "admin", "anon").StatusCode);
+        Assert.Equal("admin", Password());
+
+        Assert.Equal("/Device/LiteMachine", Post("Account/Login", "admin", "admin", "userName", "password").Headers.Location!.OriginalString);
+        Assert.Equal("400", Post("api/Login/changePassword", "", "x").Content.ReadAsStringAsync().Result);
+        Assert.Equal("200", Post("api/Login/changePassword", "admin", "n3w").Content.ReadAsStringAsync().Result);
+        Assert.Equal("n3w", Password());
     }
 
     [Fact]

@@ -5,8 +5,9 @@ namespace SolbeRa.Connect.Tests;
 
 public sealed class WebPagesFixture : IDisposable
 {
-    public ServiceProcess Service { get; } = ServiceProcess.Start(5131);
-    public void Dispose() => Service.Dispose();
+    public StandInServer Portal { get; } = StandInServer.Start("portal", 5231);
+    public ServiceProcess Service { get; } = ServiceProcess.Start(5131, s => s["PortalUrl"] = "http://127.0.0.1:5231");
+    public void Dispose() { Service.Dispose(); Portal.Dispose(); }
 }
 
 // The web pages, served by the service started as the README starts it.
@@ -65,9 +66,10 @@ public class WebPagesTests : IClassFixture<WebPagesFixture>
         Assert.Equal("/Account/Login", LoginAnswer("", "admin"));
         Assert.Equal("/Account/Login", LoginAnswer("admin", ""));
         Assert.Equal("/Account/Login", LoginAnswer("admin", "wrong"));
-        Assert.Equal("200", _http.GetStringAsync("api/Login/changePassword?loginName=admin&loginPassword=web-n3w").Result);
+        Assert.Equal("/Device/LiteMachine", LoginAnswer("admin", "admin"));
+        var change = new FormUrlEncodedContent(new Dictionary<string, string> { ["loginName"] = "admin", ["loginPassword"] = "web-n3w" });
+        Assert.Equal("200", _http.PostAsync("api/Login/changePassword", change).Result.Content.ReadAsStringAsync().Result);
         Assert.Equal("/Account/Login", LoginAnswer("admin", "admin"));
-        // the new password passes the local check; what follows talks to the portal
-        Assert.NotEqual("/Account/Login", LoginAnswer("admin", "web-n3w"));
+        Assert.Equal("/Device/LiteMachine", LoginAnswer("admin", "web-n3w"));
     }
 }

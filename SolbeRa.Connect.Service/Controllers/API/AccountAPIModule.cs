@@ -1,6 +1,7 @@
 using SolbeRa.Connect.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Interface;
 using SolbeRa.Connect.Data.Contracts.Model;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
@@ -33,7 +34,8 @@ namespace SolbeRa.Connect.Service.Controllers.API
             _loginRepository = loginRepository;
         }
 
-        [HttpGet("changePassword")]
+        [Authorize]
+        [HttpPost("changePassword")]
         public HttpStatusCode ChangePassword()
         {
             try
@@ -41,13 +43,13 @@ namespace SolbeRa.Connect.Service.Controllers.API
                 string loginName = null;
                 string loginPassword = null;
 
-                if (Request.Query.TryGetValue("loginName", out var loginNameValue) &&
+                if (Request.Form.TryGetValue("loginName", out var loginNameValue) &&
                     !string.IsNullOrWhiteSpace(loginNameValue))
                 {
                     loginName = loginNameValue.ToString().Trim();
                 }
 
-                if (Request.Query.TryGetValue("loginPassword", out var loginPasswordValue) &&
+                if (Request.Form.TryGetValue("loginPassword", out var loginPasswordValue) &&
                     !string.IsNullOrWhiteSpace(loginPasswordValue))
                 {
                     loginPassword = loginPasswordValue.ToString().Trim();
