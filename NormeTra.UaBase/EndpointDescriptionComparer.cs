@@ -106,12 +106,14 @@ namespace NormeTra.UaBase
 
             if (obj.ServerCertificate != null)
             {
-                hashCode = hashCode * 23 + obj.ServerCertificate.GetHashCode();
+                var certificateHash = new HashCode();
+                certificateHash.AddBytes(obj.ServerCertificate);
+                hashCode = hashCode * 23 + certificateHash.ToHashCode();
             }
 
             if (obj.UserIdentityTokens != null)
             {
-                hashCode = hashCode * 23 + obj.UserIdentityTokens.GetHashCode();
+                hashCode = hashCode * 23 + obj.UserIdentityTokens.Count.GetHashCode();
             }
 
             if (obj.TransportProfileUri != null)

@@ -540,7 +540,7 @@ namespace NormeTra.UaBase
         {
             StructureDefinitionDataType dataTypeDefinition = new StructureDefinitionDataType()
             {
-                BaseDataType = (SuperTypeId != null) ? SuperTypeId : ((Type == StructureType.Union) ? DataTypeIds.Union : DataTypeIds.Structure),
+                BaseDataType = (SuperTypeId != null) ? SuperTypeId : ((Type == StructureType.Union || Type == StructureType.UnionWithSubtypedValues) ? DataTypeIds.Union : DataTypeIds.Structure),
                 DefaultEncodingId = (messageEncoding == RequestEncoding.Binary) ? BinaryEncodingId : XmlEncodingId,
                 StructureType = Type
             };

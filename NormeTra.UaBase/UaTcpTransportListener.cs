@@ -923,8 +923,6 @@ namespace NormeTra.UaBase
             }
             catch (Exception exception)
             {
-                e.Connection.BufferManager.ReturnBuffer(messageBuffer.Array, "Listener_MessageReceived");
-
                 // need to ensure the transport is closed after sending the error.
                 StatusException se = exception as StatusException;
                 ArraySegment<byte> message;
@@ -967,6 +965,8 @@ namespace NormeTra.UaBase
                         }
                     }
                 }
+
+                e.Connection.BufferManager.ReturnBuffer(messageBuffer.Array, "Listener_MessageReceived");
 
                 if (se != null)
                 {

@@ -43,9 +43,9 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
                             DeviceStatusHolder[deviceSerialNumber].Add(deltaDVPSEeventData);
                         }
                     }
-                }
 
-                return DeviceStatusHolder[deviceSerialNumber];
+                    return DeviceStatusHolder[deviceSerialNumber];
+                }
             }
             catch (Exception exception)
             {
@@ -57,15 +57,15 @@ namespace SolbeRa.Connect.DeltaDVPSEModbus
         {
             try
             {
-                if (!DeviceStatusHolder.ContainsKey(deviceSerialNumber))
-                {
-                    DeviceStatusHolder.Add(deviceSerialNumber, new List<DeltaDVPSEeventData>());
-                    _logger.Debug("Device '{DeviceSerialNumber}' not found in status holder, adding new entry.",
-                        deviceSerialNumber);
-                }
-
                 lock (sync)
                 {
+                    if (!DeviceStatusHolder.ContainsKey(deviceSerialNumber))
+                    {
+                        DeviceStatusHolder.Add(deviceSerialNumber, new List<DeltaDVPSEeventData>());
+                        _logger.Debug("Device '{DeviceSerialNumber}' not found in status holder, adding new entry.",
+                            deviceSerialNumber);
+                    }
+
                     DeviceStatusHolder[deviceSerialNumber] = data;
                     _logger.Information("Status updated for device '{DeviceSerialNumber}'.", deviceSerialNumber);
                 }

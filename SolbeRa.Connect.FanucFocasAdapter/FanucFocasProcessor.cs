@@ -81,7 +81,8 @@ namespace SolbeRa.Connect.FanucFocasAdapter
             }
             catch (Exception e)
             {
-                logger.Error("error occured while starting : " + e.Message);
+                logger?.Error("error occured while starting : " + e.Message);
+                throw;
             }
         }
         

@@ -59,7 +59,7 @@ namespace SolbeRa.Connect.RabbitMQService
             }
             catch (Exception)
             {
-
+                TryConnectToQueue(token);
             }
         }
 

@@ -76,13 +76,13 @@ namespace SolbeRa.Connect.Contracts.Constants
         public const ushort CNC_ALRAM = 56;
 
         //164
-        public const ushort SERVO_LOAD = 54;
+        public const ushort SERVO_LOAD = 57;
 
         //159
-        public const ushort SERVO_TEMERATURE = 55;
+        public const ushort SERVO_TEMERATURE = 58;
 
         //155
-        public const ushort AUTO_PART_REJECTION = 56;
+        public const ushort AUTO_PART_REJECTION = 59;
 
         /// <summary>
         /// Machine Statuses

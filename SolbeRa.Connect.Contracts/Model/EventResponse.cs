@@ -20,6 +20,6 @@ namespace SolbeRa.Connect.Contracts.Model
 
         //Error MSG
         [JsonProperty(PropertyName = "emsg")]
-        public int ErrorMessage { get; set; }
+        public string ErrorMessage { get; set; }
     }
 }

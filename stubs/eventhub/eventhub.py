@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for the SolbeRa event hub (EventHubUrl) that CloudDataLogger talks to:
 GET  rest/teltarel/session/application?appId=&appSecret=  -> a session id for the app id/secret of appsettings.json, 401 for others
-POST rest/teltarel/event           (authorization: session) -> one EventResponse {cid, ecode} per event received
+POST rest/teltarel/event           (authorization: session) -> one EventResponse {cid, ecode, emsg} per event received
 POST rest/teltarel/ConnectorEvent  (authorization: session) -> the same, for the connector start/stop/heartbeat events
 Every event received is appended, one JSON line each, to the store file (--store) with the call it came by.
 Usage: python3 eventhub.py --port 5205 --store eventhub.jsonl [--settings path/to/appsettings.json]"""
@@ -50,8 +50,9 @@ class Hub(BaseHTTPRequestHandler):
         with open(args.store, 'a', encoding='utf-8') as store:
             for e in events:
                 store.write(json.dumps({'call': call, 'event': e}) + '\n')
-        # ecode 0 (Errors.Successful) for an event that carries its time, 1 otherwise
-        self.answer(200, [{'cid': e.get('cid'), 'ecode': 0 if e.get('dt') or e.get('occuredAt') else 1} for e in events])
+        # ecode 0 (Errors.Successful) and no emsg for an event that carries its time, ecode 1 and the reason otherwise
+        self.answer(200, [{'cid': e.get('cid'), 'ecode': 0, 'emsg': None} if e.get('dt') or e.get('occuredAt')
+                          else {'cid': e.get('cid'), 'ecode': 1, 'emsg': 'Event has no time'} for e in events])
 
     def log_message(self, *a):
         pass
